@@ -1,0 +1,11 @@
+using Org.Json;
+using Newtonsoft.Json;
+using Abundance.Network;
+using Xamarin.Forms;
+
+namespace Abundance.Models
+{
+    public class Invoice : CylaNix.Modules.Billing.Models.Invoice
+    {
+    }
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Linq;
+using CylaNix.App.Runtime;
+using Xamarin.Forms;
+
+namespace CylaNix.Models.InterfaceBuilder.Cells
+{
+    /// <summary>
+    /// Picker of milestones for an object type. Value is the milestone id as a string, and "0"
+    /// means none.
+    /// </summary>
+    public class EditMilestoneCell : EditCell
+    {
+        private Label KeyLabel;
+        private Picker ValuePicker;
+        private System.Collections.Generic.IEnumerable<Milestone> milestones;
+        public override string Value
+        {
+            get
+            {
+                if (ValuePicker.SelectedIndex >= 0)
+                {
+                    string status = ValuePicker.Items[ValuePicker.SelectedIndex];
+                    // First throws if no milestone has the shown name, so the null check never
+                    // catches a missing match. Names must be unique, because the first match wins.
+                    Milestone stat = milestones.First(x => x.name == status);
+                    if (stat != null)
+                    {
+                        return stat.id.ToString();
+                    }
+                }
+                return "0";
+            }
+            set
+            {
+                int int_value = 0;
+                // Zero, negative or non-numeric input selects the first item, not no item. With an
+                // empty list, index 0 is out of range.
+                if (int.TryParse(value,out int_value) && int_value>0) 
+                {                
+                    Milestone mlstn = milestones.FirstOrDefault(x => x.id == int_value);
+                    if (mlstn != null) {
+                        int index = ValuePicker.Items.IndexOf(mlstn.name);
+                        // An id with no listed milestone leaves the previous selection unchanged.
+                        if (index >= 0) {
+                            ValuePicker.SelectedIndex = index;
+                        }
+                    }
+                }
+                else
+                {       
+                    ValuePicker.SelectedIndex = 0;
+                }
+                OnPropertyChanged("Value");
+            }
+        }
+        protected override void OnPrimaryColorChanged()
+        {
+            base.OnPrimaryColorChanged();
+            KeyLabel.TextColor = PrimaryColor;
+        }
+        protected override void OnSecondaryColorChanged()
+        {
+            base.OnSecondaryColorChanged();
+            ValuePicker.TextColor = SecondaryColor;
+        }
+
+        public EditMilestoneCell(string name, string value,string object_type) {
+            KeyLabel = new Label
+            {
+                HorizontalOptions = LayoutOptions.StartAndExpand,
+                FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label))
+            };
+            ValuePicker = new Picker()
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Picker))
+            };
+            // The list is taken once at construction. Later changes to milestones are not shown.
+            milestones = Milestones.GetMilestones(object_type);
+            KeyLabel.Text = name;
+
+            foreach (Milestone mlstn in milestones)
+            {
+                ValuePicker.Items.Add(mlstn.name);
+            }
+            Value = value;
+            StackLayout cellWrapper = new StackLayout();
+            cellWrapper.Padding = 5;
+            cellWrapper.Orientation = StackOrientation.Vertical;
+            cellWrapper.VerticalOptions = LayoutOptions.Center;
+
+            cellWrapper.Children.Add(KeyLabel);
+            cellWrapper.Children.Add(ValuePicker);
+            SetupView(cellWrapper);
+        }
+    }
+}

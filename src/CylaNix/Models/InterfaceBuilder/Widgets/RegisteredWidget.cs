@@ -1,0 +1,34 @@
+using System;
+namespace CylaNix.Models.InterfaceBuilder.Widgets
+{
+    /// <summary>
+    /// Registry entry that describes one dashboard widget type.
+    /// </summary>
+    public class RegisteredWidget
+    {
+        public string Slug { get; set; }
+        public Type Model { get; set; }
+        public Boolean Visible { get; set; } = true;
+        public string Title { get; set; }
+        public Boolean Unique { get; set; } = true;
+        public string Context { get; set; }
+
+        /// <summary>
+        /// The parameter "public" sets Visible.
+        /// </summary>
+        public RegisteredWidget(string slug, string title, string context, Type model, Boolean @public=true, Boolean unique=true)
+        {
+            Slug = slug;
+            Title = title;
+            Context = context;
+            Model = model;
+            Visible = @public;
+            Unique = unique;
+        }
+        public Widget GetInstance() {
+            // Model must derive from Widget and have a public parameterless constructor. Otherwise
+            // the activation or the cast throws.
+            return (Widget)Activator.CreateInstance(Model);
+        }
+    }
+}

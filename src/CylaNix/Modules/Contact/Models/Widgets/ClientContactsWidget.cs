@@ -1,0 +1,22 @@
+using FontAwesome;
+using CylaNix.Models.InterfaceBuilder.Widgets;
+using CylaNix.Pages.Layout.Widgets;
+using CylaNix.Models.TableList;
+using CylaNix.Modules.Contact.ViewModels;
+using CylaNix.Models.Objects;
+using Xamarin.Forms;
+using CylaNix.App;
+
+namespace CylaNix.Modules.Contact.Models.Widgets
+{
+    class ClientContactsWidget : ObjectContactsWidget
+    {
+        /// <summary>
+        /// object_type names the parent kind only until Render, which replaces it with "contact".
+        /// </summary>
+        public ClientContactsWidget()
+        {
+            object_type = "client";
+        }
+    }
+}

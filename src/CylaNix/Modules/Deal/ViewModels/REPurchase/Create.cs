@@ -1,0 +1,15 @@
+using CylaNix.Models.Objects;
+using CylaNix.ViewModels;
+using CylaNix.ViewModels.Object;
+
+namespace CylaNix.Modules.Deal.ViewModels.REPurchase
+{
+    internal class Create : ViewModels.Create
+    {
+
+        public Create() : base("deal_re_purchase")
+        {
+        }
+
+    }
+}

@@ -1,0 +1,60 @@
+using CylaNix.Models.Objects;
+using System;
+using Xamarin.Forms;
+
+namespace CylaNix.Modules.Inventory.Models
+{
+    /// <summary>
+    /// Inventory Pick Ticket
+    /// </summary>
+    public class InventoryPicking : Model
+    {
+        /// <summary>
+        /// A pick ticket has no ObjectType or Load of its own, so it is only reached through its
+        /// order.
+        /// </summary>
+        private int _order_id;
+
+        /// <summary>
+        /// pick_at stays DateTime.MinValue until it is assigned.
+        /// </summary>
+        private DateTime _pick_at;
+
+        /// <summary>
+        /// Order Id
+        /// </summary>
+        public int order_id
+        {
+            get
+            {
+                return _order_id;
+            }
+            set
+            {
+                _order_id = value;
+                OnPropertyChanged("order_id");
+            }
+        }
+
+        /// <summary>
+        /// Pick at
+        /// </summary>
+        public DateTime pick_at
+        {
+            get
+            {
+                return _pick_at;
+            }
+            set
+            {
+                _pick_at = value;
+                OnPropertyChanged("pick_at");
+            }
+        }
+
+        /// <summary>
+        /// Order for pick
+        /// </summary>
+        public Order order { get; set; }
+    }
+}

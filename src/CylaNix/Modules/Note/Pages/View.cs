@@ -1,0 +1,42 @@
+using CylaNix.Models;
+using CylaNix.Modules.Note.Models;
+using CylaNix.Pages.Object;
+using CylaNix.Util;
+using System;
+using Xamarin.Forms;
+
+namespace CylaNix.Modules.Note.Pages
+{
+	/// <summary>
+	/// Object view page for notes that fills in a view model type and ACL when none is set.
+	/// </summary>
+	public class View : CylaNix.Pages.Object.View
+	{
+		public View(CylaNix.Models.Objects.Model obj) : base(obj)
+		{
+		}
+
+		protected override void SetupPage()
+		{
+
+			if (ViewModelType == null)
+			{
+				// Resolved by name; throws if that type cannot be found.
+				ViewModelType = Type.GetType("CylaNix.Modules.Note.ViewModels.View");
+				if (ViewModelType == null)
+				{
+					throw new NotImplementedException();
+				}
+			}
+
+			if (String.IsNullOrEmpty(acl))
+			{
+				// The ACL defaults to the lowercased display name of the object type.
+				acl = App.Runtime.Objects.GetName(object_type, true, true).ToLower();
+			}
+
+			// Runs last so the base page sees the defaults filled in above.
+			base.SetupPage();
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using System.Runtime.ExceptionServices;
+
+using Newtonsoft.Json;
+
+namespace CylaNix.Network
+{
+    /// <summary>
+    /// Shape of a JSON error body; only "message" is read.
+    /// </summary>
+    class ApplicationErrorResponse
+    {
+        public string message { get; set; }
+    }
+}
