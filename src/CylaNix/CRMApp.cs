@@ -6,7 +6,6 @@ using Xamarin.Forms;
 
 using CylaNix.Models;
 using CylaNix.Pages;
-using CylaNix.Pages.Support;
 using CylaNix.Pages.Object;
 
 namespace CylaNix

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using CylaNix.Pages.Object;
 using CylaNix.ViewModels;
-using CylaNix.Models.Widgets;
 using CylaNix.Models.Objects;
 
 namespace CylaNix.Pages

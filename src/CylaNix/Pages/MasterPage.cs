@@ -32,7 +32,7 @@ namespace CylaNix.Pages
 			CRMLogo.SetBinding (CachedImage.SourceProperty, "LogoURL");
 			
             BindingContext = App.Runtime.Branding;
-            SetBinding(ContentPage.BackgroundColorProperty, "BackgroundColor");
+            this.SetBinding(ContentPage.BackgroundColorProperty, "BackgroundColor");
 			
             navList = new TableSection("Menu");
 			

@@ -1,6 +1,5 @@
 using System;
 using FFImageLoading.Forms;
-using FFImageLoading.Transformations;
 using Xamarin.Forms;
 using Syncfusion.SfBusyIndicator.XForms;
 

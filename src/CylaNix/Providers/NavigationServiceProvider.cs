@@ -12,7 +12,7 @@ namespace CylaNix.Providers
         {
             // Dashboard is the first main entry and needs the "view-dashboard" capability;
             // Settings needs "view-profile".
-            Runtime.Navigation.AddToMain(new NavigationItem() { Label = "Dashboard", Icon = FontAwesome.Tachometer, Capability = "view-dashboard", Target = new Dashboard("dashboard"), IsFirst = true });
+            Runtime.Navigation.AddToMain(new NavigationItem() { Label = "Dashboard", Icon = FontAwesome.Tachometer, Capability = "view-dashboard", Target = new Dashboard("dashboard", 1), IsFirst = true });
             Runtime.Navigation.AddToSecondary(new NavigationItem() { Label = "Settings", Icon = FontAwesome.Cogs, Capability = "view-profile", Target = new SettingsPage() });
         }
 

@@ -1,7 +1,4 @@
 using System;
-using CylaNix.Models.Attributes;
-using CylaNix.Models.Objects.Interfaces;
-using CylaNix.Models.Enums;
 using CylaNix.ViewModels.Object;
 
 namespace CylaNix.ViewModels

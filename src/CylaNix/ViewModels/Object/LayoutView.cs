@@ -6,7 +6,6 @@ using CylaNix.Models;
 using CylaNix.Models.InterfaceBuilder;
 using CylaNix.Models.Objects;
 using CylaNix.Network;
-using CylaNix.Network.ErrorHandlers;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
-using CylaNix.Models.Interface;
 using CylaNix.Models.Objects;
 using CylaNix.Views;
 using CylaNix.Interfaces.InterfaceBuilder;

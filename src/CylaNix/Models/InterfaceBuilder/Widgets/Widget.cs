@@ -16,7 +16,7 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
         /// <summary>
         /// Get/set whether this wiget can render itself in the side panel, if false the panel area will be hidden.
         /// </summary>
-        public bool renderPanel { get; set; }
+        public bool renderPanel { get; set; } = true;
         /// <summary>
         /// Get/set whether this widget can modify the default title created by the Render function.</summary>
         public bool canModifyTitle { get; set; }
@@ -25,7 +25,7 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
         public bool canModifyState { get; set; }
         /// <summary>
         /// Get/set a collection of default values which should appear as options when the widget is first added.</summary>
-        public SortedList<string, string> defaults { get; set; }
+        public SortedList<string, string> defaults { get; set; } = new SortedList<string, string>();
         /// <summary>
         /// Triggered when the object wishes to open a new page.</summary>
         public event EventHandler OpenPage;
@@ -50,7 +50,7 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
         public delegate Task<bool> WidgetDisplayConfirmEventHandler(object sender, System.EventArgs args);
         /// <summary>
         /// Get/set a collection of additional views which should be rendered within the title childrewn view.</summary>
-        public List<View> AdditionalTitleItems { get; set; }
+        public List<View> AdditionalTitleItems { get; set; } = new List<View>();
 
         /// <summary>
         /// Render the options that are available to configure this widget.</summary>
