@@ -7,7 +7,7 @@ public static class DateTimeDayOfMonthExtensions
     /// </summary>
     public static DateTime FirstDayOfMonth(this DateTime value)
     {
-        return new DateTime(value.Year, value.Month, 1);
+        return new DateTime(value.Year, value.Month, 1, 0, 0, 0, value.Kind);
     }
 
     public static int DaysInMonth(this DateTime value)

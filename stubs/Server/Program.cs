@@ -1,0 +1,1 @@
+Console.WriteLine("server stand-in: not yet");
