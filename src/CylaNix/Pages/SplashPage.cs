@@ -1,5 +1,6 @@
 using System;
 using FFImageLoading.Forms;
+using FFImageLoading.Transformations;
 using Xamarin.Forms;
 using Syncfusion.SfBusyIndicator.XForms;
 

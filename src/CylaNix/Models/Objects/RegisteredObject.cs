@@ -1,9 +1,5 @@
 using CylaNix.Interfaces.Pages;
-using CylaNix.Interfaces.Search;
-using CylaNix.Pages.Modals.Object;
-using CylaNix.Pages.Objects;
 using CylaNix.ViewModels;
-using CylaNix.ViewModels.Modals;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

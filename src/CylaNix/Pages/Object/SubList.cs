@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CylaNix.ViewModels.Common;
-using CylaNix.ViewModels.Account;
-using CylaNix.ViewModels.Billing;
 using Xamarin.Forms;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;

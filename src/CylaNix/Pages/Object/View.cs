@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
-using CylaNix.ViewModels.Common;
-using CylaNix.ViewModels.Account;
-using CylaNix.ViewModels.Billing;
 using Xamarin.Forms;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using CylaNix.Models.Objects;
-using CylaNix.Models.Objects.Form;
 using CylaNix.ViewModels.Object;
 using Syncfusion.SfBusyIndicator.XForms;
 

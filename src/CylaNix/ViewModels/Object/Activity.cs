@@ -13,6 +13,7 @@ using Newtonsoft.Json.Linq;
 using Plugin.Settings;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using GetRequest = CylaNix.App.Network.GetRequest;
 
 namespace CylaNix.ViewModels.Object
 {

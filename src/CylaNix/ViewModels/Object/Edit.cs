@@ -10,7 +10,6 @@ using Newtonsoft.Json.Linq;
 using Plugin.Settings;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using CylaNix.Network.ErrorHandlers;
 
 namespace CylaNix.ViewModels.Object
 {

@@ -11,7 +11,7 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
         private Label Display;
         private Label Text;
 
-        public string Value
+        public override string Value
         {
             get
             {

@@ -4,6 +4,7 @@ using Syncfusion.XForms.MaskedEdit;
 using Xamarin.Forms;
 using CylaNix.App.Network;
 using  CylaNix.Network;
+using GetRequest = CylaNix.App.Network.GetRequest;
 
 namespace CylaNix.Models.InterfaceBuilder.Cells
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using CylaNix.App.Runtime;
+using static CylaNix.App.Runtime;
 using Xamarin.Forms;
 
 namespace CylaNix.Models.InterfaceBuilder.Cells

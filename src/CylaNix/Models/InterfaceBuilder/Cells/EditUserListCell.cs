@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Xamarin.Forms;
-using CylaNix.App.Runtime;
 using Syncfusion.XForms.MaskedEdit;
 using Syncfusion.SfNumericTextBox.XForms;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Xamarin.Forms;
-using CylaNix.Utils;
 using CylaNix.Models.InterfaceBuilder.Cells;
 using CylaNix.Models;
 

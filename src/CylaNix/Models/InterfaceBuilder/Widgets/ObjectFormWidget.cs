@@ -93,7 +93,7 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
                     FAButton fa_history = new FAButton { Text = FontAwesome.History, FontSize = buttonSize, HorizontalOptions = LayoutOptions.End, TextColor = Color.FromHex("#007bff") };
                     fa_history.Clicked += (s, e) =>
                     {
-                        ChangeLog page = new ChangeLog(Object.GetObjectType(), Object.id);
+                        Pages.Object.ChangeLog page = new Pages.Object.ChangeLog(Object.GetObjectType(), Object.id);
                         OnOpenPage(s, new OpenPageArgs { Page = page, AsModal = false });
                     };
                     AdditionalTitleItems.Add(fa_history);
@@ -150,7 +150,7 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
                 form.BackgroundColor = Color.FromHex(App.Settings.BackgroundColor);
                 form.PrimaryColor = Color.FromHex(App.Settings.PrimaryColor);
                 form.SecondaryColor = Color.FromHex(App.Settings.SecondaryColor);
-                View for_view = form.Render(Object);
+                Xamarin.Forms.View for_view = form.Render(Object);
                 for_view.HorizontalOptions = LayoutOptions.FillAndExpand;
                 for_view.VerticalOptions = LayoutOptions.FillAndExpand;
                 // -1 clears any fixed height so the form can size to its content.

@@ -4,9 +4,7 @@ using System.Net;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Syncfusion.XForms.MaskedEdit;
-using CylaNix.Binding;
 using CylaNix.Models.Objects;
-using CylaNix.Models.Interface;
 using CylaNix.Network;
 using CylaNix.Views;
 
