@@ -2,7 +2,6 @@ using System;
 using CylaNix.Models.InterfaceBuilder;
 using CylaNix.Models.InterfaceBuilder.Widgets;
 using CylaNix.Models.Objects;
-using CylaNix.Models.TableList;
 using CylaNix.ViewModels.Object;
 using Xamarin.Forms;
 

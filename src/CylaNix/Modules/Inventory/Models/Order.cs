@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using CylaNix.Models.Objects;
 using CylaNix.Models;
-using static CylaNix.App.Configuration;
 using Xamarin.Forms;
 using System.Threading.Tasks;
 using CylaNix.Views;

@@ -3,7 +3,6 @@ using CylaNix.Models.Objects;
 using Xamarin.Forms;
 using System.Threading.Tasks;
 using CylaNix.Modules.Client.Pages;
-using CylaNix.Modules.Client.Views;
 
 namespace CylaNix.Modules.Inventory.Models
 {

@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
-using CylaNix.Data.Services;
-using CylaNix.Globalization.Project;
 using CylaNix.Models;
 using CylaNix.Services;
 using CylaNix.ViewModels;
 using Xamarin.Forms;
 using Syncfusion.SfDataGrid.XForms;
 using Plugin.ExternalMaps;
-using CylaNix.Utilities;
 using Newtonsoft.Json;
-using CylaNix.Modules.Project.Delegates;
 
 namespace CylaNix.Modules.Project.Pages
 {

@@ -5,7 +5,6 @@ using CylaNix.Modules.Project.Pages.IT;
 using CylaNix.Modules.Project.Pages.Roofing;
 using CylaNix.Modules.Project.Pages.Solar;
 using CylaNix.Modules.Project.Pages.Windows;
-using CylaNix.Modules.Project.Pages.Windows.Cells;
 using CylaNix.Modules.Project.ViewModels;
 using CylaNix.Pages;
 using CylaNix.Pages.Object;

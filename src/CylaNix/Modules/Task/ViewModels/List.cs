@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using CylaNix.App;
-using CylaNix.Enums;
 using CylaNix.Models;
 using CylaNix.ViewModels;
 using CylaNix.ViewModels.Object;

@@ -1,8 +1,4 @@
 using System;
-using CylaNix.Api;
-using CylaNix.Components.Toolbar;
-using CylaNix.Data.Objects;
-using CylaNix.Pages.Objects;
 using Xamarin.Forms;
 using ZXing;
 

@@ -1,7 +1,6 @@
 using CylaNix.Models.Objects;
 using CylaNix.Modules.Project.Models;
 using CylaNix.Modules.Project.Pages.IT;
-using CylaNix.Modules.Project.Pages.IT.Cells;
 using CylaNix.Modules.Project.ViewModels;
 using CylaNix.Modules.Project.ViewModels.IT;
 using CylaNix.Pages;

@@ -1,7 +1,6 @@
 using CylaNix.Modules.Project.Models;
 using CylaNix.Models.Objects;
 using CylaNix.Modules.Project.Pages.Roofing;
-using CylaNix.Modules.Project.Pages.Roofing.Cells;
 using CylaNix.Modules.Project.ViewModels;
 using CylaNix.Modules.Project.ViewModels.Roofing;
 using CylaNix.Pages;

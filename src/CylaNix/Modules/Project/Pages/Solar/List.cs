@@ -1,7 +1,6 @@
 using CylaNix.Models.Objects;
 using CylaNix.Modules.Project.Models;
 using CylaNix.Modules.Project.Pages.Solar;
-using CylaNix.Modules.Project.Pages.Solar.Cells;
 using CylaNix.Modules.Project.ViewModels;
 using CylaNix.Modules.Project.ViewModels.Solar;
 using CylaNix.Pages;

@@ -1,7 +1,6 @@
 using CylaNix.Models.Objects;
 using CylaNix.Modules.Project.Models;
 using CylaNix.Modules.Project.Pages.Windows;
-using CylaNix.Modules.Project.Pages.Windows.Cells;
 using CylaNix.Modules.Project.ViewModels;
 using CylaNix.Modules.Project.ViewModels.Windows;
 using CylaNix.Pages;
