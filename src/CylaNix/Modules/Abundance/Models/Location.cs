@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 
 using CylaNix.Models.Objects;
 using CylaNix.Models.InterfaceBuilder;
-using CylaNix.Models.Security;
-using CylaNix.Models.Database;
 
 namespace CylaNix.Modules.Abundance.Models
 {

@@ -4,11 +4,8 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 
-using CylaNix.Models.Settings;
 using CylaNix.Models.Objects;
 using CylaNix.Models.InterfaceBuilder;
-using CylaNix.Models.Security;
-using CylaNix.Models.Database;
 
 namespace CylaNix.Modules.Abundance.Models
 {

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 
-using CylaNix.Models.Settings;
 
 namespace CylaNix.Modules.Abundance.Models
 {

@@ -13,9 +13,6 @@ using ZXing.Mobile;
 using ZXing;
 using ZXing.Common;
 using Syncfusion.XForms.PopupLayout;
-using CylaNix.Models.Enums;
-using CylaNix.ViewModels.Object.Interfaces;
-using CylaNix.Models.Constants;
 
 namespace CylaNix.Modules.Abundance.Views
 {

@@ -1,5 +1,4 @@
 using System;
-using CylaNix.Models.Inputs;
 using CylaNix.Models.InterfaceBuilder.Widgets;
 using CylaNix.Models.Objects;
 using CylaNix.Pages.Object;

@@ -1,7 +1,6 @@
 using CylaNix.Models;
 using CylaNix.Modules.Note.Models;
 using CylaNix.Pages.Object;
-using CylaNix.Util;
 using System;
 using Xamarin.Forms;
 

@@ -1,6 +1,5 @@
 using System;
 using CylaNix.App;
-using CylaNix.Models.Forms;
 using CylaNix.Models.Objects;
 using CylaNix.Modules.Project.Models;
 

@@ -9,7 +9,6 @@ using CylaNix.Modules.Project.Pages.Solar;
 using CylaNix.Modules.Project.Pages.Windows;
 using CylaNix.Network;
 using CylaNix.Pages.Object;
-using CylaNix.Util;
 using CylaNix.ViewModels;
 using CylaNix.ViewModels.Object;
 using Newtonsoft.Json.Linq;

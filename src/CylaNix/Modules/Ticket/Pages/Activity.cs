@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 
-using CylaNix.Models.InterfaceBuilder.Page;
 using CylaNix.Modules.Ticket.ViewModels;
 using CylaNix.Modules.Ticket.Views;
 

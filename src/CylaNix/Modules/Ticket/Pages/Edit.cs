@@ -1,7 +1,5 @@
 using System;
 using Xamarin.Forms;
-using CylaNix.Properties;
-using CylaNix.Others.Systems;
 
 namespace CylaNix.Modules.Ticket.Pages
 {

@@ -2,7 +2,6 @@ using System;
 using CylaNix.Models.Objects;
 using CylaNix.Pages.Object;
 using CylaNix.Modules.Ticket.ViewModels;
-using CylaNix.Modules.Ticket.Models.Widgets;
 using Xamarin.Forms;
 using CylaNix.Views;
 using CylaNix.Modules.Ticket.Models;

@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using Xamarin.Forms;
 using CylaNix.ViewModels.Object;
 using CylaNix.Models;
-using CylaNix.Models.Templates;
 using CylaNix.Network;
 using CylaNix.Modules.Ticket.Models;
 

@@ -1,7 +1,7 @@
 using System;
 using Xamarin.Forms;
 
-using CylaNix.App.Runtime;
+using static CylaNix.App.Runtime;
 using CylaNix.Models;
 
 using CylaNix.Models.InterfaceBuilder.Widgets;

@@ -7,23 +7,10 @@ using System.Threading.Tasks;
 using CylaNix.Interfaces;
 
 using CylaNix.Models;
-using CylaNix.Models.InterfaceBuilder.Form;
-using CylaNix.Models.InterfaceBuilder.Form.Fields;
-using CylaNix.Models.InterfaceBuilder.DataSource;
-using CylaNix.Models.InterfaceBuilder.Attachment;
-using CylaNix.Models.InterfaceBuilder.List;
-using CylaNix.Models.InterfaceBuilder.List.Filters;
-using CylaNix.Models.InterfaceBuilder.StatusUpdater;
-using CylaNix.Models.InterfaceBuilder.Alert;
-using CylaNix.Models.InterfaceBuilder.Picker;
-using CylaNix.Models.InterfaceBuilder.Calendar;
-using CylaNix.Models.InterfaceBuilder.EntityStateChange;
-using CylaNix.Models.InterfaceBuilder.AudioRecorder;
 
 
 using CylaNix.App;
 using CylaNix.App.Network;
-using CylaNix.App.Runtime;
 
 using CylaNix.Modules.TimeClock.Models;
 

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using FontAwesome;
 using CylaNix.Models.InterfaceBuilder.Widgets;
-using CylaNix.Pages.Layout.Widgets;
-using CylaNix.Models.TableList;
 using CylaNix.Modules.Contact.ViewModels;
 using CylaNix.Models.Objects;
 using Xamarin.Forms;

@@ -1,7 +1,4 @@
-using FontAwesome;
 using CylaNix.Models.InterfaceBuilder.Widgets;
-using CylaNix.Pages.Layout.Widgets;
-using CylaNix.Models.TableList;
 using CylaNix.Modules.Contact.ViewModels;
 using CylaNix.Models.Objects;
 using Xamarin.Forms;

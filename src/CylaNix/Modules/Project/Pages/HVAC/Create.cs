@@ -1,4 +1,3 @@
-using CylaNix.Data.Services;
 using CylaNix.Models;
 using CylaNix.Services;
 using CylaNix.ViewModels;

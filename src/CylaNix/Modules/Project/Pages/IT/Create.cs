@@ -1,6 +1,4 @@
-using CylaNix.Data.Services;
 using CylaNix.Models;
-using CylaNix.Modules.Project.Delegates;
 using CylaNix.Services;
 using CylaNix.ViewModels;
 using Xamarin.Forms;

@@ -1,8 +1,5 @@
-using CylaNix.Data.Services;
 using CylaNix.Models;
-using CylaNix.Modules.Project.Delegates;
 using CylaNix.Modules.Project.Models;
-using CylaNix.Modules.Project.Validation;
 using CylaNix.Services;
 using CylaNix.ViewModels;
 using Xamarin.Forms;

@@ -1,6 +1,4 @@
-using CylaNix.Enums;
 using CylaNix.Models.InterfaceBuilder.Widgets;
-using CylaNix.Models.InterfaceBuilder.Widgets.Cells;
 using CylaNix.Models.Objects;
 using CylaNix.Modules.Task.ViewModels;
 using CylaNix.Pages.Object;

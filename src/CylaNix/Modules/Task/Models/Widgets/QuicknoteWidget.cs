@@ -1,5 +1,4 @@
 using CylaNix.Models.InterfaceBuilder.Widgets;
-using CylaNix.Models.InterfaceBuilder.Widgets.Cells;
 using CylaNix.Models.Objects;
 using CylaNix.Modules.Task.ViewModels;
 using Xamarin.Forms;

@@ -1,12 +1,8 @@
 using CylaNix.Interfaces;
-using CylaNix.Main;
-using CylaNix.Models.Actions;
 using CylaNix.Models.InterfaceBuilder.Widgets;
 using CylaNix.Models.Objects;
-using CylaNix.Models.SQLite;
 using CylaNix.Network;
 using CylaNix.Pages.Object;
-using CylaNix.Pages.Object.Inline;
 using CylaNix.Views;
 using Plugin.Media.Abstractions;
 using Plugin.Permissions;
@@ -15,11 +11,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
-using FenroFen.Models;
-using CylaNix.Controls;
 using ZXing;
 using ZXing.Mobile;
-using CylaNix.Models.Exceptions;
 using CylaNix.Modules.TimeClock.ViewModels;
 using CylaNix.Modules.TimeClock.Views;
 

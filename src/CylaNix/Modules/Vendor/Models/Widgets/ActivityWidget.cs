@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using CylaNix.Models;
-using CylaNix.Pages.Support;
 using CylaNix.Models.InterfaceBuilder.Widgets;
 
 namespace CylaNix.Modules.Vendor.Models.Widgets

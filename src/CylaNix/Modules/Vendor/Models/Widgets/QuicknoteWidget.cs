@@ -1,5 +1,4 @@
 using Xamarin.Forms;
-using CylaNix.Pages.Support;
 using CylaNix.Models.InterfaceBuilder.Widgets;
 
 namespace CylaNix.Modules.Vendor.Models.Widgets
