@@ -8,6 +8,7 @@ using CylaNix.Models.InterfaceBuilder;
 
 namespace CylaNix.Modules.Abundance.Models
 {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// Location of a business in the rewards programme; ObjectType routes it through the shared
 	/// Model loading and storage.

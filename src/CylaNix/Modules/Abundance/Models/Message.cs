@@ -9,6 +9,7 @@ using CylaNix.Models.InterfaceBuilder;
 
 namespace CylaNix.Modules.Abundance.Models
 {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// A message sent to members; recipient_type says how the integer recipient is to be read.
 	/// </summary>

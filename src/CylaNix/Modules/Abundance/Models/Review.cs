@@ -9,6 +9,7 @@ using CylaNix.Models.InterfaceBuilder;
 
 namespace CylaNix.Modules.Abundance.Models
 {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// A member's review of a business, stored through the shared Model with its own ObjectType.
 	/// </summary>

@@ -9,6 +9,7 @@ using CylaNix.Models.InterfaceBuilder;
 
 namespace CylaNix.Modules.Abundance.Models
 {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// A reward members can claim; redemption_type and redemption_cost together describe what a
 	/// claim costs.

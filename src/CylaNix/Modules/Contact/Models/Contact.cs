@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 
 namespace CylaNix.Modules.Contact.Models
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// A contact record with home, cell, work, other and fax phone numbers and a primary and
     /// alternate address. Every setter raises a change notification under its own property name, so

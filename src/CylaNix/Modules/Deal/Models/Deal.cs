@@ -8,6 +8,7 @@ using Xamarin.Forms;
 
 namespace CylaNix.Modules.Deal.Models
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Deal record belonging to a client. Concrete deal types are picked by object type, such as
     /// deal_re_sale.

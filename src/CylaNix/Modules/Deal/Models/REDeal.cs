@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 
 namespace CylaNix.Modules.Deal.Models
 {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// Fields of a real-estate deal, shared by purchases and sales. Only the name, office, MLS and
 	/// the three address groups raise OnPropertyChanged, so bound views refresh only for those; the

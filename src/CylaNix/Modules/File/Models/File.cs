@@ -8,6 +8,7 @@ using CylaNix.Models.Objects;
 
 namespace CylaNix.Modules.File.Models
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// File record attached to a parent object through object_type and object_id. url is the
     /// address used to display it.

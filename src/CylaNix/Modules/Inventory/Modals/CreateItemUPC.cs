@@ -11,6 +11,7 @@ using ZXing.Mobile;
 
 namespace CylaNix.Modules.Inventory.Modals
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Page for adding a barcode to an item; the toolbar check posts it and the page pops only
     /// after the server answers.

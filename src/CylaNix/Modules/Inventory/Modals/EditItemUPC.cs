@@ -17,6 +17,7 @@ using static CylaNix.App.Runtime;
 
 namespace CylaNix.Modules.Inventory.Modals
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Page for editing or deleting one barcode entry of an inventory item; on a successful save or
     /// delete it pops itself off the navigation stack.

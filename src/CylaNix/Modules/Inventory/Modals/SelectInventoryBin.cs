@@ -12,6 +12,7 @@ using static CylaNix.App.Runtime;
 
 namespace CylaNix.Modules.Inventory.Modals
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Page for looking up a storage bin from a warehouse and a typed location; callers read
     /// SelectedBin after the page closes.

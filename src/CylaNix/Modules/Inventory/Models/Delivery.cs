@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 
 namespace CylaNix.Modules.Inventory.Models
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Base record for a shipment linked to an order; each setter raises a change notification so
     /// bound views refresh.

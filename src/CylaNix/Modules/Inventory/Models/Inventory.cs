@@ -6,6 +6,7 @@ using CylaNix.Modules.Vendor.Models;
 
 namespace CylaNix.Modules.Inventory.Models
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// One stock record: an item's quantity and available count for a given vendor, lot and bin,
     /// with the related objects alongside.

@@ -5,6 +5,7 @@ using Xamarin.Forms;
 
 namespace CylaNix.Modules.Inventory.Models
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Inventory bin
     /// </summary>

@@ -6,6 +6,7 @@ using Xamarin.Forms;
 
 namespace CylaNix.Modules.Inventory.Models
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Inventory items or SKUs
     /// </summary>

@@ -10,6 +10,7 @@ using CylaNix.Modules.Client.Models;
 
 namespace CylaNix.Modules.Inventory.Models
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Orders
     /// </summary>

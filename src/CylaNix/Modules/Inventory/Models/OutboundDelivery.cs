@@ -6,6 +6,7 @@ using CylaNix.Modules.Client.Pages;
 
 namespace CylaNix.Modules.Inventory.Models
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Outbound Delivery (Sale)
     /// </summary>

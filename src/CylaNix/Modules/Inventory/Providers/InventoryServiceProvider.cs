@@ -13,6 +13,7 @@ using Newtonsoft.Json;
 
 namespace CylaNix.Modules.Inventory.Providers
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Inventory module entry point: Boot adds menu entries, widgets and field types, and Register
     /// starts loading price levels.

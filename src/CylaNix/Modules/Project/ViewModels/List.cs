@@ -23,6 +23,7 @@ using Xamarin.Forms;
 
 namespace CylaNix.Modules.Project.ViewModels
 {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// View model for the project-type menu: one entry per enabled project type that has a known
 	/// list page, each with a count for the current client.

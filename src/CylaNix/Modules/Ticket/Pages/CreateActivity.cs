@@ -10,6 +10,7 @@ using CylaNix.Views;
 
 namespace CylaNix.Modules.Ticket.Pages
 {
+    using Task = System.Threading.Tasks.Task;
     class CreateActivity : ContentPage
     {
         private Modules.Ticket.Models.Ticket Ticket;

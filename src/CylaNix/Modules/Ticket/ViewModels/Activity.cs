@@ -8,6 +8,7 @@ using CylaNix.Modules.Ticket.Models;
 
 namespace CylaNix.Modules.Ticket.ViewModels
 {
+    using Task = System.Threading.Tasks.Task;
     public class Activity : CylaNix.ViewModels.Base
     {
         public List<Models.Activity> ActivityItems{ get { return activityItems; } }

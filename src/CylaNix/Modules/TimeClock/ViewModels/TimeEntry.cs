@@ -16,6 +16,7 @@ using CylaNix.Modules.TimeClock.Models;
 
 namespace CylaNix.Modules.TimeClock.ViewModels
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// View model for one time entry's detail view; holds the entry and the activity history
     /// fetched for it.

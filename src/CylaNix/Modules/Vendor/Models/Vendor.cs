@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 
 namespace CylaNix.Modules.Vendor.Models
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Vendor record; each setter raises PropertyChanged with the field name, and the names match
     /// the lower-case record field names.

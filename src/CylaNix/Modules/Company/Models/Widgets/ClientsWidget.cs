@@ -10,6 +10,7 @@ using Xamarin.Forms;
 
 namespace CylaNix.Modules.Company.Models.Widgets
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Lists the clients linked to the shown company, with buttons to create a new linked client or
     /// to link an existing one.

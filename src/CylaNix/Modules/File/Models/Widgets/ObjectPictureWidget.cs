@@ -16,6 +16,7 @@ using Xamarin.Forms;
 
 namespace CylaNix.Modules.File.Models.Widgets
 {
+	using Task = System.Threading.Tasks.Task;
     
 	/// <summary>
 	/// Shows a record's profile picture and offers camera capture or removal, depending on the

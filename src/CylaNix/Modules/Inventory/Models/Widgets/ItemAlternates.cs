@@ -10,6 +10,7 @@ using CylaNix.Network;
 
 namespace CylaNix.Modules.Inventory.Models.Widgets
 {
+    using Task = System.Threading.Tasks.Task;
     class ItemAlternates : ItemChildren
     {
         /// <summary>

@@ -10,6 +10,7 @@ using Xamarin.Forms;
 
 namespace CylaNix.Modules.Inventory.Models.Widgets
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Widget that shows an item's barcodes, puts the current UPC and an add button in the title
     /// bar, and reloads the list whenever the item is refreshed.
