@@ -22,7 +22,7 @@ namespace Abundance.Pages.Deals
 			{
 				BackgroundColor = Color.White,
 				AutoFitMode = AutoFitMode.DynamicHeight,
-				SelectionMode = SelectionMode.None,
+				SelectionMode = Syncfusion.ListView.XForms.SelectionMode.None,
 				ItemsSource = AppConfig.CurrentUser.deal_redemptions,
 				ItemSpacing = new Thickness(0,0,0,1),
 			};

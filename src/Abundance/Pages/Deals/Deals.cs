@@ -35,7 +35,7 @@ namespace Abundance.Pages.Deals
 			{
 				BackgroundColor = Color.FromHex(Module.settings["list_background_color"]),
 				AutoFitMode = AutoFitMode.DynamicHeight,
-				SelectionMode = SelectionMode.None,
+				SelectionMode = Syncfusion.ListView.XForms.SelectionMode.None,
 				ItemsSource = ViewModel.DealList,
 				ItemSpacing = new Thickness(0, 0, 0, 1),
 			};

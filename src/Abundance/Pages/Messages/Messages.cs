@@ -41,7 +41,7 @@ namespace Abundance.Pages.Messages
                 AutoFitMode = AutoFitMode.Height,
                 BackgroundColor = Color.FromHex(Module.settings["list_background_color"]),
                 ItemSpacing = new Thickness(0, 0, 0, 1d),
-                SelectionMode = SelectionMode.Single,
+                SelectionMode = Syncfusion.ListView.XForms.SelectionMode.Single,
                 ItemsSource = ViewModel.MessageList,
             };
             listView.SetBinding(SfListView.IsBusyProperty, new Binding("IsLoading"));
@@ -86,7 +86,7 @@ namespace Abundance.Pages.Messages
             listView.ForceUpdateItemSize();
         }
 
-        async void ListView_ItemTapped(object sender, ItemTappedEventArgs e)
+        async void ListView_ItemTapped(object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
         {
             var message = (e.ItemData as Abundance.Models.Message);
             // Clearing the selection lets the same message be tapped again and leaves no

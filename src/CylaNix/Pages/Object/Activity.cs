@@ -66,7 +66,7 @@ namespace CylaNix.Pages.Object
 				AutoFitMode = AutoFitMode.Height,
 				ItemsSource = ViewModel.Objects,
 				ItemTemplate = new DataTemplate(ViewModel.ListViewItem),
-				SelectionMode = SelectionMode.None,
+				SelectionMode = Syncfusion.ListView.XForms.SelectionMode.None,
 				LoadMoreOption = LoadMoreOption.Manual,
 				LoadMoreCommand = ViewModel.LoadMoreObjects
 			};

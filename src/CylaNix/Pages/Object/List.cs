@@ -30,7 +30,7 @@ namespace CylaNix.Pages.Object
         protected SfListView ObjectList = new SfListView
         {
             AutoFitMode = AutoFitMode.Height,
-            SelectionMode = SelectionMode.None,
+            SelectionMode = Syncfusion.ListView.XForms.SelectionMode.None,
             LoadMoreOption = LoadMoreOption.Manual,
             IsStickyHeader = true
         };

@@ -67,7 +67,7 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
             SetupView(cellWrapper);
         }
 
-        void Text_ValueChanged(object sender, ValueChangedEventArgs eventArgs)
+        void Text_ValueChanged(object sender, Syncfusion.XForms.MaskedEdit.ValueChangedEventArgs eventArgs)
         {
 
             // Error borders are transparent, so Highlight is the only visible sign of invalid
