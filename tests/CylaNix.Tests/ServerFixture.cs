@@ -1,0 +1,30 @@
+using System.Net;
+using System.Net.Sockets;
+using Microsoft.AspNetCore.Builder;
+
+namespace CylaNix.Tests
+{
+    /// <summary>
+    /// Starts the server stand-in on a free localhost port with a fresh store, and gives the phone's stored settings a
+    /// folder of their own.
+    /// </summary>
+    public sealed class ServerFixture : IDisposable
+    {
+        readonly WebApplication server;
+
+        public string Host { get; }
+
+        public ServerFixture()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "cylanix-tests-" + Guid.NewGuid().ToString("N")));
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            server = Server.Host.Start(port);
+            Host = "localhost:" + port;
+        }
+
+        public void Dispose() => server.StopAsync().Wait();
+    }
+}
