@@ -69,6 +69,9 @@ namespace Phone
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(phone, Page.ActionSheetSignalName, (p, a) => phone.alert = a);
             phone.Run(() =>
             {
+                // What a platform head hands to the CRM runtime before it loads the app.
+                CylaNix.App.Runtime.credentialsService = new PhoneCredentials();
+                CylaNix.App.Runtime.locationManager = new PhoneLocation(phone);
                 try { phone.App = (Application)Activator.CreateInstance(type); }
                 catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
                 phone.App.SendStart();
