@@ -5,8 +5,7 @@ using Microsoft.AspNetCore.Builder;
 namespace CylaNix.Tests
 {
     /// <summary>
-    /// Starts the server stand-in on a free localhost port with a fresh store, and gives the phone's stored settings a
-    /// folder of their own.
+    /// Starts the server stand-in on a free localhost port with a fresh store.
     /// </summary>
     public sealed class ServerFixture : IDisposable
     {
@@ -16,7 +15,6 @@ namespace CylaNix.Tests
 
         public ServerFixture()
         {
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "cylanix-tests-" + Guid.NewGuid().ToString("N")));
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;

@@ -1,0 +1,74 @@
+using Xunit;
+
+namespace CylaNix.Tests
+{
+    /// <summary>The CRM app's start: site, login, main menu and dashboard, a restart, logout.</summary>
+    public class CrmStartTests : IClassFixture<ServerFixture>
+    {
+        readonly ServerFixture server;
+
+        public CrmStartTests(ServerFixture server) => this.server = server;
+
+        PhoneProcess AtLogin(string dataHome = null)
+        {
+            var phone = new PhoneProcess("crm", dataHome);
+            phone.WaitFor("Enter your CRM URL");
+            phone.Send("type demo.sample-server.example " + server.Host).Send("tap Save");
+            phone.WaitFor("Please Login to Continue");
+            return phone;
+        }
+
+        static void LogIn(PhoneProcess phone, string user, string password)
+        {
+            phone.Send("type Username " + user).Send("type Password " + password).Send("tap Sign In");
+        }
+
+        [Fact]
+        public void SiteThenLoginShowsTheDashboardAndTheMenuOfTheUsersCapabilities()
+        {
+            using var phone = AtLogin();
+            LogIn(phone, "sam", "sam123");
+            phone.WaitFor("dashboard-calendar");
+            var menu = phone.Send("tap Menu").WaitFor("Clients");
+            Assert.Contains("Leads", menu);
+            Assert.DoesNotContain("Vendors", menu);
+        }
+
+        [Fact]
+        public void WrongPasswordOrEmptyFieldKeepsTheLoginPage()
+        {
+            using var phone = AtLogin();
+            phone.Send("tap Sign In");
+            phone.WaitFor("Please enter a username and password");
+            phone.Send("tap OK");
+            LogIn(phone, "admin", "wrong");
+            var seen = phone.WaitFor("Username or password incorrect");
+            Assert.DoesNotContain("dashboard-calendar", seen);
+        }
+
+        [Fact]
+        public void RestartChecksTheStoredTokenWithoutLoggingInAgain()
+        {
+            string dataHome;
+            using (var phone = AtLogin())
+            {
+                LogIn(phone, "admin", "admin123");
+                phone.WaitFor("dashboard-calendar");
+                dataHome = phone.DataHome;
+            }
+            using var again = new PhoneProcess("crm", dataHome);
+            var seen = again.WaitFor("dashboard-calendar");
+            Assert.DoesNotContain("Please Login to Continue", seen);
+        }
+
+        [Fact]
+        public void LogoutFromSettingsShowsTheLoginPageAgain()
+        {
+            using var phone = AtLogin();
+            LogIn(phone, "admin", "admin123");
+            phone.WaitFor("dashboard-calendar");
+            phone.Send("tap Menu").Send("tap Settings").Send("tap Logout");
+            phone.WaitFor("Please Login to Continue");
+        }
+    }
+}
