@@ -50,6 +50,12 @@ namespace Server
 
             CoreApi.Map(app, store);
             ObjectsApi.Map(app, store);
+            TimeClockApi.Map(app, store);
+            TasksApi.Map(app, store);
+            TicketsApi.Map(app, store);
+            InventoryApi.Map(app, store);
+            RelationsApi.Map(app, store);
+            RedeemApi.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             return app;

@@ -17,6 +17,9 @@ namespace Server
     /// settings, objects, milestones, statuses, fields, forms, layouts, column_groups,
     /// default_columns, titles, records ({slug: [record]}), activities, change_log, calendars,
     /// events. An area keeps its own data under its own top-level key (List/Map create it).
+    /// A record's string value "today", "today+N" or "today-N" (a local date, sent as yyyy-MM-dd),
+    /// optionally followed by " HH:mm" (a local time, sent as ISO UTC), is resolved at load, so
+    /// seeded due dates, time entries and deal periods stay current.
     /// </summary>
     public class Store
     {
@@ -29,6 +32,12 @@ namespace Server
 
         /// <summary>Uploaded bytes by file record id (B10 stores, B11 serves).</summary>
         public Dictionary<int, StoredFile> Files { get; } = new Dictionary<int, StoredFile>();
+
+        /// <summary>
+        /// Per-slug additions to Present: module areas fill nested objects and computed values
+        /// (e.g. an item's stock from its inventory records) into the copy sent to the app.
+        /// </summary>
+        public Dictionary<string, Action<JObject>> Presenters { get; } = new Dictionary<string, Action<JObject>>();
 
         /// <summary>Host handles one request at a time under this lock, so handlers need no locking.</summary>
         public SemaphoreSlim Lock { get; } = new SemaphoreSlim(1, 1);
@@ -53,7 +62,10 @@ namespace Server
             var records = store.Map("records");
             foreach (var slug in records.Properties().Select(p => p.Name).ToList())
                 foreach (JObject record in store.Records(slug))
+                {
+                    ResolveSeedDates(record);
                     store.Normalise(slug, record, 0);
+                }
 
             foreach (JObject ev in store.List("events"))
                 MaterialiseEvent(ev);
@@ -307,6 +319,8 @@ namespace Server
             result["parent_title"] = parent == null ? "" : Text(parent["title"]);
             result["created_at_text"] = DateText(Text(record["created_at"]));
             result["updated_at_text"] = DateText(Text(record["updated_at"]));
+            if (Presenters.TryGetValue(slug, out var fill))
+                fill(result);
             return result;
         }
 
@@ -357,6 +371,21 @@ namespace Server
             ev.Remove("day");
             ev.Remove("start_time");
             ev.Remove("end_time");
+        }
+
+        static void ResolveSeedDates(JObject record)
+        {
+            foreach (var value in record.DescendantsAndSelf().OfType<JValue>().Where(v => v.Type == JTokenType.String).ToList())
+            {
+                var m = Regex.Match((string)value.Value, @"^today([+-]\d+)?(?: (\d{1,2}:\d{2}))?$");
+                if (!m.Success)
+                    continue;
+                var day = DateTime.Today.AddDays(m.Groups[1].Success ? int.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture) : 0);
+                if (m.Groups[2].Success)
+                    value.Value = IsoUtc(day + TimeSpan.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+                else
+                    value.Value = day.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+            }
         }
 
         // ---- value helpers ----
