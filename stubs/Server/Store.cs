@@ -17,7 +17,7 @@ namespace Server
     /// settings, objects, milestones, statuses, fields, forms, layouts, column_groups,
     /// default_columns, titles, records ({slug: [record]}), activities, change_log, calendars,
     /// events. An area keeps its own data under its own top-level key (List/Map create it).
-    /// A record's string value "today", "today+N" or "today-N" (a local date, sent as yyyy-MM-dd),
+    /// A record's or activity's string value "today", "today+N" or "today-N" (a local date, sent as yyyy-MM-dd),
     /// optionally followed by " HH:mm" (a local time, sent as ISO UTC), is resolved at load, so
     /// seeded due dates, time entries and deal periods stay current.
     /// </summary>
@@ -66,6 +66,8 @@ namespace Server
                     ResolveSeedDates(record);
                     store.Normalise(slug, record, 0);
                 }
+            foreach (JObject activity in store.List("activities"))
+                ResolveSeedDates(activity);
 
             foreach (JObject ev in store.List("events"))
                 MaterialiseEvent(ev);

@@ -85,10 +85,10 @@ namespace Server
             });
 
             // C22: multipart template, security, pages and the PDF part ddi_file.
-            app.MapPost("/api/v1/crmobjects/ddi_file/upload", async (HttpContext ctx) => await Ddi(store, ctx, false));
+            app.MapPost("/api/v1/crmobjects/ddi_file/upload", async (HttpContext ctx) => { return await Ddi(store, ctx, false); });
 
             // C23: the same with tags.
-            app.MapPost("/api/v1/crmobjects/ddi_file/attach", async (HttpContext ctx) => await Ddi(store, ctx, true));
+            app.MapPost("/api/v1/crmobjects/ddi_file/attach", async (HttpContext ctx) => { return await Ddi(store, ctx, true); });
         }
 
         static JObject Counts(Store store, string prefix, string[] types, int clientId)

@@ -148,7 +148,8 @@ namespace Server
             return Form.Items(ticket["cc_ids"]).Select(Store.Int).Where(id => id > 0).ToList();
         }
 
-        // A changed value as the activity shows it: names for the status, client and owner.
+        // A changed value as the activity shows it: names for the status, client and owner, the
+        // label of a dropdown value (options "value|label" separated by CRLF).
         static string Shown(Store store, string key, string value)
         {
             switch (key)
@@ -156,8 +157,12 @@ namespace Server
                 case "status": return store.StatusName(Store.ParseInt(value));
                 case "owner": return store.UserName(Store.ParseInt(value));
                 case "client_id": return Store.Text(store.FindRecord("client", Store.ParseInt(value))?["title"]);
-                default: return value;
             }
+            var field = store.List("fields").OfType<JObject>().FirstOrDefault(f =>
+                Store.Text(f["object_type"]) == Slug && Store.Text(f["property"]) == key && Store.Text(f["type"]) == "dropdown");
+            var option = Store.Text(field?["options"]?["dropdown_options"]).Split("\r\n")
+                .Select(o => o.Split('|')).FirstOrDefault(o => o.Length == 2 && o[0] == value);
+            return option == null ? value : option[1];
         }
     }
 }
