@@ -19,7 +19,9 @@ namespace Server
     /// events. An area keeps its own data under its own top-level key (List/Map create it).
     /// A record's or activity's string value "today", "today+N" or "today-N" (a local date, sent as yyyy-MM-dd),
     /// optionally followed by " HH:mm" (a local time, sent as ISO UTC), is resolved at load, so
-    /// seeded due dates, time entries and deal periods stay current.
+    /// seeded due dates, time entries and deal periods stay current. A field's options may leave
+    /// out keys that have their default value, and a form panel's Fields may name a field by its
+    /// id instead of repeating it: both are filled in at load.
     /// </summary>
     public class Store
     {
@@ -71,6 +73,13 @@ namespace Server
 
             foreach (JObject ev in store.List("events"))
                 MaterialiseEvent(ev);
+
+            foreach (JObject field in store.List("fields"))
+                FillFieldOptions(field);
+            var fieldsById = store.List("fields").OfType<JObject>().GroupBy(f => Int(f["id"])).ToDictionary(g => g.Key, g => g.First());
+            foreach (var row in store.List("forms").SelectTokens("$..Panels[*].Fields[*]").OfType<JArray>())
+                foreach (var cell in row.Where(c => c.Type == JTokenType.Integer).ToList())
+                    cell.Replace(fieldsById.TryGetValue(Int(cell), out var field) ? field.DeepClone() : cell);
 
             return store;
         }
@@ -373,6 +382,23 @@ namespace Server
             ev.Remove("day");
             ev.Remove("start_time");
             ev.Remove("end_time");
+        }
+
+        static readonly JObject DefaultFieldOptions = new JObject
+        {
+            ["formula"] = 0, ["required"] = 0, ["duplicate"] = 0, ["duplicate_from"] = "", ["textarea_rows"] = 0,
+            ["upload_multiple"] = 0, ["dropdown_default"] = "", ["dropdown_options"] = "", ["boolean"] = new JArray(),
+            ["formula_fields"] = new JArray(), ["formula_string"] = "", ["object_type"] = "", ["related"] = 0,
+            ["related_object"] = "", ["related_key"] = "", ["related_property"] = ""
+        };
+
+        static void FillFieldOptions(JObject field)
+        {
+            if (field["options"] is not JObject options)
+                field["options"] = options = new JObject();
+            foreach (var option in DefaultFieldOptions.Properties())
+                if (options[option.Name] == null)
+                    options[option.Name] = option.Value.DeepClone();
         }
 
         static void ResolveSeedDates(JObject record)
