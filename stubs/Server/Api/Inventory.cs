@@ -324,10 +324,10 @@ namespace Server
             order["item_total"] = itemTotal;
             order["client"] = Raw(store, "client", Store.Int(order["client_id"]));
             var delivery = Live(store, deliverySlug).LastOrDefault(d => Store.Int(d["order_id"]) == id);
-            order["delivery"] = delivery == null ? null : Copy(delivery);
+            order["delivery"] = delivery == null ? null : FillDate(Copy(delivery), "ship_date");
             order["delivery_id"] = delivery == null ? 0 : Store.Int(delivery["id"]);
             var picking = slug == "sales_order" ? Live(store, "inventory_picking").LastOrDefault(p => Store.Int(p["order_id"]) == id) : null;
-            order["picking"] = picking == null ? null : Copy(picking);
+            order["picking"] = picking == null ? null : FillDate(Copy(picking), "pick_at");
         }
 
         static void PresentDelivery(Store store, string orderSlug, JObject delivery)
@@ -357,10 +357,11 @@ namespace Server
         }
 
         /// <summary>The app reads this date as a non-null DateTime: created_at stands in for a missing one.</summary>
-        static void FillDate(JObject record, string key)
+        static JObject FillDate(JObject record, string key)
         {
             if (!Store.TryDate(Store.Text(record[key]), out _))
                 record[key] = record["created_at"];
+            return record;
         }
 
         static decimal Number(JToken token)
