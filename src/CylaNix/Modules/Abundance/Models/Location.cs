@@ -5,11 +5,10 @@ using System.Threading.Tasks;
 
 using CylaNix.Models.Objects;
 using CylaNix.Models.InterfaceBuilder;
-using CylaNix.Models.Security;
-using CylaNix.Models.Database;
 
 namespace CylaNix.Modules.Abundance.Models
 {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// Location of a business in the rewards programme; ObjectType routes it through the shared
 	/// Model loading and storage.

@@ -4,14 +4,12 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 
-using CylaNix.Models.Settings;
 using CylaNix.Models.Objects;
 using CylaNix.Models.InterfaceBuilder;
-using CylaNix.Models.Security;
-using CylaNix.Models.Database;
 
 namespace CylaNix.Modules.Abundance.Models
 {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// A message sent to members; recipient_type says how the integer recipient is to be read.
 	/// </summary>

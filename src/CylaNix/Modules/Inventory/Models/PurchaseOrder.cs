@@ -3,10 +3,10 @@ using CylaNix.Models.Objects;
 using Xamarin.Forms;
 using System.Threading.Tasks;
 using CylaNix.Modules.Client.Pages;
-using CylaNix.Modules.Client.Views;
 
 namespace CylaNix.Modules.Inventory.Models
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Purchase Order
     /// </summary>
