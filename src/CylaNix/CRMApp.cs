@@ -53,6 +53,7 @@ namespace CylaNix
         public static string Tachometer = "\xf3fd";
         public static string Clock = "\xf017";
         public static string ExternalLink = "\xf08e";
+        public static string MapMarker = "\xf041";
         public static string Search = "\xf002";
         public static string Scanner = "\xf488";
 

@@ -1,5 +1,8 @@
 using CylaNix.Models;
 using CylaNix.Models.InterfaceBuilder.Widgets;
+using CylaNix.Models.Objects;
+using CylaNix.Views;
+using System.Collections.Generic;
 using Xamarin.Forms;
 
 namespace CylaNix.Modules.Client.Models.Widgets
@@ -12,6 +15,26 @@ namespace CylaNix.Modules.Client.Models.Widgets
         public FormWidget() : base()
         {
             this.object_type = "client";
+        }
+
+        /// <summary>
+        /// A client with a street address also gets a title button that opens its map page.
+        /// </summary>
+        public override WidgetTitleView RenderTitle(SortedList<string, string> options, string @default, Model Object)
+        {
+            Client client = Object as Client;
+
+            if (client != null && !string.IsNullOrEmpty(client.primary_address_street))
+            {
+                FAButton mapButton = new FAButton { Text = FontAwesome.MapMarker, FontSize = buttonSize, HorizontalOptions = LayoutOptions.End, TextColor = Color.FromHex("#007bff") };
+                mapButton.Clicked += (s, e) =>
+                {
+                    OnOpenPage(s, new OpenPageArgs { Page = new Pages.Map(client), AsModal = false });
+                };
+                AdditionalTitleItems.Add(mapButton);
+            }
+
+            return base.RenderTitle(options, @default, Object);
         }
     }
 }

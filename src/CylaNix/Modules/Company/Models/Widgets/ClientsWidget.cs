@@ -69,7 +69,7 @@ namespace CylaNix.Modules.Company.Models.Widgets
         /// </summary>
         void FindClient_Clicked(object sender, EventArgs e)
         {
-            Pages.Object.Search page = new Pages.Object.Search(this.ObjectType, "client")
+            Pages.Object.Search page = new Pages.Object.Search(this.ObjectType, "client", 0)
             {
                 DisplayTypeSelector = false,
                 EnableCreate = false,

@@ -1,0 +1,77 @@
+using Xunit;
+
+namespace CylaNix.Tests
+{
+    /// <summary>The CRM modules Client, Company, Contact, Lead and Vendor, on the phone as the app joins them.</summary>
+    public class ClientModulesTests : IClassFixture<ServerFixture>
+    {
+        const string Search = "\uf002", MapMarker = "\uf041";
+
+        readonly ServerFixture server;
+
+        public ClientModulesTests(ServerFixture server) => this.server = server;
+
+        PhoneProcess LoggedIn()
+        {
+            var phone = new PhoneProcess("crm");
+            phone.WaitFor("Enter your CRM URL");
+            phone.Send("type demo.sample-server.example " + server.Host).Send("tap Save");
+            phone.WaitFor("Please Login to Continue");
+            phone.Send("type Username admin").Send("type Password admin123").Send("tap Sign In");
+            phone.WaitFor("dashboard-calendar");
+            return phone;
+        }
+
+        // Opens a record from a menu entry's list, then waits for each text its widgets show.
+        static string Open(PhoneProcess phone, string menu, string record, params string[] shown)
+        {
+            phone.Send("tap Menu").WaitFor(menu);
+            phone.Send("tap " + menu).WaitFor(record);
+            var seen = phone.Send("tap " + record).WaitFor("Quick Note");
+            foreach (var text in shown)
+                seen = phone.WaitFor(text);
+            return seen;
+        }
+
+        [Fact]
+        public void MenuHasEachModuleAndEachViewShowsItsWidgetsWithTheParentsContacts()
+        {
+            using var phone = LoggedIn();
+            Open(phone, "Companies", "Acme Supply Co", "Abigail White", "Theodore Thomas");
+            Open(phone, "Leads", "Ava Davis", "Luna Robinson");
+            Open(phone, "Vendors", "Grace Hopper", "Olivia Allen");
+            Open(phone, "Clients", "Olivia Smith", "Mia Moore", "Sub Clients");
+        }
+
+        [Fact]
+        public void AddingAnExistingClientToACompanyShowsItInTheCompanysClients()
+        {
+            using var phone = LoggedIn();
+            Assert.DoesNotContain("Emma Williams", Open(phone, "Companies", "Acme Supply Co", "Theodore Thomas"));
+            phone.Send("tap " + Search).WaitFor("Select Client");
+            phone.Send("type Search Emma").WaitFor("Emma Williams");
+            phone.Send("tap Emma Williams").WaitFor("Quick Note");
+            phone.WaitFor("Emma Williams");
+        }
+
+        [Fact]
+        public void ViewMoreOpensTheFullListOfTheParentsContacts()
+        {
+            using var phone = LoggedIn();
+            var client = Open(phone, "Clients", "Olivia Smith", "View more contacts");
+            Assert.DoesNotContain("Owen Young", client);
+            phone.Send("tap View more contacts");
+            phone.WaitFor("Owen Young");
+        }
+
+        [Fact]
+        public void MapPageOfAClientWhoseAddressTheMapServiceCannotPlaceHasNoPin()
+        {
+            using var phone = LoggedIn();
+            Open(phone, "Clients", "Olivia Smith", "Daniel Ramirez");
+            phone.Send("tap " + MapMarker);
+            var map = phone.WaitFor("Olivia Smith\n<Menu>\n\n");
+            Assert.DoesNotContain("<Olivia Smith>", map);
+        }
+    }
+}
