@@ -5,6 +5,9 @@ namespace CylaNix.Tests
     /// <summary>The CRM app's start: site, login, main menu and dashboard, a restart, logout.</summary>
     public class CrmStartTests : IClassFixture<ServerFixture>
     {
+        // The dashboard's calendar widget, showing the seeded meeting of today.
+        const string Dashboard = "09:00 AM - 10:00 AM";
+
         readonly ServerFixture server;
 
         public CrmStartTests(ServerFixture server) => this.server = server;
@@ -28,7 +31,7 @@ namespace CylaNix.Tests
         {
             using var phone = AtLogin();
             LogIn(phone, "sam", "sam123");
-            phone.WaitFor("dashboard-calendar");
+            phone.WaitFor(Dashboard);
             var menu = phone.Send("tap Menu").WaitFor("Clients");
             Assert.Contains("Leads", menu);
             Assert.DoesNotContain("Vendors", menu);
@@ -43,7 +46,7 @@ namespace CylaNix.Tests
             phone.Send("tap OK");
             LogIn(phone, "admin", "wrong");
             var seen = phone.WaitFor("Username or password incorrect");
-            Assert.DoesNotContain("dashboard-calendar", seen);
+            Assert.DoesNotContain(Dashboard, seen);
         }
 
         [Fact]
@@ -53,11 +56,11 @@ namespace CylaNix.Tests
             using (var phone = AtLogin())
             {
                 LogIn(phone, "admin", "admin123");
-                phone.WaitFor("dashboard-calendar");
+                phone.WaitFor(Dashboard);
                 dataHome = phone.DataHome;
             }
             using var again = new PhoneProcess("crm", dataHome);
-            var seen = again.WaitFor("dashboard-calendar");
+            var seen = again.WaitFor(Dashboard);
             Assert.DoesNotContain("Please Login to Continue", seen);
         }
 
@@ -66,7 +69,7 @@ namespace CylaNix.Tests
         {
             using var phone = AtLogin();
             LogIn(phone, "admin", "admin123");
-            phone.WaitFor("dashboard-calendar");
+            phone.WaitFor(Dashboard);
             phone.Send("tap Menu").Send("tap Settings").Send("tap Logout");
             phone.WaitFor("Please Login to Continue");
         }
