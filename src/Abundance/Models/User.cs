@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 
 using Abundance.Network;
@@ -8,6 +9,7 @@ using Newtonsoft.Json;
 
 namespace Abundance.Models
 {
+	using PostRequest = Abundance.Network.PostRequest;
 	public class User : CylaNix.Modules.Abundance.Models.User
 	{
 		public event EventHandler UserLoaded;
@@ -72,6 +74,17 @@ namespace Abundance.Models
 		public int notify_appointments { get; set; }
 		public int notify_events { get; set; }
 		public int notify_invoices { get; set; }
+
+		public Dictionary<string, string> custom_data { get; set; } = new Dictionary<string, string>();
+		public UserProfile profile { get; set; }
+
+		/// <summary>
+		/// True when the profile holds a value for the key, which then wins over custom_data.
+		/// </summary>
+		public bool HasCustomData (string key)
+		{
+			return profile != null && profile.custom_data != null && !string.IsNullOrEmpty (profile.custom_data.ContainsKey (key) ? profile.custom_data[key] : null);
+		}
 
 		private bool isLoading;
 		public bool IsLoading {
@@ -146,6 +159,8 @@ namespace Abundance.Models
 				notify_referrals = user.notify_referrals;
 				unread_notification_count = user.unread_notification_count;
 				unpaid_invoice_count = user.unpaid_invoice_count;
+				custom_data = user.custom_data;
+				profile = user.profile;
 				foreach (DealRedemption deal in user.deal_redemptions) {
 					deal_redemptions.Add (deal);
 				}

@@ -12,6 +12,7 @@ using System.Linq;
 
 namespace Abundance.Pages
 {
+	using PostRequest = Abundance.Network.PostRequest;
 	/// <summary>
 	/// Contact page built from the "contact" module's settings; every settings key read here must
 	/// be present or the constructor throws.

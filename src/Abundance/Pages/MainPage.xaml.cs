@@ -72,7 +72,7 @@ namespace Abundance.Pages
                     var data = new List<MainMenuItem>();
                     var list = new SfListView() {
                         AutoFitMode = AutoFitMode.Height,
-                        SelectionMode = SelectionMode.None,
+                        SelectionMode = Syncfusion.ListView.XForms.SelectionMode.None,
                         IsStickyHeader = true,
                         IsStickyFooter = true,
                         HeaderTemplate = new DataTemplate(() => {

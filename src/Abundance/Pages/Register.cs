@@ -10,6 +10,7 @@ using System.Linq;
 
 namespace Abundance.Pages
 {
+    using PostRequest = Abundance.Network.PostRequest;
     /// <summary>
     /// Registration form page; raises UserRegistered after a successful sign-up and UserCancelled
     /// when the user backs out, leaving navigation to whoever listens.

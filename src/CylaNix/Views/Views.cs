@@ -51,7 +51,7 @@ namespace CylaNix.Views
     /// <summary>
     /// Label version of FAButton, using the same per-platform font rules.
     /// </summary>
-    class FALabel : Label
+    public class FALabel : Label
     {
         public FALabel()
         {

@@ -152,7 +152,7 @@ namespace Abundance.Pages.Appointments
             }
             else
             {
-                LoginOrRegister view = new LoginOrRegister(false, false, "Login or Register to book appointments!");
+                Views.LoginOrRegister view = new Views.LoginOrRegister(false, false, "Login or Register to book appointments!");
                 view.UserLoggedIn += Signup_UserLoggedIn;
                 this.Content = view;
             }

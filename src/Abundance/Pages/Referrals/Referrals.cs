@@ -80,7 +80,7 @@ namespace Abundance.Pages.Referrals
                 Content = refresh;
                 ViewModel.Load();
             }else{
-                var login = new LoginOrRegister(false, false, "Login or Register to track referrals and get rewards!");
+                var login = new Views.LoginOrRegister(false, false, "Login or Register to track referrals and get rewards!");
                 login.UserLoggedIn += Signup_UserLoggedIn;
                 Content = login;
             }

@@ -41,7 +41,7 @@ namespace Abundance.Pages.Referrals
             }
             else
             {
-                var Signup = new LoginOrRegister(false, false, AppConfig.RegistrationMessage);
+                var Signup = new Views.LoginOrRegister(false, false, AppConfig.RegistrationMessage);
                 Signup.UserLoggedIn += Signup_UserLoggedIn;
                 // The sign-in form replaces the whole page content until the loading events swap
                 // in new content.
