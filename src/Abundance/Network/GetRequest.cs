@@ -1,4 +1,3 @@
-using Org.Json;
 
 using CylaNix.Network;
 using Xamarin.Forms;
