@@ -4,14 +4,12 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 
-using CylaNix.Models.Settings;
 using CylaNix.Models.Objects;
 using CylaNix.Models.InterfaceBuilder;
-using CylaNix.Models.Security;
-using CylaNix.Models.Database;
 
 namespace CylaNix.Modules.Abundance.Models
 {
+	using Task = System.Threading.Tasks.Task;
 	/// <summary>
 	/// A reward members can claim; redemption_type and redemption_cost together describe what a
 	/// claim costs.

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using CylaNix.Models.Objects;
 using CylaNix.Models;
-using static CylaNix.App.Configuration;
 using Xamarin.Forms;
 using System.Threading.Tasks;
 using CylaNix.Views;
@@ -11,6 +10,7 @@ using CylaNix.Modules.Client.Models;
 
 namespace CylaNix.Modules.Inventory.Models
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Orders
     /// </summary>
