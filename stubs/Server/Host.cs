@@ -50,6 +50,7 @@ namespace Server
 
             CoreApi.Map(app, store);
             ObjectsApi.Map(app, store);
+            CustomerApi.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             return app;
