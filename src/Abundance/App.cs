@@ -10,6 +10,11 @@ namespace Abundance
     {
         public App()
         {
+            // The reused CylaNix create pages (new referral, new review) build their forms from
+            // CylaNix's field types, the review rating among them.
+            new CylaNix.Providers.FieldServiceProvider().Boot();
+            new CylaNix.Modules.Abundance.Providers.AbundanceServiceProvider().Boot();
+
             AppConfig.RestartApp += (sender, e) =>
             {
                 Start();

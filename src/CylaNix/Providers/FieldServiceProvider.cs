@@ -7,7 +7,7 @@ using Xamarin.Forms;
 
 namespace CylaNix.Providers
 {
-    class FieldServiceProvider : Interfaces.IServiceProvider
+    public class FieldServiceProvider : Interfaces.IServiceProvider
     {
         public void Boot()
         {
