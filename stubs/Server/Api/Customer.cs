@@ -2,7 +2,8 @@
 // section 5: D20 app config, D1 user (also the token check, D21), D2 login, D3 register,
 // D4 notification settings, D22 notification token, D19 contact log).
 // Data: `abundance_config` (the config as sent), `abundance_users` (members with passwords),
-// `abundance_user_defaults` (values a new member starts with), `abundance_contact_log`.
+// `abundance_user_defaults` (values a new member starts with, and a member without them is sent),
+// `abundance_contact_log`.
 // A member's redemptions are read from `abundance_deal_redemptions` / `abundance_reward_redemptions`
 // (by abundance_user_id, with the deal/reward record nested), the unread count from the
 // `abundance_message` records addressed to the member, the unpaid count from `invoice` records
@@ -147,12 +148,13 @@ namespace Server
         }
 
         /// <summary>
-        /// The A_USER shape: the stored member without its private fields, plus its redemptions and
-        /// the unread message and unpaid invoice counts.
+        /// The A_USER shape: the stored member over the member defaults, without its private fields,
+        /// plus its redemptions and the unread message and unpaid invoice counts.
         /// </summary>
         public static JObject Present(Store store, JObject user)
         {
-            var result = (JObject)user.DeepClone();
+            var result = (JObject)store.Map("abundance_user_defaults").DeepClone();
+            result.Merge(user.DeepClone(), new JsonMergeSettings { MergeArrayHandling = MergeArrayHandling.Replace });
             foreach (var key in Private)
                 result.Remove(key);
             int id = Store.Int(user["id"]);
