@@ -50,6 +50,7 @@ namespace Server
 
             CoreApi.Map(app, store);
             ObjectsApi.Map(app, store);
+            CustomerApi.Map(app, store);
             TimeClockApi.Map(app, store);
             TasksApi.Map(app, store);
             TicketsApi.Map(app, store);
