@@ -49,5 +49,16 @@ namespace CylaNix.Models.InterfaceBuilder.FieldTypes
                 property = Property
             };
         }
+
+        /// <summary>
+        /// A value the server reported as taken fails like an empty required one.
+        /// </summary>
+        public override Boolean Validate()
+        {
+            if (base.Validate() && ((EditEmailCell)_edit_cell).isValueUnique)
+                return true;
+            this.EditCell.Highlight();
+            return false;
+        }
     }
 }

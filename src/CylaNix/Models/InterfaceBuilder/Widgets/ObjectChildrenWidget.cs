@@ -195,9 +195,10 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
         /// WidgetContentView.</returns>
         public override WidgetContentView Render(SortedList<string, string> options, Model Object)
         {
-            // Children are listed by the shown record's id, so it must be set before the base list
-            // renders.
+            // Children are listed by the shown record's id and type, so both must be set before
+            // the base list renders.
             ParentId = Object.id;
+            ParentType = Object.GetObjectType();
             return base.Render(options, Object);
         }
     }
