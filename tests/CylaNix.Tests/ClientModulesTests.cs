@@ -18,7 +18,7 @@ namespace CylaNix.Tests
             phone.Send("type demo.sample-server.example " + server.Host).Send("tap Save");
             phone.WaitFor("Please Login to Continue");
             phone.Send("type Username admin").Send("type Password admin123").Send("tap Sign In");
-            phone.WaitFor("dashboard-calendar");
+            phone.WaitFor("<Menu>");
             return phone;
         }
 
