@@ -16,12 +16,12 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
         /// <summary>
         /// The parameter "public" sets Visible.
         /// </summary>
-        public RegisteredWidget(string slug, string title, string context, Type model, Boolean @public=true, Boolean unique=true)
+        public RegisteredWidget(string slug, string name, string object_type, Type type, Boolean @public=true, Boolean unique=true)
         {
             Slug = slug;
-            Title = title;
-            Context = context;
-            Model = model;
+            Title = name;
+            Context = object_type;
+            Model = type;
             Visible = @public;
             Unique = unique;
         }
