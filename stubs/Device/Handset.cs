@@ -309,6 +309,10 @@ namespace Phone
                 case Editor editor:
                     Field(things, editor.Placeholder, editor.Text, t => editor.Text = t);
                     break;
+                case WebView web:
+                    if (web.Source is HtmlWebViewSource html && !string.IsNullOrEmpty(html.Html))
+                        things.Add(new Thing { Line = System.Net.WebUtility.HtmlDecode(System.Text.RegularExpressions.Regex.Replace(html.Html, "<[^>]+>", " ")).Trim(), Label = true });
+                    break;
                 case SearchBar search:
                     Field(things, search.Placeholder, search.Text, t => { search.Text = t; ((ISearchBarController)search).OnSearchButtonPressed(); });
                     break;

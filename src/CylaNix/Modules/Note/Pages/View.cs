@@ -15,6 +15,19 @@ namespace CylaNix.Modules.Note.Pages
 		{
 		}
 
+		public View(string object_type, int object_id) : base(object_type, object_id)
+		{
+		}
+
+		/// <summary>
+		/// The note's text as it reads, with its own editor, opens from the toolbar.
+		/// </summary>
+		protected override void SetupForm()
+		{
+			base.SetupForm();
+			ToolbarItems.Add(new ToolbarItem("Note", "", async () => await Navigation.PushAsync(new ViewNote(ViewModel.Object as Models.Note))));
+		}
+
 		protected override void SetupPage()
 		{
 

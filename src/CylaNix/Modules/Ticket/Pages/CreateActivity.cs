@@ -60,6 +60,9 @@ namespace CylaNix.Modules.Ticket.Pages
 
             this.statusCell = new EditStatusCell("Status", this.Ticket.status.ToString(), "ticket");
 
+            sectionDetails.Add(new ViewCell { View = this.publicOrPrivate });
+            sectionDetails.Add(new ViewCell { View = this.notifyClient });
+            sectionDetails.Add(new ViewCell { View = this.statusCell });
             tableRoot.Add(sectionDetails);
 
             this.note = new Editor

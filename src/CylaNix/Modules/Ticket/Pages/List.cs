@@ -10,16 +10,19 @@ namespace CylaNix.Modules.Ticket.Pages
 {
 	public class List : CylaNix.Pages.Object.List
 	{
+		// The view model is built at first appearance; the flags set before then are kept here.
+		private bool mineOnly, hideSolved;
+
 		public bool MineOnly
 		{
 			get { return (ViewModel as CylaNix.Modules.Ticket.ViewModels.List).MineOnly; }
-			set { (ViewModel as CylaNix.Modules.Ticket.ViewModels.List).MineOnly = value; }
+			set { mineOnly = value; if (ViewModel != null) (ViewModel as CylaNix.Modules.Ticket.ViewModels.List).MineOnly = value; }
 		}
 
 		public bool HideSolved
 		{
 			get { return (ViewModel as CylaNix.Modules.Ticket.ViewModels.List).HideSolved; }
-			set { (ViewModel as CylaNix.Modules.Ticket.ViewModels.List).HideSolved = value; }
+			set { hideSolved = value; if (ViewModel != null) (ViewModel as CylaNix.Modules.Ticket.ViewModels.List).HideSolved = value; }
 		}
 
 		/// <summary>
@@ -28,8 +31,7 @@ namespace CylaNix.Modules.Ticket.Pages
 		/// </summary>
 		public List(string objectType, string capability) : base("ticket", "tickets")
 		{
-			// This runs after the base constructor, so the cast in MineOnly assumes the ticket
-			// list view model already exists by then.
+			// The view model does not exist yet; SetupViewModel hands these flags to it.
 			if (!Gate.Allows("edit-other-tickets")) {
 				MineOnly = true;
 			}
@@ -37,8 +39,16 @@ namespace CylaNix.Modules.Ticket.Pages
 			HideSolved = true;
 		}
 
+		protected override void SetupViewModel()
+		{
+			base.SetupViewModel();
+			MineOnly = mineOnly;
+			HideSolved = hideSolved;
+		}
+
 		protected override void SetupPage()
 		{
+			base.SetupPage();
 			// Tapping an item in this list opens the ticket-specific View page.
 			ViewScreenType = typeof(CylaNix.Modules.Ticket.Pages.View);
 		}

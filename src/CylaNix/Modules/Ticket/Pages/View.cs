@@ -20,6 +20,21 @@ namespace CylaNix.Modules.Ticket.Pages
 			hiddenFields.Add("description");
 		}
 
+		public View(string object_type, int object_id) : base(object_type, object_id)
+		{
+			hiddenFields.Add("subject");
+			hiddenFields.Add("description");
+		}
+
 		#endregion
+
+		/// <summary>
+		/// The ticket's activity, where ticket notes are read and added, opens from the toolbar.
+		/// </summary>
+		protected override void SetupForm()
+		{
+			base.SetupForm();
+			ToolbarItems.Add(new ToolbarItem("Activity", "", async () => await Navigation.PushAsync(new Activity(ViewModel.Object as Models.Ticket))));
+		}
 	}
 }

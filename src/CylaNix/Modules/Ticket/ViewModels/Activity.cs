@@ -42,7 +42,7 @@ namespace CylaNix.Modules.Ticket.ViewModels
 
         protected void LoadActivity(int id)
         {
-            using (Network.GetRequest api = new Network.GetRequest("api/v1/crmobjects/ticket/activity/" + id.ToString(), ""))
+            using (CylaNix.App.Network.GetRequest api = new CylaNix.App.Network.GetRequest("/api/v1/crmobjects/ticket/activity/" + id.ToString(), ""))
             {
                 api.DataReceived += (sender, e) =>
                     {
