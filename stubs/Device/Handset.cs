@@ -288,7 +288,13 @@ namespace Phone
             var gesture = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
             if (gesture != null)
             {
-                things.Add(Row(Texts(view), () => gesture.SendTapped(view)));
+                // A tappable view holding controls of its own (a form's edit cell) shows them, as a list row does.
+                var inner = new List<Thing>();
+                Contents(view, inner);
+                if (inner.Any(t => t.Tap != null || t.Set != null))
+                    things.AddRange(inner);
+                else
+                    things.Add(Row(Texts(view), () => gesture.SendTapped(view)));
                 return;
             }
             Contents(view, things);
@@ -307,7 +313,8 @@ namespace Phone
                     Field(things, entry.Placeholder, entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? "***" : entry.Text, t => entry.Text = t);
                     break;
                 case Editor editor:
-                    Field(things, editor.Placeholder, editor.Text, t => editor.Text = t);
+                    // A text area with neither a placeholder nor a label before it (a page that is one editor) is "Text".
+                    Field(things, string.IsNullOrEmpty(editor.Placeholder) && !things.Any(t => t.Label) ? "Text" : editor.Placeholder, editor.Text, t => editor.Text = t);
                     break;
                 case WebView web:
                     if (web.Source is HtmlWebViewSource html && !string.IsNullOrEmpty(html.Html))
