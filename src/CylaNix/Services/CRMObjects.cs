@@ -97,26 +97,31 @@ namespace CylaNix.Services
                     case "project_it":
                         registeredObject.Model = typeof(Modules.Project.Models.ITProject);
                         registeredObject.Pages.Add("list", typeof(Modules.Project.Pages.IT.List));
+                        registeredObject.Pages.Add("create", typeof(Modules.Project.Pages.IT.Create));
                         registeredObject.acl = "it-projects";
                         break;
                     case "project_hvac":
                         registeredObject.Model = typeof(Modules.Project.Models.HVACProject);
                         registeredObject.Pages.Add("list", typeof(Modules.Project.Pages.HVAC.List));
+                        registeredObject.Pages.Add("create", typeof(Modules.Project.Pages.HVAC.Create));
                         registeredObject.acl = "hvac-projects";
                         break;
                     case "project_solar":
                         registeredObject.Model = typeof(Modules.Project.Models.SolarProject);
                         registeredObject.Pages.Add("list", typeof(Modules.Project.Pages.Solar.List));
+                        registeredObject.Pages.Add("create", typeof(Modules.Project.Pages.Solar.Create));
                         registeredObject.acl = "solar-projects";
                         break;
                     case "project_roofing":
                         registeredObject.Model = typeof(Modules.Project.Models.RoofingProject);
                         registeredObject.Pages.Add("list", typeof(Modules.Project.Pages.Roofing.List));
+                        registeredObject.Pages.Add("create", typeof(Modules.Project.Pages.Roofing.Create));
                         registeredObject.acl = "roofing-projects";
                         break;
                     case "project_windows":
                         registeredObject.Model = typeof(Modules.Project.Models.WindowsProject);
                         registeredObject.Pages.Add("list", typeof(Modules.Project.Pages.Windows.List));
+                        registeredObject.Pages.Add("create", typeof(Modules.Project.Pages.Windows.Create));
                         registeredObject.acl = "windows-projects";
                         break;
                     case "ticket":
@@ -130,11 +135,13 @@ namespace CylaNix.Services
                     case "deal_re_purchase":
                         registeredObject.Model = typeof(Modules.Deal.Models.REPurchase);
                         registeredObject.Pages.Add("list", typeof(Modules.Deal.Pages.REPurchase.List));
+                        registeredObject.Pages.Add("create", typeof(Modules.Deal.Pages.REPurchase.Create));
                         registeredObject.acl = "re-purchase";
                         break;
                     case "deal_re_sale":
                         registeredObject.Model = typeof(Modules.Deal.Models.RESale);
                         registeredObject.Pages.Add("list", typeof(Modules.Deal.Pages.RESale.List));
+                        registeredObject.Pages.Add("create", typeof(Modules.Deal.Pages.RESale.Create));
                         registeredObject.acl = "re-sale";
                         break;
                     case "note":

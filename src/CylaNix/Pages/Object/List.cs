@@ -248,7 +248,10 @@ namespace CylaNix.Pages.Object
 
             if (firstLoad)
             {
-                SetupUI();
+                // A list page that built its UI in its constructor keeps it (and the handlers it
+                // attached to its view model).
+                if (ViewModel == null)
+                    SetupUI();
                 LoadInitialData();
                 firstLoad = false;
             }

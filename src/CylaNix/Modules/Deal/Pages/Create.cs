@@ -21,6 +21,7 @@ namespace CylaNix.Modules.Deal.Pages
         public Create(string object_type, int client_id = 0) : base(object_type)
         {
             this.client_id = client_id;
+            (ViewModel as ViewModels.Create).ClientId = client_id;
         }
     }
 }

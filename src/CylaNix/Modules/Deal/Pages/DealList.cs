@@ -6,8 +6,8 @@ using Xamarin.Forms;
 namespace CylaNix.Modules.Deal.Pages
 {
     /// <summary>
-    /// Page that binds to the deal type list view model. The loop over deal types adds no cells, so
-    /// the Deals section stays empty.
+    /// Page that binds to the deal type list view model: one row per enabled deal type with its
+    /// count; a row opens that type's list for the same client.
     /// </summary>
     public class DealList : ContentPage
     {
@@ -52,6 +52,14 @@ namespace CylaNix.Modules.Deal.Pages
 
             foreach (var dealType in ViewModel.DealTypes)
             {
+                Label title = new Label { BindingContext = dealType, HorizontalOptions = LayoutOptions.StartAndExpand };
+                title.SetBinding(Label.TextProperty, "Title");
+                Label count = new Label { BindingContext = dealType, HorizontalOptions = LayoutOptions.End };
+                count.SetBinding(Label.TextProperty, "DealCount");
+                ViewCell cell = new ViewCell { View = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(10), Children = { title, count } } };
+                cell.Tapped += async (s, e) => await Navigation.PushAsync((ContentPage)System.Activator.CreateInstance(dealType.PageType, ViewModel.ClientId));
+                dealCells.Add(dealType.Type, cell);
+                actionSection.Add(cell);
             }
 
             tableRoot.Add(actionSection);

@@ -32,6 +32,7 @@ namespace CylaNix.Modules.Project.Pages
 		public Create(string object_type, int client_id = 0) : base(object_type)
 		{
 			this.client_id = client_id;
+			(ViewModel as ViewModels.Create).ClientId = client_id;
 		}
 	}
 
@@ -76,9 +77,18 @@ namespace CylaNix.Modules.Project.Pages
 			projectCells = new SortedList<string, ViewCell>();
 			projectSettings = App.Runtime.Modules.getSettings("enabled_projects");
 
-			// The section gets no rows from this loop, so it stays empty.
+			// One row per enabled project type with its count; a row opens that type's list for the
+			// same client.
 			foreach (ProjectTypeListItem item in ViewModel.ProjectTypes)
 			{
+				Label title = new Label { BindingContext = item, HorizontalOptions = LayoutOptions.StartAndExpand };
+				title.SetBinding(Label.TextProperty, "Title");
+				Label count = new Label { BindingContext = item, HorizontalOptions = LayoutOptions.End };
+				count.SetBinding(Label.TextProperty, "ProjectCount");
+				ViewCell cell = new ViewCell { View = new StackLayout { Orientation = StackOrientation.Horizontal, Padding = new Thickness(10), Children = { title, count } } };
+				cell.Tapped += async (s, e) => await Navigation.PushAsync((ContentPage)Activator.CreateInstance(item.PageType, ViewModel.ClientId));
+				projectCells.Add(item.Type, cell);
+				actionSection.Add(cell);
 			}
 
 			tableRoot.Add(actionSection);

@@ -34,6 +34,21 @@ namespace CylaNix.Modules.Client.Models.Widgets
                 AdditionalTitleItems.Add(mapButton);
             }
 
+            // A client's deal and project type lists (their counts and lists narrowed to this client)
+            // open from title buttons, where those modules are on.
+            if (client != null && App.Runtime.Modules.isEnabled("Deal") && App.Gate.Allows("view-deals"))
+            {
+                FAButton dealsButton = new FAButton { Text = FontAwesome.DollarSign, FontSize = buttonSize, HorizontalOptions = LayoutOptions.End, TextColor = Color.FromHex("#007bff") };
+                dealsButton.Clicked += (s, e) => OnOpenPage(s, new OpenPageArgs { Page = new Deal.Pages.DealList(client.id), AsModal = false });
+                AdditionalTitleItems.Add(dealsButton);
+            }
+            if (client != null && App.Runtime.Modules.isEnabled("Project") && App.Gate.Allows("view-projects"))
+            {
+                FAButton projectsButton = new FAButton { Text = FontAwesome.Building, FontSize = buttonSize, HorizontalOptions = LayoutOptions.End, TextColor = Color.FromHex("#007bff") };
+                projectsButton.Clicked += (s, e) => OnOpenPage(s, new OpenPageArgs { Page = new Project.Pages.ProjectList(client.id), AsModal = false });
+                AdditionalTitleItems.Add(projectsButton);
+            }
+
             return base.RenderTitle(options, @default, Object);
         }
     }

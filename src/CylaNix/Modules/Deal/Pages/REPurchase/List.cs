@@ -11,7 +11,7 @@ namespace CylaNix.Modules.Deal.Pages.REPurchase
     /// </summary>
     public class List : Pages.List
     {
-        public List(int client_id = 0) : base("deal_re_purchase","re-purchases")
+        public List(int client_id = 0) : base("deal_re_purchase","re-purchase")
         {
             // client_id is set before SetupUI so the filter applies when the list loads.
             this.client_id = client_id;

@@ -11,7 +11,7 @@ namespace CylaNix.Modules.Deal.Pages.RESale
     /// </summary>
     public class List : Pages.List
     {
-        public List(int client_id = 0) : base("deal_re_sale","re-sales")
+        public List(int client_id = 0) : base("deal_re_sale","re-sale")
         {
             this.client_id = client_id;
             // client_id is set before SetupUI, so the UI is built with the filter in place.

@@ -7,7 +7,7 @@ namespace CylaNix.Modules.Deal.ViewModels.REPurchase
     internal class Create : ViewModels.Create
     {
 
-        public Create() : base("deal_re_purchase")
+        public Create(string objectType) : base("deal_re_purchase")
         {
         }
 

@@ -7,7 +7,7 @@ namespace CylaNix.Modules.Deal.ViewModels.RESale
     internal class Create : ViewModels.Create
     {
 
-        public Create() : base("deal_re_sale")
+        public Create(string objectType) : base("deal_re_sale")
         {
         }
 

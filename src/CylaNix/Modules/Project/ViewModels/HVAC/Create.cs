@@ -7,6 +7,6 @@ namespace CylaNix.Modules.Project.ViewModels.HVAC
 	/// </summary>
 	class Create : ViewModels.Create
 	{
-		public Create() : base("project_hvac") { }
+		public Create(string objectType) : base("project_hvac") { }
 	}
 }

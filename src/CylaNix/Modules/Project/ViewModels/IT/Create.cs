@@ -7,6 +7,6 @@ namespace CylaNix.Modules.Project.ViewModels.IT
 	/// </summary>
 	class Create : ViewModels.Create
 	{
-		public Create() : base("project_it") { }
+		public Create(string objectType) : base("project_it") { }
 	}
 }

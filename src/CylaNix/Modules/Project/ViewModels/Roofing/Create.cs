@@ -7,6 +7,6 @@ namespace CylaNix.Modules.Project.ViewModels.Roofing
 	/// </summary>
 	class Create : ViewModels.Create
 	{
-		public Create() : base("project_roofing") { }
+		public Create(string objectType) : base("project_roofing") { }
 	}
 }

@@ -7,6 +7,6 @@ namespace CylaNix.Modules.Project.ViewModels.Solar
 	/// </summary>
 	class Create : ViewModels.Create
 	{
-		public Create() : base("project_solar") { }
+		public Create(string objectType) : base("project_solar") { }
 	}
 }

@@ -7,6 +7,6 @@ namespace CylaNix.Modules.Project.ViewModels.Windows
 	/// </summary>
 	class Create : ViewModels.Create
 	{
-		public Create() : base("project_windows") { }
+		public Create(string objectType) : base("project_windows") { }
 	}
 }
