@@ -241,6 +241,10 @@ namespace CylaNix.ViewModels.Object
 
             Total = wrapper["total"].Value<int>();
             System.Collections.IList list = (System.Collections.IList)wrapper["items"].ToObject(listType);
+            // A first page replaces what is shown, so two loads that overlap (a create page's
+            // close reloads its list as the list reappears) don't show each row twice.
+            if (page == 1)
+                Objects.Clear();
             if (list.Count > 0)
                 foreach(object o in list)
                     Objects.Add((Models.Objects.Model)o);
