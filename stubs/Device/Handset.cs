@@ -216,6 +216,22 @@ namespace Phone
             }
         }
 
+        /// <summary>Pulls the page down: the first view that takes a downward swipe gets it (pull to refresh).</summary>
+        public void Pull() => Run(() =>
+        {
+            var view = Pullable((Visible().LastOrDefault() as ContentPage)?.Content);
+            if (view == null)
+                throw Missing("nothing to pull down");
+            view.GestureRecognizers.OfType<SwipeGestureRecognizer>().First(g => g.Direction.HasFlag(SwipeDirection.Down)).SendSwiped(view, SwipeDirection.Down);
+        });
+
+        static View Pullable(Element element)
+        {
+            if (element is View view && view.GestureRecognizers.OfType<SwipeGestureRecognizer>().Any(g => g.Direction.HasFlag(SwipeDirection.Down)))
+                return view;
+            return element == null ? null : ((IElementController)element).LogicalChildren.Select(Pullable).FirstOrDefault(v => v != null);
+        }
+
         /// <summary>The code the camera sees when the app next scans.</summary>
         public void Scan(string code) => ZXing.Mobile.MobileBarcodeScanner.NextScan = code;
 
@@ -265,7 +281,9 @@ namespace Phone
 
         static void Field(List<Thing> things, string placeholder, string text, Action<string> set)
         {
-            var name = string.IsNullOrEmpty(placeholder) ? things.LastOrDefault(t => t.Label)?.Line : placeholder;
+            // A label just before a field with a placeholder names it too ("Title / Type Here...").
+            var label = things.LastOrDefault() is Thing last && last.Label ? last.Line + " / " : "";
+            var name = string.IsNullOrEmpty(placeholder) ? things.LastOrDefault(t => t.Label)?.Line : label + placeholder;
             things.Add(new Thing { Line = "[" + name + ": " + text + "]", Name = name, Set = set });
         }
 
@@ -288,7 +306,22 @@ namespace Phone
             var gesture = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
             if (gesture != null)
             {
-                things.Add(Row(Texts(view), () => gesture.SendTapped(view)));
+                // A tappable box that holds a field or switch (a form row) shows its controls; its fields take the
+                // box's first label as their name.
+                var inner = new List<Thing>();
+                Contents(view, inner);
+                if (!inner.Any(t => t.Set != null || t.Line.StartsWith("[")))
+                {
+                    things.Add(Row(Texts(view), () => gesture.SendTapped(view)));
+                    return;
+                }
+                var label = inner.FirstOrDefault(t => t.Label)?.Line;
+                foreach (var field in inner.Where(t => t.Set != null && label != null))
+                {
+                    field.Line = "[" + label + field.Line.Substring(1 + (field.Name?.Length ?? 0));
+                    field.Name = label;
+                }
+                things.AddRange(inner);
                 return;
             }
             Contents(view, things);

@@ -8,7 +8,7 @@ namespace Phone
 {
     static class Program
     {
-        const string Help = "commands: tap TEXT | type FIELD TEXT | back | scan CODE | photo PATH | location LAT LON | show | quit";
+        const string Help = "commands: tap TEXT | type FIELD TEXT | back | pull | scan CODE | photo PATH | location LAT LON | show | quit";
 
         static int Main(string[] args)
         {
@@ -50,6 +50,7 @@ namespace Phone
                         case "tap": phone.Tap(rest); break;
                         case "type": var field = First(ref rest); phone.Type(field, rest); break;
                         case "back": phone.Back(); break;
+                        case "pull": phone.Pull(); break;
                         case "scan": phone.Scan(rest); break;
                         case "photo": phone.Photo(rest); break;
                         case "location":
