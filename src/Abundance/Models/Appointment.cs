@@ -1,4 +1,3 @@
-using Org.Json;
 using Newtonsoft.Json;
 using Abundance.Network;
 using Xamarin.Forms;

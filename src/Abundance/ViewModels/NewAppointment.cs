@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 
 using Abundance.Models;
 using Abundance.Network;
+using PostRequest = Abundance.Network.PostRequest;
 
 using CylaNix;
 using CylaNix.Network;

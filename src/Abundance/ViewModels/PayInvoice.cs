@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Abundance.Models;
 using Abundance.Network;
+using PostRequest = Abundance.Network.PostRequest;
 using CylaNix.Network;
 using CylaNix.ViewModels;
 using Newtonsoft.Json;

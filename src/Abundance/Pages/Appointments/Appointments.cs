@@ -6,7 +6,6 @@ using Xamarin.Forms;
 using Abundance.Models;
 using Syncfusion.SfSchedule.XForms;
 using Abundance.ViewModels;
-using Abundance.Controls;
 using Syncfusion.XForms.PopupLayout;
 using Abundance.Views;
 
@@ -165,7 +164,7 @@ namespace Abundance.Pages.Appointments
             {
                 Padding = new Thickness(15, 10),
                 VerticalOptions = LayoutOptions.FillAndExpand,
-                Children = new List<View>()
+                Children =
                     {
                         new Label()
                         {

@@ -1,14 +1,12 @@
 using System;
 using System.Net.Http;
 using Abundance.Models;
-using Abundance.Pages.Common;
 using Abundance.ViewModels;
 using CylaNix;
 using CylaNix.Models;
 using CylaNix.Views;
 using Xamarin.Forms;
 using Stripe;
-using Abundance.Pages.IBank;
 using Abundance.Views;
 using Syncfusion.SfSchedule.XForms;
 using Syncfusion.SfBusyIndicator.XForms;

@@ -1,7 +1,6 @@
 using System;
 using Abundance.Models;
 using Xamarin.Forms;
-using Abundance.Controls;
 using Abundance.Views;
 
 namespace Abundance.Pages.Appointments
@@ -57,7 +56,7 @@ namespace Abundance.Pages.Appointments
                 
             };
 
-            StackLayout appointment = new StackLayout() {
+            StackLayout appointmentLayout = new StackLayout() {
                 BackgroundColor = ViewModel.BackgroundColor,
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 Children =
@@ -82,7 +81,7 @@ namespace Abundance.Pages.Appointments
             };
             
             
-            this.Content = appointment;
+            this.Content = appointmentLayout;
         }
     }
 }
