@@ -57,6 +57,7 @@ namespace Server
             InventoryApi.Map(app, store);
             RelationsApi.Map(app, store);
             RedeemApi.Map(app, store);
+            BillingApi.Map(app, store);
 
             app.StartAsync().GetAwaiter().GetResult();
             return app;
