@@ -10,6 +10,7 @@ using System.Reflection;
 
 namespace Abundance.Models
 {
+	using PostRequest = Abundance.Network.PostRequest;
 	public class Review : CylaNix.Modules.Abundance.Models.Review
 	{
 			/// <summary>

@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 
 namespace Abundance.ViewModels
 {
+    using PostRequest = Abundance.Network.PostRequest;
     /// <summary>
     /// View model for one message thread. Opening it marks the message read and loads replies.
     /// </summary>

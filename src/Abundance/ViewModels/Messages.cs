@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 
 namespace Abundance.ViewModels
 {
+    using GetRequest = Abundance.Network.GetRequest;
     /// <summary>
     /// View model for the user's message inbox.
     /// </summary>

@@ -9,6 +9,7 @@ using Xamarin.Forms;
 
 namespace Abundance.ViewModels
 {
+    using GetRequest = Abundance.Network.GetRequest;
     /// <summary>
     /// View model for creating a lead as a referral. Colours and the initial status come from the
     /// referral module's settings.

@@ -9,6 +9,7 @@ using Xamarin.Forms;
 
 namespace Abundance.ViewModels
 {
+    using GetRequest = Abundance.Network.GetRequest;
     /// <summary>
     /// View model for creating an "abundance_review" object, with colours taken from the module
     /// settings.

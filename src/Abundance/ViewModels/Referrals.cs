@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 
 namespace Abundance.ViewModels
 {
+    using GetRequest = Abundance.Network.GetRequest;
     /// <summary>
     /// View model for the user's referral network, built from leads returned by the server.
     /// </summary>

@@ -49,7 +49,7 @@ namespace Abundance.Pages.Rewards
             // Busy state follows the view model's IsLoading through the page's BindingContext.
             listView.SetBinding(SfListView.IsBusyProperty, new Binding("IsLoading"));
             listView.ItemTapped += ListView_ItemTapped;
-            listView.ItemTemplate = new DataTemplate(typeof(Cells.RewardListItem));
+            listView.ItemTemplate = new DataTemplate(typeof(RewardListItem));
 
             refresh = new SfPullToRefresh
             {

@@ -6,7 +6,7 @@ namespace CylaNix.Modules.Abundance.Views
 	/// List row for a redemption: deal details come from the nested deal object, and the amount,
 	/// type, date and share flag from the redemption itself.
 	/// </summary>
-	class DealRedemptionListItem : ContentView
+	public class DealRedemptionListItem : ContentView
     {
         public DealRedemptionListItem()
         {

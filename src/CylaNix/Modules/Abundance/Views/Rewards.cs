@@ -21,7 +21,7 @@ namespace CylaNix.Modules.Abundance.Views
 	/// as "picture" and "redemption_cost", so renaming those properties leaves the fields blank
 	/// without an error.
 	/// </summary>
-	class RewardListItem : ContentView
+	public class RewardListItem : ContentView
 	{
 		public RewardListItem()
 		{
@@ -100,7 +100,7 @@ namespace CylaNix.Modules.Abundance.Views
 	/// "reward" object, while the amount, the type and the date come from the redemption itself.
 	/// This row has no progress bar.
 	/// </summary>
-	class RewardRedemptionListItem : ContentView
+	public class RewardRedemptionListItem : ContentView
 	{
 		public RewardRedemptionListItem()
 		{
