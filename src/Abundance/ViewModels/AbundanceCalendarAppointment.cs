@@ -6,7 +6,8 @@ namespace Abundance.ViewModels
 {
     /// <summary>
     /// One cell of the appointment calendar: a free slot that can be reserved, or one of the
-    /// user's booked appointments.
+    /// user's booked appointments. Its subject is a Font Awesome glyph (the calendar draws
+    /// subjects in the view model's FAFont): a calendar, or a calendar with a check when booked.
     /// </summary>
     public class AbundanceCalendarAppointment : ScheduleAppointment
     {
@@ -19,6 +20,7 @@ namespace Abundance.ViewModels
 
         public AbundanceCalendarAppointment(DateTime start, DateTime end)
         {
+            Subject = CylaNix.FontAwesome.Calendar;
             StartTime = start;
             EndTime = end;
         }
@@ -27,6 +29,7 @@ namespace Abundance.ViewModels
         {
             IsBooked = true;
             AppointmentModel = appointment;
+            Subject = CylaNix.FontAwesome.CalendarCheck;
             StartTime = appointment.starts_at.Value.ToLocalTime();
             EndTime = appointment.ends_at.Value.ToLocalTime();
         }

@@ -1,6 +1,6 @@
 // Stand-in for Syncfusion.SfSchedule.XForms (Syncfusion Essential Studio for Xamarin: SfSchedule),
 // built from plain Xamarin.Forms views: a week of days listing the appointments of DataSource,
-// with Previous/Next buttons; each appointment is a tappable row.
+// with Previous/Next buttons; each appointment is a tappable row (its subject, then its times).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,6 +19,7 @@ namespace Syncfusion.SfSchedule.XForms
     public class ScheduleAppointment : INotifyPropertyChanged
     {
         private DateTime startTime, endTime;
+        private string subject;
 
         public DateTime StartTime
         {
@@ -30,6 +31,12 @@ namespace Syncfusion.SfSchedule.XForms
         {
             get { return endTime; }
             set { endTime = value; OnPropertyChanged(nameof(EndTime)); }
+        }
+
+        public string Subject
+        {
+            get { return subject; }
+            set { subject = value; OnPropertyChanged(nameof(Subject)); }
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -216,7 +223,7 @@ namespace Syncfusion.SfSchedule.XForms
                 days.Children.Add(new Label { Text = day.ToString("dddd MM/dd"), FontAttributes = FontAttributes.Bold });
                 foreach (ScheduleAppointment appointment in appointments.Where(a => a.StartTime.Date == day).OrderBy(a => a.StartTime))
                 {
-                    var row = new Label { Text = appointment.StartTime.ToString("ddd MM/dd hh:mm tt") + " - " + appointment.EndTime.ToString("hh:mm tt") };
+                    var row = new Label { Text = (string.IsNullOrEmpty(appointment.Subject) ? "" : appointment.Subject + " ") + appointment.StartTime.ToString("ddd MM/dd hh:mm tt") + " - " + appointment.EndTime.ToString("hh:mm tt") };
                     var tap = new TapGestureRecognizer();
                     tap.Tapped += (s, e) => CellTapped?.Invoke(this, new CellTappedEventArgs { Appointment = appointment });
                     row.GestureRecognizers.Add(tap);
