@@ -14,6 +14,8 @@ using CylaNix.Modules.Abundance.ViewModels;
 using CylaNix.Modules.Abundance.Models.FieldTypes;
 
 namespace CylaNix.Modules.Abundance.Pages {
+	using Task = System.Threading.Tasks.Task;
+
 	/// <summary>
 	/// Staff page: scan a deal QR code, show the deal, then redeem it. The view model raises its
 	/// events off the UI thread, so every handler marshals to the main thread.

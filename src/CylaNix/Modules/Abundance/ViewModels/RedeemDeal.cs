@@ -7,6 +7,10 @@ using CylaNix.Modules.Abundance.Models;
 
 namespace CylaNix.Modules.Abundance.ViewModels
 {
+    using Task = System.Threading.Tasks.Task;
+    using PostRequest = CylaNix.App.Network.PostRequest;
+    using Deal = CylaNix.Modules.Abundance.Models.Deal;
+
     /// <summary>
     /// Loads a deal by the code from a scanned QR and redeems it on the CRM server, passing along
     /// any referrer code.

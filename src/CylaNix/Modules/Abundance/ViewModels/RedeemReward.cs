@@ -7,6 +7,9 @@ using CylaNix.Modules.Abundance.Models;
 
 namespace CylaNix.Modules.Abundance.ViewModels
 {
+    using Task = System.Threading.Tasks.Task;
+    using PostRequest = CylaNix.App.Network.PostRequest;
+
     /// <summary>
     /// Loads a reward by the code from a scanned QR and redeems it on the CRM server, passing along
     /// any referrer code.

@@ -24,7 +24,7 @@ namespace CylaNix.Modules.Abundance.Views
 	{
 		Syncfusion.SfPullToRefresh.XForms.SfPullToRefresh refresh;
 		Syncfusion.ListView.XForms.SfListView listView;
-		ViewModels.Object.List ViewModel;
+		CylaNix.ViewModels.Object.List ViewModel;
 
 		public event EventHandler OpenRedeemDealModal;
 
@@ -32,6 +32,7 @@ namespace CylaNix.Modules.Abundance.Views
 		{
 			// The tab title is bound to "Title", so it resolves against whatever object is in
 			// BindingContext when the binding is applied.
+			ViewModel = new CylaNix.ViewModels.Object.List("abundance_deal");
 			BindingContext = ViewModel;
 			SetBinding(Syncfusion.XForms.TabView.SfTabItem.TitleProperty, new Binding("Title"));
 

@@ -169,12 +169,13 @@ namespace CylaNix.Modules.Abundance.Views
 	{
 		Syncfusion.SfPullToRefresh.XForms.SfPullToRefresh refresh;
 		Syncfusion.ListView.XForms.SfListView listView;
-		ViewModels.Object.List ViewModel;
+		CylaNix.ViewModels.Object.List ViewModel;
 
 		public event EventHandler OpenRedeemRewardModal;
 
 		public Rewards()
 		{
+			ViewModel = new CylaNix.ViewModels.Object.List("abundance_reward");
 			BindingContext = ViewModel;
 			SetBinding(Syncfusion.XForms.TabView.SfTabItem.TitleProperty, new Binding("Title"));
 

@@ -7,6 +7,8 @@ using System.Threading.Tasks;
 
 namespace CylaNix.Modules.DDI.Models
 {
+    using Task = System.Threading.Tasks.Task;
+    using FileUploadRequest = CylaNix.App.Network.FileUploadRequest;
 	/// <summary>
 	/// A PDF chosen from the phone and attached to the server as a DDI file. Unlike ScannedFile, it
 	/// leaves the local file in place after upload.

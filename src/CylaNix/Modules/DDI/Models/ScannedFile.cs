@@ -8,6 +8,9 @@ using System.Threading.Tasks;
 
 namespace CylaNix.Modules.DDI.Models
 {
+    using Task = System.Threading.Tasks.Task;
+    using FileUploadRequest = CylaNix.App.Network.FileUploadRequest;
+    using File = System.IO.File;
     /// <summary>
     /// A scanned PDF written to a unique temporary path, uploaded, and then deleted after a
     /// successful upload.
