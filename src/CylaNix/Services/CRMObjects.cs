@@ -183,6 +183,14 @@ namespace CylaNix.Services
                         registeredObject.Model = typeof(Modules.Inventory.Models.InventoryBin);
                         registeredObject.acl = "inventory-bins";
                         break;
+                    case "abundance_deal":
+                        registeredObject.Model = typeof(Modules.Abundance.Models.Deal);
+                        registeredObject.acl = "abundance-deals";
+                        break;
+                    case "abundance_reward":
+                        registeredObject.Model = typeof(Modules.Abundance.Models.Reward);
+                        registeredObject.acl = "abundance-rewards";
+                        break;
 
                 }
                 // Duplicates from the same payload are also dropped here, keeping the first

@@ -1,4 +1,5 @@
 using CylaNix.App;
+using CylaNix.Models;
 using System;
 
 namespace CylaNix.Modules.Abundance.Providers
@@ -15,6 +16,14 @@ namespace CylaNix.Modules.Abundance.Providers
 
         public void Boot()
         {
+            Runtime.Navigation.AddToMain(new NavigationItem()
+            {
+                Label = "Abundance",
+                Icon = FontAwesome.Gift,
+                Capability = "view-abundance-deals",
+                Target = new Pages.Dashboard()
+            });
+
             Runtime.Fields.RegisterFieldType(
                 "abundance_review_rating",
                 "Abundance Review Rating",

@@ -20,7 +20,7 @@ namespace CylaNix.Modules.Abundance.Views
             
             // Binding paths match the server's field names exactly, so renaming a model property
             // breaks the row silently.
-            image.SetBinding(Image.SourceProperty, "picture");
+            image.SetBinding(Image.SourceProperty, "picture.url");
             
             var titleLabel = new Label
             {

@@ -20,7 +20,7 @@ namespace CylaNix.Modules.Abundance.Views
             
             // The "deal." prefix reads through the redemption's nested deal; if that is null these
             // fields stay blank.
-            image.SetBinding(Image.SourceProperty, "deal.picture");
+            image.SetBinding(Image.SourceProperty, "deal.picture.url");
             
             var titleLabel = new Label
             {

@@ -27,7 +27,7 @@ namespace CylaNix.Modules.Abundance.Views
 		{
 
 			Image picture = new Image { HeightRequest = 100, WidthRequest = 100, Aspect= Aspect.AspectFit, VerticalOptions = LayoutOptions.Start };
-			picture.SetBinding(Image.SourceProperty, new Binding("picture"));
+			picture.SetBinding(Image.SourceProperty, new Binding("picture.url"));
 
 			// The bar runs 0 to 100, so redemption_progress is read as a percentage. For example,
 			// 40 fills 40% of the bar. Values outside the range fall outside this scale.
@@ -105,7 +105,7 @@ namespace CylaNix.Modules.Abundance.Views
 		public RewardRedemptionListItem()
 		{
 			Image picture = new Image { HeightRequest = 100, WidthRequest = 100, Aspect = Aspect.AspectFit, VerticalOptions = LayoutOptions.Start };
-			picture.SetBinding(Image.SourceProperty, new Binding("reward.picture"));
+			picture.SetBinding(Image.SourceProperty, new Binding("reward.picture.url"));
 
 			Label title = new Label { HorizontalOptions = LayoutOptions.StartAndExpand };
 			title.SetBinding(Label.TextProperty, new Binding("reward.title"));
