@@ -5,6 +5,13 @@
 // abundance_reward; top-level lists abundance_users (the customers: uuid, available_points, ...),
 // abundance_deal_redemptions and abundance_reward_redemptions (one row per redemption, with the
 // CRM user who redeemed it as redeemed_by).
+// Storage shape (the customer app's endpoints read these rows as the member's history; keep it stable):
+//   abundance_deal_redemptions[]:   {id, abundance_deal_id, abundance_user_id (0 = no customer in the
+//                                    code), redemption_type "in_store", reward_type, reward_amount
+//                                    (points credited), redeemed_by (CRM user id), created_at, updated_at}
+//   abundance_reward_redemptions[]: {id, abundance_reward_id, abundance_user_id, redemption_type,
+//                                    redemption_amount (points spent), redeemed_by, created_at, updated_at}
+//   abundance_users[].available_points: raised by a points deal's reward_amount, lowered by a reward's cost.
 using Newtonsoft.Json.Linq;
 
 namespace Server
