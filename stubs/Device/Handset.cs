@@ -159,7 +159,10 @@ namespace Phone
                 Answer(button);
                 return;
             }
-            var thing = Find(Things().Where(t => t.Tap != null), t => t.Name, text);
+            // "LABEL > TEXT": the first TEXT after the line LABEL (e.g. one widget's button among several with one glyph).
+            var scope = text.Split(" > ", 2);
+            var things = scope.Length == 2 ? Things().SkipWhile(t => t.Line != scope[0]) : Things();
+            var thing = Find(things.Where(t => t.Tap != null), t => t.Name, scope[scope.Length - 1]);
             if (thing == null)
                 throw Missing("nothing to tap named '" + text + "'");
             thing.Tap();

@@ -8,7 +8,7 @@ namespace Phone
 {
     static class Program
     {
-        const string Help = "commands: tap TEXT | type FIELD TEXT | back | scan CODE | photo PATH | location LAT LON | show | quit";
+        const string Help = "commands: tap TEXT | tap LABEL > TEXT | type FIELD TEXT | back | scan CODE | photo PATH | location LAT LON | show | quit";
 
         static int Main(string[] args)
         {

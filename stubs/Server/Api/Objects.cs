@@ -183,6 +183,9 @@ namespace Server
                 using var memory = new MemoryStream();
                 await upload.CopyToAsync(memory);
 
+                // A profile picture ({slug}_profile) is one of the object's files too: it is listed under {slug}.
+                var objectType = form["object_type"];
+                var ownerType = objectType.EndsWith("_profile") ? objectType.Substring(0, objectType.Length - "_profile".Length) : objectType;
                 var files = store.Records("file");
                 int fileId = Store.NextId(files);
                 var fileName = Path.GetFileName(upload.FileName ?? "upload");
@@ -192,7 +195,7 @@ namespace Server
                 {
                     ["id"] = fileId,
                     ["title"] = fileName,
-                    ["object_type"] = form["object_type"],
+                    ["object_type"] = ownerType,
                     ["object_id"] = form.Int("object_id"),
                     ["filename"] = fileName,
                     ["type"] = contentType,
@@ -203,10 +206,9 @@ namespace Server
                 store.Files[fileId] = new StoredFile { Bytes = memory.ToArray(), ContentType = contentType };
 
                 // A profile picture becomes the object's `picture`, which B2 returns.
-                var objectType = form["object_type"];
                 if (objectType.EndsWith("_profile"))
                 {
-                    var owner = store.FindRecord(objectType.Substring(0, objectType.Length - "_profile".Length), form.Int("object_id"));
+                    var owner = store.FindRecord(ownerType, form.Int("object_id"));
                     if (owner != null)
                         owner["picture"] = new JObject { ["id"] = fileId, ["url"] = url };
                 }
