@@ -36,7 +36,7 @@ namespace CylaNix.Tests
         public void AClientsFilesWidgetListsItsFilesAndOneOpensInTheFilePage()
         {
             using var phone = LoggedIn();
-            OpenClient(phone, "Olivia Smith", "<site-photo.png >");
+            OpenClient(phone, "Olivia Smith", "<site-photo.png ");
             phone.Send("tap site-photo.png");
             Assert.DoesNotContain("Quick Note", phone.WaitFor("site-photo.png\n<Menu>\n\n"));
         }
@@ -52,8 +52,7 @@ namespace CylaNix.Tests
             OpenClient(phone, "Olivia Smith", "Picture\n<" + Plus + ">");
             phone.Send("photo " + photo).Send("tap Picture > " + Plus);
             phone.WaitFor("Picture\n<" + Trash + ">");
-            phone.Send("back").WaitFor("<Olivia Smith");
-            phone.Send("tap Olivia Smith").WaitFor("<front-desk.png >");
+            OpenClient(phone, "Olivia Smith", "<front-desk.png ");
             phone.WaitFor("Picture\n<" + Trash + ">");
         }
 

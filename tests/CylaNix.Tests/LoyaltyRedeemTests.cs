@@ -68,12 +68,12 @@ namespace CylaNix.Tests
             phone.Send("scan " + FreeDrink + ":" + Jamie).Send("tap Scan").WaitFor("A drink of your choice");
             phone.Send("tap Redeem").WaitFor("Reward Redeemed!");
 
-            phone.Send("back").WaitFor("Welcome to Abundance");
+            phone.Send("back").WaitFor("<Last Year's Hat");
             phone.Send("tap Redeem").WaitFor("<Scan>");
             phone.Send("scan " + ServiceCredit + ":" + Jamie).Send("tap Scan").WaitFor("Twenty dollars off");
             phone.Send("tap Redeem").WaitFor("Jamie Rivera has 70 points; this reward needs 200");
 
-            phone.Send("tap Close").Send("back").WaitFor("Welcome to Abundance");
+            phone.Send("tap Close").Send("back").WaitFor("<Last Year's Hat");
             phone.Send("tap Redeem").WaitFor("<Scan>");
             phone.Send("scan 00000000-0000-4000-8000-000000000000:" + Jamie).Send("tap Scan").WaitFor("No reward matches this code");
 
