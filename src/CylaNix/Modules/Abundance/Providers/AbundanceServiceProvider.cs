@@ -5,8 +5,8 @@ using System;
 namespace CylaNix.Modules.Abundance.Providers
 {
     /// <summary>
-    /// Registers the review rating field type under its key. The key must stay the same, as stored
-    /// fields refer to it.
+    /// Adds the loyalty dashboard to the menu and registers the review rating field type under its
+    /// key. The key must stay the same, as stored fields refer to it.
     /// </summary>
     public class AbundanceServiceProvider : Interfaces.IServiceProvider
     {
