@@ -13,7 +13,8 @@ namespace Abundance
             // The reused CylaNix create pages (new referral, new review) build their forms from
             // CylaNix's field types, the review rating among them.
             new CylaNix.Providers.FieldServiceProvider().Boot();
-            new CylaNix.Modules.Abundance.Providers.AbundanceServiceProvider().Boot();
+            CylaNix.App.Runtime.Fields.RegisterFieldType("abundance_review_rating", "Abundance Review Rating",
+                typeof(CylaNix.Modules.Abundance.Models.FieldTypes.AbundanceReviewRatingField));
 
             AppConfig.RestartApp += (sender, e) =>
             {

@@ -1,11 +1,12 @@
 using CylaNix.App;
+using CylaNix.Models;
 using System;
 
 namespace CylaNix.Modules.Abundance.Providers
 {
     /// <summary>
-    /// Registers the review rating field type under its key. The key must stay the same, as stored
-    /// fields refer to it.
+    /// Adds the loyalty dashboard to the menu and registers the review rating field type under its
+    /// key. The key must stay the same, as stored fields refer to it.
     /// </summary>
     public class AbundanceServiceProvider : Interfaces.IServiceProvider
     {
@@ -15,6 +16,14 @@ namespace CylaNix.Modules.Abundance.Providers
 
         public void Boot()
         {
+            Runtime.Navigation.AddToMain(new NavigationItem()
+            {
+                Label = "Abundance",
+                Icon = FontAwesome.Gift,
+                Capability = "view-abundance-deals",
+                Target = new Pages.Dashboard()
+            });
+
             Runtime.Fields.RegisterFieldType(
                 "abundance_review_rating",
                 "Abundance Review Rating",
