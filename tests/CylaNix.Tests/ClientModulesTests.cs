@@ -51,6 +51,9 @@ namespace CylaNix.Tests
             phone.Send("tap " + Search).WaitFor("Select Client");
             phone.Send("type Search Emma").WaitFor("Emma Williams");
             phone.Send("tap Emma Williams").WaitFor("Quick Note");
+            // The view reloads as it reappears, while the client is still being attached: open it again.
+            phone.Send("back").WaitFor("[Search: ]");
+            phone.Send("tap Acme Supply Co").WaitFor("Quick Note");
             phone.WaitFor("Emma Williams");
         }
 
