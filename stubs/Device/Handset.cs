@@ -28,7 +28,6 @@ namespace Phone
             public Action Tap;
             public Action<string> Set;
             public bool Label;
-            public string Caption; // a field's label line just before it
         }
 
         readonly UiThread ui = new UiThread();
@@ -160,7 +159,10 @@ namespace Phone
                 Answer(button);
                 return;
             }
-            var thing = Find(Things().Where(t => t.Tap != null), t => t.Name, text);
+            // "LABEL > TEXT": the first TEXT after the line LABEL (e.g. one widget's button among several with one glyph).
+            var scope = text.Split(" > ", 2);
+            var things = scope.Length == 2 ? Things().SkipWhile(t => t.Line != scope[0]) : Things();
+            var thing = Find(things.Where(t => t.Tap != null), t => t.Name, scope[scope.Length - 1]);
             if (thing == null)
                 throw Missing("nothing to tap named '" + text + "'");
             thing.Tap();
@@ -168,8 +170,7 @@ namespace Phone
 
         public void Type(string field, string text) => Run(() =>
         {
-            var fields = Things().Where(t => t.Set != null).ToList();
-            var thing = Find(fields, t => t.Name, field) ?? Find(fields, t => t.Caption, field);
+            var thing = Find(Things().Where(t => t.Set != null), t => t.Name, field);
             if (thing == null)
                 throw Missing("no field named '" + field + "'");
             thing.Set(text);
@@ -216,6 +217,22 @@ namespace Phone
                     throw new TimeoutException("'" + text + "' did not show in " + ms + " ms; the phone shows:" + Environment.NewLine + screen + LastError());
                 Thread.Sleep(100);
             }
+        }
+
+        /// <summary>Pulls the page down: the first view that takes a downward swipe gets it (pull to refresh).</summary>
+        public void Pull() => Run(() =>
+        {
+            var view = Pullable((Visible().LastOrDefault() as ContentPage)?.Content);
+            if (view == null)
+                throw Missing("nothing to pull down");
+            view.GestureRecognizers.OfType<SwipeGestureRecognizer>().First(g => g.Direction.HasFlag(SwipeDirection.Down)).SendSwiped(view, SwipeDirection.Down);
+        });
+
+        static View Pullable(Element element)
+        {
+            if (element is View view && view.GestureRecognizers.OfType<SwipeGestureRecognizer>().Any(g => g.Direction.HasFlag(SwipeDirection.Down)))
+                return view;
+            return element == null ? null : ((IElementController)element).LogicalChildren.Select(Pullable).FirstOrDefault(v => v != null);
         }
 
         /// <summary>The code the camera sees when the app next scans.</summary>
@@ -267,8 +284,10 @@ namespace Phone
 
         static void Field(List<Thing> things, string placeholder, string text, Action<string> set)
         {
-            var name = (string.IsNullOrEmpty(placeholder) ? things.LastOrDefault(t => t.Label)?.Line : placeholder) ?? "";
-            things.Add(new Thing { Line = "[" + name + ": " + text + "]", Name = name, Set = set, Caption = things.LastOrDefault()?.Label == true ? things.Last().Line : null });
+            // A label just before a field with a placeholder names it too ("Title / Type Here...").
+            var label = things.LastOrDefault() is Thing last && last.Label ? last.Line + " / " : "";
+            var name = string.IsNullOrEmpty(placeholder) ? things.LastOrDefault(t => t.Label)?.Line : label + placeholder;
+            things.Add(new Thing { Line = "[" + name + ": " + text + "]", Name = name, Set = set });
         }
 
         // A switch takes the label just before it as its name: "[x] label" replaces that label's line.
@@ -290,13 +309,22 @@ namespace Phone
             var gesture = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
             if (gesture != null)
             {
-                // A tappable view holding controls of its own (a form's edit cell) shows them, as a list row does.
+                // A tappable box that holds a field or switch (a form row) shows its controls; its fields take the
+                // box's first label as their name.
                 var inner = new List<Thing>();
                 Contents(view, inner);
-                if (inner.Any(t => t.Tap != null || t.Set != null))
-                    things.AddRange(inner);
-                else
+                if (!inner.Any(t => t.Set != null || t.Line.StartsWith("[")))
+                {
                     things.Add(Row(Texts(view), () => gesture.SendTapped(view)));
+                    return;
+                }
+                var label = inner.FirstOrDefault(t => t.Label)?.Line;
+                foreach (var field in inner.Where(t => t.Set != null && label != null))
+                {
+                    field.Line = "[" + label + field.Line.Substring(1 + (field.Name?.Length ?? 0));
+                    field.Name = label;
+                }
+                things.AddRange(inner);
                 return;
             }
             Contents(view, things);

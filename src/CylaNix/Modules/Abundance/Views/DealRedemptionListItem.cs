@@ -6,7 +6,7 @@ namespace CylaNix.Modules.Abundance.Views
 	/// List row for a redemption: deal details come from the nested deal object, and the amount,
 	/// type, date and share flag from the redemption itself.
 	/// </summary>
-	class DealRedemptionListItem : ContentView
+	public class DealRedemptionListItem : ContentView
     {
         public DealRedemptionListItem()
         {
@@ -20,7 +20,7 @@ namespace CylaNix.Modules.Abundance.Views
             
             // The "deal." prefix reads through the redemption's nested deal; if that is null these
             // fields stay blank.
-            image.SetBinding(Image.SourceProperty, "deal.picture");
+            image.SetBinding(Image.SourceProperty, "deal.picture.url");
             
             var titleLabel = new Label
             {

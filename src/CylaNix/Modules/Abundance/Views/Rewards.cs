@@ -21,13 +21,13 @@ namespace CylaNix.Modules.Abundance.Views
 	/// as "picture" and "redemption_cost", so renaming those properties leaves the fields blank
 	/// without an error.
 	/// </summary>
-	class RewardListItem : ContentView
+	public class RewardListItem : ContentView
 	{
 		public RewardListItem()
 		{
 
 			Image picture = new Image { HeightRequest = 100, WidthRequest = 100, Aspect= Aspect.AspectFit, VerticalOptions = LayoutOptions.Start };
-			picture.SetBinding(Image.SourceProperty, new Binding("picture"));
+			picture.SetBinding(Image.SourceProperty, new Binding("picture.url"));
 
 			// The bar runs 0 to 100, so redemption_progress is read as a percentage. For example,
 			// 40 fills 40% of the bar. Values outside the range fall outside this scale.
@@ -100,12 +100,12 @@ namespace CylaNix.Modules.Abundance.Views
 	/// "reward" object, while the amount, the type and the date come from the redemption itself.
 	/// This row has no progress bar.
 	/// </summary>
-	class RewardRedemptionListItem : ContentView
+	public class RewardRedemptionListItem : ContentView
 	{
 		public RewardRedemptionListItem()
 		{
 			Image picture = new Image { HeightRequest = 100, WidthRequest = 100, Aspect = Aspect.AspectFit, VerticalOptions = LayoutOptions.Start };
-			picture.SetBinding(Image.SourceProperty, new Binding("reward.picture"));
+			picture.SetBinding(Image.SourceProperty, new Binding("reward.picture.url"));
 
 			Label title = new Label { HorizontalOptions = LayoutOptions.StartAndExpand };
 			title.SetBinding(Label.TextProperty, new Binding("reward.title"));
@@ -169,12 +169,13 @@ namespace CylaNix.Modules.Abundance.Views
 	{
 		Syncfusion.SfPullToRefresh.XForms.SfPullToRefresh refresh;
 		Syncfusion.ListView.XForms.SfListView listView;
-		ViewModels.Object.List ViewModel;
+		CylaNix.ViewModels.Object.List ViewModel;
 
 		public event EventHandler OpenRedeemRewardModal;
 
 		public Rewards()
 		{
+			ViewModel = new CylaNix.ViewModels.Object.List("abundance_reward");
 			BindingContext = ViewModel;
 			SetBinding(Syncfusion.XForms.TabView.SfTabItem.TitleProperty, new Binding("Title"));
 
