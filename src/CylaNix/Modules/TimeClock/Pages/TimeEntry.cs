@@ -10,7 +10,7 @@ namespace CylaNix.Modules.TimeClock.Pages
 	/// </summary>
 	public class TimeEntry:ContentPage
 	{
-		ViewModels.TimeEntry ViewModel;
+		ViewModels.TimeEntryDetail ViewModel;
 
 		/// <summary>
 		/// Value labels start empty and are filled by the bindings set in the constructor.
@@ -27,7 +27,7 @@ namespace CylaNix.Modules.TimeClock.Pages
 		{
 			Title = "Time Entry";
 
-			ViewModel = new ViewModels.TimeEntry(entry);
+			ViewModel = new ViewModels.TimeEntryDetail(entry);
 
 			// Bindings on the detail labels resolve against the entry itself, so the path strings
 			// must match the model's property names exactly.

@@ -6,15 +6,16 @@ using System.Threading.Tasks;
 using CylaNix.App;
 using CylaNix.App.Network;
 using CylaNix.JSONInterfaces.TimeClock;
-using CylaNix.Models;
 using CylaNix.Models.Objects;
 using CylaNix.Modules.TimeClock.Models;
 using CylaNix.Network;
 using Newtonsoft.Json;
 using Xamarin.Forms.Maps;
+using Xamarin.Essentials;
 
 namespace CylaNix.Modules.TimeClock.ViewModels
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Dashboard view model for the time clock. At most one work, lunch and log entry is tracked at
     /// a time, and each action first makes sure a fresh location fix exists.
@@ -186,7 +187,7 @@ namespace CylaNix.Modules.TimeClock.ViewModels
                 string Result = "";
                 await Task.Run(() =>
                 {
-                    using(var request = new CylaNix.App.Network.PostRequest("/api/v2/timeclock/status"))
+                    using(var request = new CylaNix.App.Network.PostRequest("/api/v2/timeclock/status", ""))
                     {
                         // The request runs on a worker thread. Result is read only after the
                         // awaited task completes, so an empty string means no data arrived.

@@ -12,6 +12,7 @@ using CylaNix.Modules.TimeClock.Models;
 
 namespace CylaNix.Modules.TimeClock.ViewModels
 {
+    using Task = System.Threading.Tasks.Task;
     /// <summary>
     /// Time card view model. It lists the current user's entries from the last two weeks, newest
     /// first.

@@ -21,7 +21,7 @@ namespace CylaNix.Modules.TimeClock.ViewModels
     /// View model for one time entry's detail view; holds the entry and the activity history
     /// fetched for it.
     /// </summary>
-    class TimeEntry : CylaNix.ViewModels.Base
+    class TimeEntryDetail : CylaNix.ViewModels.Base
     {
         public CylaNix.Modules.TimeClock.Models.TimeEntry Entry { get; protected set; }
 
@@ -35,7 +35,7 @@ namespace CylaNix.Modules.TimeClock.ViewModels
         }
         public ObservableCollection<CylaNix.Models.Objects.Activity> objects = new ObservableCollection<CylaNix.Models.Objects.Activity>();
 
-        public TimeEntry(CylaNix.Modules.TimeClock.Models.TimeEntry entry)
+        public TimeEntryDetail(CylaNix.Modules.TimeClock.Models.TimeEntry entry)
         {
             this.Entry = entry;
         }

@@ -80,7 +80,7 @@ namespace CylaNix.Modules.TimeClock.Models.Widgets
                 // logging).
                 if(ViewModel.LogEntry == null)
                 {
-                    Pages.Object.Search page = new Pages.Object.Search("time_entry", "", 0);
+                    Search page = new Search("time_entry", "", 0);
                     // The search page has no result callback, so its selection is read once the
                     // page disappears. If the user backs out without choosing, SelectedObject is
                     // null and no log action starts.
@@ -116,9 +116,8 @@ namespace CylaNix.Modules.TimeClock.Models.Widgets
             buttons.LunchButton.SetBinding(VisualElement.IsVisibleProperty, new Binding("LunchEnabled", BindingMode.OneWay));
 
             note.BindingContext = ViewModel;
-            // The binding is OneWay, so text typed here is not written back to the view model's
-            // Note.
-            note.SetBinding(Editor.TextProperty, new Binding("Note", BindingMode.OneWay));
+            // The binding is TwoWay, so text typed here is written back to the view model's Note.
+            note.SetBinding(Editor.TextProperty, new Binding("Note", BindingMode.TwoWay));
 
             ViewModel.BeginClockInOutAction += DashboardWidget_BeginClockInOutAction;
             ViewModel.ClockedIn += DashboardWidget_ClockedIn;
@@ -260,6 +259,7 @@ namespace CylaNix.Modules.TimeClock.Models.Widgets
                     ItemsSource = App.Runtime.CurrentUser.job_codes,
                     ItemDisplayBinding = new Binding("title")
                 };
+                jobCodePicker.SelectedIndexChanged += (s, e) => ViewModel.JobCodeId = ((JobCode)jobCodePicker.SelectedItem)?.id ?? 0;
 
                 if (App.Runtime.CurrentUser.job_codes.Count > 0)
                 {
