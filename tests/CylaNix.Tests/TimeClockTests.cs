@@ -1,0 +1,65 @@
+using Xunit;
+
+namespace CylaNix.Tests
+{
+    /// <summary>The CRM module TimeClock: the dashboard's time clock widget and the TimeCard page.</summary>
+    public class TimeClockTests : IClassFixture<ServerFixture>
+    {
+        readonly ServerFixture server;
+
+        public TimeClockTests(ServerFixture server) => this.server = server;
+
+        PhoneProcess LoggedIn()
+        {
+            var phone = new PhoneProcess("crm");
+            phone.WaitFor("Enter your CRM URL");
+            phone.Send("type demo.sample-server.example " + server.Host).Send("tap Save");
+            phone.WaitFor("Please Login to Continue");
+            phone.Send("type Username admin").Send("type Password admin123").Send("tap Sign In");
+            phone.WaitFor("<Menu>");
+            phone.Send("location 45.5 -73.6").WaitFor("(45.5,-73.6)");
+            return phone;
+        }
+
+        [Fact]
+        public void WidgetClocksInTakesLunchLogsTimeAndClocksOutWithTheJobCodeAndNoteSent()
+        {
+            using var phone = LoggedIn();
+            phone.WaitFor("<Clock In>");
+            phone.Send("type Select TRV - Travel").Send("type note Starting shift").Send("tap Clock In");
+            phone.WaitFor("<Clock Out>");
+            phone.Send("tap Start Lunch").WaitFor("At Lunch");
+            phone.Send("tap End Lunch").WaitFor("<Start Lunch>");
+            phone.Send("tap Log Time").WaitFor("Attach To:");
+            phone.Send("type Attach Task").Send("type Search quote").WaitFor("Send the revised quote");
+            phone.Send("tap Send the revised quote").WaitFor("Logging time to Send the revised quote");
+            phone.Send("tap Stop").WaitFor("<Log Time>");
+            phone.Send("tap Clock Out").WaitFor("<Clock In>");
+            phone.Send("tap Menu").WaitFor("TimeCard");
+            phone.Send("tap TimeCard").WaitFor("TRV REG 1>");
+        }
+
+        [Fact]
+        public void ClockingOutWhenTheServerHasNoOpenEntryShowsItsMessage()
+        {
+            using var first = LoggedIn();
+            first.WaitFor("<Clock In>");
+            first.Send("tap Clock In").WaitFor("<Clock Out>");
+            using (var second = LoggedIn())
+            {
+                second.WaitFor("<Clock Out>");
+                second.Send("tap Clock Out").WaitFor("<Clock In>");
+            }
+            first.Send("tap Clock Out").WaitFor("Unable to clock out: Not clocked in");
+        }
+
+        [Fact]
+        public void TimeCardListsTheEntriesAndAnEntryShowsItsNotes()
+        {
+            using var phone = LoggedIn();
+            phone.Send("tap Menu").WaitFor("TimeCard");
+            phone.Send("tap TimeCard").WaitFor("8:00 AM 12:00 PM 4:00 GEN REG 1");
+            phone.Send("tap 8:00 AM 12:00 PM 4:00 GEN REG 1").WaitFor("Started at the Greenville site");
+        }
+    }
+}
