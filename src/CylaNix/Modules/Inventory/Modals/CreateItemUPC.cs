@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Threading.Tasks;
 using CylaNix.App.Network;
-using CylaNix.Network;
 using CylaNix.Views;
 using Syncfusion.XForms.MaskedEdit;
 using Xamarin.Forms;

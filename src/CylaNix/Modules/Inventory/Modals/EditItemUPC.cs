@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using FFImageLoading.Forms;
 using CylaNix.App.Network;
 using CylaNix.Modules.Inventory.Models;
-using CylaNix.Network;
 using CylaNix.Pages.Object;
 using CylaNix.Views;
 using Newtonsoft.Json;

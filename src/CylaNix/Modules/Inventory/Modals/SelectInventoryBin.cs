@@ -3,7 +3,6 @@ using System.Net;
 using System.Threading.Tasks;
 using CylaNix.App.Network;
 using CylaNix.Modules.Inventory.Models;
-using CylaNix.Network;
 using CylaNix.Pages.Object;
 using Newtonsoft.Json;
 using Syncfusion.XForms.MaskedEdit;

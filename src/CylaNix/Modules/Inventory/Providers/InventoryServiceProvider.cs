@@ -46,7 +46,7 @@ namespace CylaNix.Modules.Inventory.Providers
                 Label = "Items",
                 Icon = FontAwesome.Box,
                 Capability = "view-inventory-items",
-                Target = new InventoryItem.List("inventory_item", "inventory-items")
+                Target = new Pages.InventoryItem.List("inventory_item", "inventory-items")
             });
 
             App.Runtime.Navigation.AddToMain(new NavigationItem
@@ -103,8 +103,8 @@ namespace CylaNix.Modules.Inventory.Providers
                 "Item Details",
                 "inventory_item",
                 typeof(ItemForm),
-                showInTabView: true,
-                supportsMultipleInstances: false
+                true,
+                true
             ));
 
             App.Runtime.Widgets.RegisterWidget(new RegisteredWidget(
@@ -112,8 +112,8 @@ namespace CylaNix.Modules.Inventory.Providers
                 "Activity Log",
                 "inventory_item",
                 typeof(ItemActivity),
-                showInTabView: true,
-                supportsMultipleInstances: true
+                true,
+                false
             ));
 
             App.Runtime.Widgets.RegisterWidget(new RegisteredWidget(
@@ -121,8 +121,8 @@ namespace CylaNix.Modules.Inventory.Providers
                 "Sub Items",
                 "inventory_item",
                 typeof(ItemChildren),
-                showInTabView: true,
-                supportsMultipleInstances: true
+                true,
+                false
             ));
 
             App.Runtime.Widgets.RegisterWidget(new RegisteredWidget(
@@ -130,8 +130,8 @@ namespace CylaNix.Modules.Inventory.Providers
                 "Item UPC",
                 "inventory_item",
                 typeof(Models.Widgets.ItemUPC),
-                showInTabView: true,
-                supportsMultipleInstances: true
+                true,
+                false
             ));
 
             App.Runtime.Widgets.RegisterWidget(new RegisteredWidget(
@@ -139,8 +139,8 @@ namespace CylaNix.Modules.Inventory.Providers
                 "Alternate Items",
                 "inventory_item",
                 typeof(ItemAlternates),
-                showInTabView: true,
-                supportsMultipleInstances: true
+                true,
+                false
             ));
 
             App.Runtime.Widgets.RegisterWidget(new RegisteredWidget(
@@ -148,8 +148,8 @@ namespace CylaNix.Modules.Inventory.Providers
                 "Inventory",
                 "inventory_item",
                 typeof(ItemInventory),
-                showInTabView: true,
-                supportsMultipleInstances: true
+                true,
+                false
             ));
 
             // register widget for inventory warehouse
@@ -157,18 +157,18 @@ namespace CylaNix.Modules.Inventory.Providers
                 "inventory-warehouse-form",
                 "Warehouse Details",
                 "inventory_warehouse",
-                typeof(ItemForm),
-                showInTabView: true,
-                supportsMultipleInstances: false
+                typeof(WarehouseForm),
+                true,
+                true
             ));
 
             App.Runtime.Widgets.RegisterWidget(new RegisteredWidget(
                 "inventory-warehouse-activity",
                 "Activity Log",
                 "inventory_warehouse",
-                typeof(ItemActivity),
-                showInTabView: true,
-                supportsMultipleInstances: true
+                typeof(WarehouseActivity),
+                true,
+                false
             ));
 
             App.Runtime.Widgets.RegisterWidget(new RegisteredWidget(
@@ -176,8 +176,8 @@ namespace CylaNix.Modules.Inventory.Providers
                 "Order Form",
                 "sales_order",
                 typeof(SalesOrderForm),
-                showInTabView: true,
-                supportsMultipleInstances: false
+                true,
+                true
             ));
 
             App.Runtime.Widgets.RegisterWidget(new RegisteredWidget(
@@ -185,8 +185,8 @@ namespace CylaNix.Modules.Inventory.Providers
                 "Sales Orders",
                 "client",
                 typeof(ClientSalesOrders),
-                showInTabView: true,
-                supportsMultipleInstances: false
+                true,
+                true
             ));
 
             App.Runtime.Widgets.RegisterWidget(new RegisteredWidget(
@@ -194,8 +194,8 @@ namespace CylaNix.Modules.Inventory.Providers
                 "Order Form",
                 "purchase_order",
                 typeof(PurchaseOrderForm),
-                showInTabView: true,
-                supportsMultipleInstances: false
+                true,
+                true
             ));
 
             App.Runtime.Widgets.RegisterWidget(new RegisteredWidget(
@@ -203,8 +203,8 @@ namespace CylaNix.Modules.Inventory.Providers
                 "Picking Details",
                 "inventory_picking",
                 typeof(PickingForm),
-                showInTabView: true,
-                supportsMultipleInstances: false
+                true,
+                true
             ));
 
             // The delivery and receiving forms are registered against "inventory_picking", the
@@ -214,8 +214,8 @@ namespace CylaNix.Modules.Inventory.Providers
                 "Delivery Form",
                 "inventory_picking",
                 typeof(OutboundDeliveryForm),
-                showInTabView: true,
-                supportsMultipleInstances: false
+                true,
+                true
             ));
 
             App.Runtime.Widgets.RegisterWidget(new RegisteredWidget(
@@ -223,21 +223,21 @@ namespace CylaNix.Modules.Inventory.Providers
                 "Delivery Form",
                 "inventory_picking",
                 typeof(InboundDeliveryForm),
-                showInTabView: true,
-                supportsMultipleInstances: false
+                true,
+                true
             ));
 
             // register field types
             App.Runtime.Fields.RegisterFieldType(
-                fieldType: "client_price_level",
-                readableTitle: "Client Price Level",
-                fieldControlType: typeof(ClientPriceLevel)
+                "client_price_level",
+                "Client Price Level",
+                typeof(ClientPriceLevel)
             );
 
             App.Runtime.Fields.RegisterFieldType(
-                fieldType: "inventory_bin",
-                readableTitle: "Inventory Bin",
-                fieldControlType: typeof(Models.FieldTypes.InventoryBin)
+                "inventory_bin",
+                "Inventory Bin",
+                typeof(Models.FieldTypes.InventoryBin)
             );
 
         }
@@ -270,7 +270,7 @@ namespace CylaNix.Modules.Inventory.Providers
                 // and read only after the task finishes.
                 await Task.Run(() => {
 
-                    using (CylaNix.App.Network.PostRequest request = new CylaNix.App.Network.PostRequest("/api/v2/settings/inventory/price-levels/list"))
+                    using (CylaNix.App.Network.PostRequest request = new CylaNix.App.Network.PostRequest("/api/v2/settings/inventory/price-levels/list", ""))
                     {
 
                         request.DataReceived += (s,d) => {

@@ -47,7 +47,7 @@ namespace CylaNix.Modules.Inventory.Models.Widgets
                 {
                     // HTTP errors are reported through an event that is raised off the UI thread,
                     // so the alert is posted to the main thread.
-                    using (var request = new App.Network.PostRequest(URL, "real_values=1&alternate_id=" + selectedObject.id, encryptPost: false))
+                    using (var request = new App.Network.PostRequest(URL, "real_values=1&alternate_id=" + selectedObject.id))
                     {
                         request.HTTPError += (s, d) => Device.BeginInvokeOnMainThread(() => DisplayAlert("Error", d.Message, "Ok"));
                         request.SendRequest();

@@ -52,7 +52,7 @@ namespace CylaNix.Modules.Inventory.Models.Widgets
         {
             // The new record is pre-filled with the item and its id, so the create page links it
             // to this item.
-            var c = (Pages.Object.Create)Activator.CreateInstance(App.Runtime.Objects.GetPage("inventory", "create"), new Inventory() { item = (Item)this.Object, item_id = this.Object.id });
+            var c = (CylaNix.Pages.Object.Create)Activator.CreateInstance(App.Runtime.Objects.GetPage("inventory", "create"), new Inventory() { item = (Item)this.Object, item_id = this.Object.id });
             c.ObjectSaved += (s, ex) => Device.BeginInvokeOnMainThread(() =>
             {
                 // After a save, the list is refreshed on the main thread so that the new record
@@ -88,7 +88,7 @@ namespace CylaNix.Modules.Inventory.Models.Widgets
         {
             // The full list page is built without the item filter, and create and search are
             // turned off.
-            var NewPage = (Pages.Object.List)Activator.CreateInstance(App.Runtime.Objects.GetPage(this.object_type ,"list"), new object[] { object_type, acl });
+            var NewPage = (CylaNix.Pages.Object.List)Activator.CreateInstance(App.Runtime.Objects.GetPage(this.object_type ,"list"), new object[] { object_type, acl });
             NewPage.EnableCreate = false;
             NewPage.EnableSearch = false;
 
