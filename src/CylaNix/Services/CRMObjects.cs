@@ -167,6 +167,10 @@ namespace CylaNix.Services
                         registeredObject.Model = typeof(Modules.Inventory.Models.OutboundDelivery);
                         registeredObject.acl = "outbound-deliveries";
                         break;
+                    case "inbound_delivery":
+                        registeredObject.Model = typeof(Modules.Inventory.Models.InboundDelivery);
+                        registeredObject.acl = "inventory-receiving";
+                        break;
                     case "inventory_picking":
                         registeredObject.Model = typeof(Modules.Inventory.Models.InventoryPicking);
                         registeredObject.acl = "inventory-picking";

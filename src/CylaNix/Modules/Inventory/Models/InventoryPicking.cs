@@ -9,9 +9,13 @@ namespace CylaNix.Modules.Inventory.Models
     /// </summary>
     public class InventoryPicking : Model
     {
+        public InventoryPicking()
+        {
+            ObjectType = "inventory_picking";
+        }
+
         /// <summary>
-        /// A pick ticket has no ObjectType or Load of its own, so it is only reached through its
-        /// order.
+        /// The order the pick ticket belongs to.
         /// </summary>
         private int _order_id;
 
