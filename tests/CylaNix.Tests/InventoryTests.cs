@@ -1,0 +1,80 @@
+using Xunit;
+
+namespace CylaNix.Tests
+{
+    /// <summary>The CRM module Inventory, on the phone as the app joins it.</summary>
+    public class InventoryTests : IClassFixture<ServerFixture>
+    {
+        const string Scanner = "\uf488", Plus = "\uf067", Check = "\uf00c", Save = "\uf0c7", Trash = "\uf1f8", Search = "\uf002", Open = "\uf054";
+
+        readonly ServerFixture server;
+
+        public InventoryTests(ServerFixture server) => this.server = server;
+
+        PhoneProcess LoggedIn()
+        {
+            var phone = new PhoneProcess("crm");
+            phone.WaitFor("Enter your CRM URL");
+            phone.Send("type demo.sample-server.example " + server.Host).Send("tap Save");
+            phone.WaitFor("Please Login to Continue");
+            phone.Send("type Username admin").Send("type Password admin123").Send("tap Sign In");
+            phone.WaitFor("<Menu>");
+            return phone;
+        }
+
+        static void Menu(PhoneProcess phone, string entry, string shown)
+        {
+            phone.Send("tap Menu").WaitFor("< " + entry + ">");
+            phone.Send("tap " + entry).WaitFor(shown);
+        }
+
+        [Fact]
+        public void ItemListShowsTheItemsAndAScannedCodeFindsItsItemOrNothing()
+        {
+            using var phone = LoggedIn();
+            Menu(phone, "Items", "Pipe Wrench 14 in");
+            phone.Send("scan 012345678912").Send("tap " + Scanner);
+            phone.WaitFor("[Search: 012345678912]\n<Active Claw Hammer 20 oz " + Open + ">\n\n");
+            phone.Send("scan 999999999999").Send("tap " + Scanner);
+            phone.WaitFor("[Search: 999999999999]\n\n");
+        }
+
+        [Fact]
+        public void ItemViewAddsEditsAndDeletesAUpcAndAddsAnAlternate()
+        {
+            using var phone = LoggedIn();
+            Menu(phone, "Items", "Claw Hammer 16 oz");
+            phone.Send("tap Claw Hammer 16 oz").WaitFor("Location: A-A-01-01 Lot: LOT-2401");
+            phone.WaitFor("<Active Replacement Handle, 16 oz Hammer " + Open + ">");
+            phone.Send("tap " + Plus).WaitFor("Add UPC");
+            phone.Send("type Type 555000111222").Send("tap " + Check).WaitFor("<555000111222 " + Open + ">");
+            phone.Send("tap 555000111222").WaitFor("Edit UPC");
+            phone.Send("type Type 555000111333").Send("tap " + Save).WaitFor("<555000111333 " + Open + ">");
+            phone.Send("tap 555000111333").WaitFor("Edit UPC");
+            phone.Send("tap " + Trash).WaitFor("Are you sure you want to delete this UPC?");
+            phone.Send("tap Yes").WaitFor("<112345678902 Case " + Open + ">\nInventory");
+            phone.Send("tap " + Search).WaitFor("Select Item");
+            phone.Send("type Search Pipe").WaitFor("Pipe Wrench 14 in");
+            phone.Send("tap Pipe Wrench 14 in").WaitFor("<Active Pipe Wrench 14 in " + Open + ">\nSub Items");
+        }
+
+        [Fact]
+        public void OrderPickingDeliveryReceivingAndWarehouseListsOpenTheirViews()
+        {
+            using var phone = LoggedIn();
+            foreach (var (entry, record, shown) in new[]
+            {
+                ("Sales Orders", "Sales Order #1", "Client Olivia Smith"),
+                ("Purchase Orders", "Purchase Order #1", "Vendor Grace Hopper"),
+                ("Picking", "Picking #1", "Picker Sam Seller"),
+                ("Deliveries", "Delivery #1", "Sales Order Sales Order #1"),
+                ("Receiving", "Acme spring restock", "Purchase Order Purchase Order #1"),
+                ("Warehouses", "Main Warehouse", "Street 400 Industrial Pkwy")
+            })
+            {
+                Menu(phone, entry, record);
+                phone.Send("tap " + record).WaitFor(shown);
+            }
+        }
+    }
+}
