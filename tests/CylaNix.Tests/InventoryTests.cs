@@ -24,7 +24,7 @@ namespace CylaNix.Tests
 
         static void Menu(PhoneProcess phone, string entry, string shown)
         {
-            phone.Send("tap Menu").WaitFor("< " + entry + ">");
+            phone.Send("tap Menu").WaitFor(" " + entry + ">");
             phone.Send("tap " + entry).WaitFor(shown);
         }
 
