@@ -5,7 +5,7 @@ namespace CylaNix.Tests
     /// <summary>The CRM module Inventory, on the phone as the app joins it.</summary>
     public class InventoryTests : IClassFixture<ServerFixture>
     {
-        const string Scanner = "\uf488", Plus = "\uf067", Check = "\uf00c", Save = "\uf0c7", Trash = "\uf1f8", Search = "\uf002", Open = "\uf054";
+        const string Scanner = "\uf488", Plus = "\uf067", Check = "\uf00c", Save = "\uf0c7", Trash = "\uf1f8", Search = "\uf002", Open = "\uf054", Edit = "\uf040";
 
         readonly ServerFixture server;
 
@@ -56,6 +56,36 @@ namespace CylaNix.Tests
             phone.Send("tap " + Search).WaitFor("Select Item");
             phone.Send("type Search Pipe").WaitFor("Pipe Wrench 14 in");
             phone.Send("tap Pipe Wrench 14 in").WaitFor("<Active Pipe Wrench 14 in " + Open + ">\nSub Items");
+        }
+
+        [Fact]
+        public void InventoryBinFieldSelectsABinByWarehouseAndLocationAndTheFormSavesIt()
+        {
+            using var phone = LoggedIn();
+            Menu(phone, "Items", "Claw Hammer 16 oz");
+            phone.Send("tap Claw Hammer 16 oz").WaitFor("Location: A-A-01-01 Lot: LOT-2402");
+            phone.Send("tap LOT-2402").WaitFor("<Bin A-A-01-01>");
+            phone.Send("tap " + Edit).WaitFor("Edit Inventory Record");
+            phone.Send("tap Bin").WaitFor("Select Bin");
+            phone.Send("tap Warehouse").WaitFor("Select Warehouse");
+            phone.Send("type Search Main").WaitFor("Main Warehouse " + Open);
+            phone.Send("tap Main Warehouse").WaitFor("<Warehouse Main Warehouse>");
+            phone.Send("type Location B-A-01-01").Send("tap " + Check).WaitFor("<Bin B-A-01-01>");
+            phone.Send("tap " + Check).WaitFor("Save Changes?");
+            phone.Send("tap Yes").WaitFor("<Bin B-A-01-01>\n<Lot LOT-2402>\n<Vendor Grace Hopper>\n<Quantity 12>");
+        }
+
+        [Fact]
+        public void ClientPriceLevelFieldOffersTheServersPriceLevels()
+        {
+            using var phone = LoggedIn();
+            Menu(phone, "Clients", "Olivia Smith");
+            phone.Send("tap Olivia Smith").WaitFor("Quick Note");
+            phone.Send("tap " + Edit).WaitFor("Edit Olivia Smith");
+            phone.Send("tap Address").WaitFor("[Price Level: ]");
+            phone.Send("type Price 3: Wholesale").Send("tap " + Check).WaitFor("Save Changes?");
+            phone.Send("tap Yes").WaitFor("Quick Note");
+            phone.Send("tap Address").WaitFor("<Price Level 3>");
         }
 
         [Fact]
