@@ -32,6 +32,7 @@ namespace CylaNix.Tests
         public void ItemListShowsTheItemsAndAScannedCodeFindsItsItemOrNothing()
         {
             using var phone = LoggedIn();
+            Menu(phone, "Inventory", "Inventory Dashboard");
             Menu(phone, "Items", "Pipe Wrench 14 in");
             phone.Send("scan 012345678912").Send("tap " + Scanner);
             phone.WaitFor("[Search: 012345678912]\n<Active Claw Hammer 20 oz " + Open + ">\n\n");
