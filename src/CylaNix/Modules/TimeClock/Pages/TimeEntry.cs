@@ -61,10 +61,9 @@ namespace CylaNix.Modules.TimeClock.Pages
 				ItemTemplate = new DataTemplate(typeof(ActivityCell)),
 				SelectionMode = Syncfusion.ListView.XForms.SelectionMode.Multiple
 			};
-			// The notes list takes ItemsSource from the view model but its busy binding path is
-			// "IsLoading", which resolves against the page's BindingContext, the entry, not the
-			// view model.
-			notesList.SetBinding(Syncfusion.ListView.XForms.SfListView.IsBusyProperty, "IsLoading");
+			// The notes list takes ItemsSource from the view model, and its busy binding reads the
+			// view model's "IsLoading", not the page's BindingContext (the entry).
+			notesList.SetBinding(Syncfusion.ListView.XForms.SfListView.IsBusyProperty, new Binding("IsLoading", source: ViewModel));
 
 			Content = new StackLayout
 			{
