@@ -42,7 +42,7 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
                     // The page type is looked up per object type at tap time and must have a
                     // constructor taking the model; otherwise Activator throws when the button is
                     // tapped.
-                    Pages.Object.CreateActivity page = (Pages.Object.CreateActivity)Activator.CreateInstance(App.Runtime.Objects.GetPage(object_type, "create_activity"), new object[] { Object });
+                    Page page = (Page)Activator.CreateInstance(App.Runtime.Objects.GetPage(object_type, "create_activity"), new object[] { Object });
                     // Creating activity opens modally, while viewing activity in Render opens on
                     // the navigation stack.
                     OnOpenPage(s, new OpenPageArgs { Page = page, AsModal = true });
@@ -74,7 +74,7 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
             TapGestureRecognizer tgr = new TapGestureRecognizer();
             tgr.Tapped += (sender, e) =>
             {
-                Pages.Object.Activity page = (Pages.Object.Activity)Activator.CreateInstance(App.Runtime.Objects.GetPage(object_type, "activity"), new object[] { Object });
+                Page page = (Page)Activator.CreateInstance(App.Runtime.Objects.GetPage(object_type, "activity"), new object[] { Object });
                 OnOpenPage(sender, new OpenPageArgs { Page = page, AsModal = false });
             };
             layout.GestureRecognizers.Add(tgr);
