@@ -28,6 +28,7 @@ namespace Phone
             public Action Tap;
             public Action<string> Set;
             public bool Label;
+            public string Caption; // a field's label line just before it
         }
 
         readonly UiThread ui = new UiThread();
@@ -167,7 +168,8 @@ namespace Phone
 
         public void Type(string field, string text) => Run(() =>
         {
-            var thing = Find(Things().Where(t => t.Set != null), t => t.Name, field);
+            var fields = Things().Where(t => t.Set != null).ToList();
+            var thing = Find(fields, t => t.Name, field) ?? Find(fields, t => t.Caption, field);
             if (thing == null)
                 throw Missing("no field named '" + field + "'");
             thing.Set(text);
@@ -265,8 +267,8 @@ namespace Phone
 
         static void Field(List<Thing> things, string placeholder, string text, Action<string> set)
         {
-            var name = string.IsNullOrEmpty(placeholder) ? things.LastOrDefault(t => t.Label)?.Line : placeholder;
-            things.Add(new Thing { Line = "[" + name + ": " + text + "]", Name = name, Set = set });
+            var name = (string.IsNullOrEmpty(placeholder) ? things.LastOrDefault(t => t.Label)?.Line : placeholder) ?? "";
+            things.Add(new Thing { Line = "[" + name + ": " + text + "]", Name = name, Set = set, Caption = things.LastOrDefault()?.Label == true ? things.Last().Line : null });
         }
 
         // A switch takes the label just before it as its name: "[x] label" replaces that label's line.
@@ -288,7 +290,13 @@ namespace Phone
             var gesture = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
             if (gesture != null)
             {
-                things.Add(Row(Texts(view), () => gesture.SendTapped(view)));
+                // A tappable view holding controls of its own (a form's edit cell) shows them, as a list row does.
+                var inner = new List<Thing>();
+                Contents(view, inner);
+                if (inner.Any(t => t.Tap != null || t.Set != null))
+                    things.AddRange(inner);
+                else
+                    things.Add(Row(Texts(view), () => gesture.SendTapped(view)));
                 return;
             }
             Contents(view, things);

@@ -44,7 +44,9 @@ namespace Abundance.Cells
 
 
 			BadgeLabel.SetBinding(BadgeView.IsVisibleProperty, new Binding("HasBadge"));
-			BadgeLabel.SetBinding(BadgeView.TextProperty, new Binding("BadgeMessage"));
+			// One way: BadgeView.Text binds two way by default, and its write-back would replace the
+			// item's binding to the current user's count, so the badge would stop following it.
+			BadgeLabel.SetBinding(BadgeView.TextProperty, new Binding("BadgeMessage", BindingMode.OneWay));
 
 			var layout = new AbsoluteLayout()
 			{

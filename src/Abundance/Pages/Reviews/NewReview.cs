@@ -104,6 +104,9 @@ namespace Abundance.Pages.Reviews
 
 			// Load the data from the api
 			ViewModel.Load();
+			// Loaded here already: the base page's first Appearing would load it again and add a
+			// second Submit item.
+			firstLoad = false;
         }
     }
 }
