@@ -290,10 +290,10 @@ namespace Phone
             var gesture = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
             if (gesture != null)
             {
-                // A tappable view holding controls of its own (a form's edit cell) shows them, as a list row does.
+                // A tappable frame holding controls of its own (a form's edit cell) shows them, as a list row does.
                 var inner = new List<Thing>();
                 Contents(view, inner);
-                if (inner.Any(t => t.Tap != null || t.Set != null))
+                if (view is Frame && inner.Any(t => t.Tap != null || t.Set != null))
                     things.AddRange(inner);
                 else
                     things.Add(Row(Texts(view), () => gesture.SendTapped(view)));

@@ -44,8 +44,7 @@ namespace CylaNix.Tests
             using var phone = SignedIn(Jane);
             phone.Send("tap Deals").WaitFor("10% Off a Tune-Up");
             phone.Send("tap Free Coffee").WaitFor(FreeCoffee + ":" + Jane);
-            phone.Send("tap Share!").WaitFor("[share] Free Coffee With Any Service");
-            phone.WaitFor("?r=" + Jane);
+            Assert.Contains("[share] Free Coffee With Any Service", phone.Send("tap Share!").WaitFor("?r=" + Jane));
             phone.Send("back").Send("tap History");
             Assert.DoesNotContain("<Free Coffee", phone.WaitFor("Deal History"));
 
