@@ -46,7 +46,8 @@ namespace CylaNix.Tests
             phone.Send("tap Free Coffee").WaitFor(FreeCoffee + ":" + Jane);
             Assert.Contains("[share] Free Coffee With Any Service", phone.Send("tap Share!").WaitFor("?r=" + Jane));
             phone.Send("back").Send("tap History");
-            Assert.DoesNotContain("<Free Coffee", phone.WaitFor("Deal History"));
+            var history = phone.WaitFor("Available Points:");
+            Assert.DoesNotContain("<Free Coffee", history.Substring(history.LastIndexOf("Deal History")));
 
             StaffRedeemDeal(FreeCoffee, Jane);
             phone.Send("back").Send("tap History").WaitFor("Deal History");
