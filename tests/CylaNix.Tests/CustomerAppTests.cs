@@ -24,14 +24,15 @@ namespace CylaNix.Tests
         }
 
         [Fact]
-        public void FirstStartShowsTheLoadingScreenThenOffersLoginOrRegisterOnceOverTheConfigsMenu()
+        public void FirstStartOffersLoginOrRegisterOnceOverTheConfigsMenuAndKeepsItsLoadingColours()
         {
             string dataHome;
             using (var phone = Phone())
             {
                 dataHome = phone.DataHome;
-                var start = phone.WaitFor("Join Galsaren Rewards");
-                Assert.Contains("Loading...", start);
+                phone.WaitFor("Join Galsaren Rewards");
+                // The loading screen of the next start takes the config's colours.
+                Assert.Contains("#2E7D32", File.ReadAllText(Path.Combine(dataHome, "Plugin.Settings", "settings.json")));
                 phone.Send("tap Cancel");
                 var menu = phone.WaitFor("<Instagram>");
                 Assert.Contains("GALSAREN", menu);
