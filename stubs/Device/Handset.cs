@@ -28,6 +28,7 @@ namespace Phone
             public Action Tap;
             public Action<string> Set;
             public bool Label;
+            public string Caption; // a field's label line just before it
         }
 
         readonly UiThread ui = new UiThread();
@@ -170,7 +171,8 @@ namespace Phone
 
         public void Type(string field, string text) => Run(() =>
         {
-            var thing = Find(Things().Where(t => t.Set != null), t => t.Name, field);
+            var fields = Things().Where(t => t.Set != null).ToList();
+            var thing = Find(fields, t => t.Name, field) ?? Find(fields, t => t.Caption, field);
             if (thing == null)
                 throw Missing("no field named '" + field + "'");
             thing.Set(text);
@@ -287,7 +289,8 @@ namespace Phone
             // A label just before a field with a placeholder names it too ("Title / Type Here...").
             var label = things.LastOrDefault() is Thing last && last.Label ? last.Line + " / " : "";
             var name = string.IsNullOrEmpty(placeholder) ? things.LastOrDefault(t => t.Label)?.Line : label + placeholder;
-            things.Add(new Thing { Line = "[" + name + ": " + text + "]", Name = name, Set = set });
+            name = name ?? "";
+            things.Add(new Thing { Line = "[" + name + ": " + text + "]", Name = name, Set = set, Caption = label == "" ? null : label.Substring(0, label.Length - 3) });
         }
 
         // A switch takes the label just before it as its name: "[x] label" replaces that label's line.
@@ -309,11 +312,11 @@ namespace Phone
             var gesture = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
             if (gesture != null)
             {
-                // A tappable box that holds a field or switch (a form row) shows its controls; its fields take the
-                // box's first label as their name.
+                // A tappable box that holds a field or switch (a form row), or a frame holding buttons of its own,
+                // shows its controls; its fields take the box's first label as their name.
                 var inner = new List<Thing>();
                 Contents(view, inner);
-                if (!inner.Any(t => t.Set != null || t.Line.StartsWith("[")))
+                if (!inner.Any(t => t.Set != null || t.Line.StartsWith("[")) && !(view is Frame && inner.Any(t => t.Tap != null)))
                 {
                     things.Add(Row(Texts(view), () => gesture.SendTapped(view)));
                     return;
