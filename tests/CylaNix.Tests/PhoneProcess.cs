@@ -12,6 +12,9 @@ namespace CylaNix.Tests
         readonly Process process;
         readonly StringBuilder output = new StringBuilder();
 
+        // Where the output stood when the last command was sent: the next WaitFor also sees that command's reply.
+        int sent = -1;
+
         public string DataHome { get; }
 
         public PhoneProcess(string app, string dataHome = null, params string[] settings)
@@ -37,6 +40,7 @@ namespace CylaNix.Tests
         /// <summary>Sends one command line, e.g. "tap Save" or "type Username admin".</summary>
         public PhoneProcess Send(string command)
         {
+            lock (output) sent = output.Length;
             process.StandardInput.WriteLine(command);
             return this;
         }
@@ -46,10 +50,11 @@ namespace CylaNix.Tests
         {
             var deadline = DateTime.UtcNow.AddSeconds(seconds);
             int start;
-            lock (output) start = output.Length;
+            lock (output) start = sent >= 0 ? sent : output.Length;
+            sent = -1;
             while (true)
             {
-                Send("show");
+                process.StandardInput.WriteLine("show");
                 Thread.Sleep(400);
                 string seen;
                 lock (output) seen = output.ToString(start, output.Length - start);
