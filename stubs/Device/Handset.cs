@@ -287,7 +287,7 @@ namespace Phone
         static void Field(List<Thing> things, string placeholder, string text, Action<string> set)
         {
             // A label just before a field with a placeholder names it too ("Title / Type Here...").
-            var label = things.LastOrDefault() is Thing last && last.Label ? last.Line + " / " : "";
+            var label = things.LastOrDefault() is Thing last && last.Label && last.Line != placeholder ? last.Line + " / " : "";
             var name = string.IsNullOrEmpty(placeholder) ? things.LastOrDefault(t => t.Label)?.Line : label + placeholder;
             name = name ?? "";
             things.Add(new Thing { Line = "[" + name + ": " + text + "]", Name = name, Set = set, Caption = label == "" ? null : label.Substring(0, label.Length - 3) });
