@@ -3,6 +3,18 @@ using System;
 using Xamarin.Forms;
 using Abundance.Views;
 using System.Linq;
+using Switch = Xamarin.Forms.Switch;
+using Syncfusion.SfMaskedEdit.XForms;
+using Plugin.Permissions;
+using Plugin.Permissions.Abstractions;
+using Abundance.Network;
+using Xamarin.Forms.Maps;
+using Abundance.Pages.Rewards;
+using Syncfusion.SfRating.XForms;
+using Syncfusion.SfNumericTextBox.XForms;
+using FFImageLoading.Forms;
+using Settings = Abundance.AppConfig;
+using Syncfusion.SfSchedule.XForms;
 
 namespace Abundance.Pages
 {

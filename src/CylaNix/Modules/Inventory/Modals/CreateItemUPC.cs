@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Threading.Tasks;
 using CylaNix.App.Network;
+using CylaNix.Network;
 using CylaNix.Views;
 using Syncfusion.XForms.MaskedEdit;
 using Xamarin.Forms;
@@ -11,6 +12,7 @@ using ZXing.Mobile;
 namespace CylaNix.Modules.Inventory.Modals
 {
     using Task = System.Threading.Tasks.Task;
+    using PostRequest = CylaNix.App.Network.PostRequest;
     /// <summary>
     /// Page for adding a barcode to an item; the toolbar check posts it and the page pops only
     /// after the server answers.

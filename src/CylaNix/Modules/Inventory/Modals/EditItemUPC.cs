@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using FFImageLoading.Forms;
 using CylaNix.App.Network;
 using CylaNix.Modules.Inventory.Models;
+using CylaNix.Network;
 using CylaNix.Pages.Object;
 using CylaNix.Views;
 using Newtonsoft.Json;
@@ -17,6 +18,8 @@ using static CylaNix.App.Runtime;
 namespace CylaNix.Modules.Inventory.Modals
 {
     using Task = System.Threading.Tasks.Task;
+    using PostRequest = CylaNix.App.Network.PostRequest;
+    using DeleteRequest = CylaNix.App.Network.DeleteRequest;
     /// <summary>
     /// Page for editing or deleting one barcode entry of an inventory item; on a successful save or
     /// delete it pops itself off the navigation stack.

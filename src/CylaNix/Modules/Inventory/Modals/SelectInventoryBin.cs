@@ -3,6 +3,7 @@ using System.Net;
 using System.Threading.Tasks;
 using CylaNix.App.Network;
 using CylaNix.Modules.Inventory.Models;
+using CylaNix.Network;
 using CylaNix.Pages.Object;
 using Newtonsoft.Json;
 using Syncfusion.XForms.MaskedEdit;
@@ -12,6 +13,7 @@ using static CylaNix.App.Runtime;
 namespace CylaNix.Modules.Inventory.Modals
 {
     using Task = System.Threading.Tasks.Task;
+    using PostRequest = CylaNix.App.Network.PostRequest;
     /// <summary>
     /// Page for looking up a storage bin from a warehouse and a typed location; callers read
     /// SelectedBin after the page closes.

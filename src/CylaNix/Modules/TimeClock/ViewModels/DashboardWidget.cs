@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using CylaNix.App;
 using CylaNix.App.Network;
 using CylaNix.JSONInterfaces.TimeClock;
+using CylaNix.Models;
 using CylaNix.Models.Objects;
 using CylaNix.Modules.TimeClock.Models;
 using CylaNix.Network;
@@ -16,6 +17,7 @@ using Xamarin.Essentials;
 namespace CylaNix.Modules.TimeClock.ViewModels
 {
     using Task = System.Threading.Tasks.Task;
+    using Status = CylaNix.JSONInterfaces.TimeClock.Status;
     /// <summary>
     /// Dashboard view model for the time clock. At most one work, lunch and log entry is tracked at
     /// a time, and each action first makes sure a fresh location fix exists.

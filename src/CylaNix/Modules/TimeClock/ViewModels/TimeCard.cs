@@ -4,6 +4,7 @@ using CylaNix.Models;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Net;
+using CylaNix.JSONInterfaces;
 using CylaNix.Network;
 using System.Collections.ObjectModel;
 using Newtonsoft.Json;
