@@ -66,7 +66,7 @@ namespace CylaNix.Models.InterfaceBuilder
                 {
                     foreach (var wcfg in widgets.Where(c => c.Column == i + 1))
                     {
-                        // Slugs with no registered widget for this context come back as a plain widget showing the slug.
+                        // Slugs with no registered widget for this context are skipped silently.
                         var widget = CylaNix.App.Runtime.Widgets.GetInstance(context, wcfg.Slug);
 
                         if (widget != null)
