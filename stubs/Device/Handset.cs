@@ -39,8 +39,6 @@ namespace Phone
 
         public Application App { get; private set; }
 
-        public Page Page => Run(() => Visible().LastOrDefault());
-
         /// <summary>
         /// Presets the stored settings ("key=value"), sets the platform up, creates the app on the UI thread and starts it.
         /// </summary>
