@@ -38,18 +38,11 @@ namespace CylaNix.Tests
         }
 
         [Fact]
-        public void TheLoyaltyDashboardOpensFromTheMenuAndShowsItsDealsAndRewards()
-        {
-            using var phone = Dashboard();
-            phone.Send("tap Loyalty Deals").WaitFor("Free Coffee With Any Service");
-            phone.Send("tap Loyalty Rewards").WaitFor("$20 Service Credit");
-        }
-
-        [Fact]
         public void ARedeemedDealCodeIsRecordedInTheCustomersDealHistory()
         {
             using var phone = Dashboard();
-            phone.Send("tap Loyalty Deals").WaitFor("<Redeem>");
+            phone.Send("tap Loyalty Deals").WaitFor("Free Coffee With Any Service");
+            phone.WaitFor("<Redeem>");
             phone.Send("tap Redeem").WaitFor("<Scan>");
             phone.Send("scan " + TuneUpDeal + ":" + Jane).Send("tap Scan").WaitFor("Ten percent off a seasonal tune-up");
             phone.Send("tap Redeem").WaitFor("Deal Redeemed!");
@@ -63,7 +56,8 @@ namespace CylaNix.Tests
         public void ARedeemedRewardCostsItsPointsAndAnUnaffordableOrUnknownCodeShowsTheServersMessage()
         {
             using var phone = Dashboard();
-            phone.Send("tap Loyalty Rewards").WaitFor("<Redeem>");
+            phone.Send("tap Loyalty Rewards").WaitFor("$20 Service Credit");
+            phone.WaitFor("<Redeem>");
             phone.Send("tap Redeem").WaitFor("<Scan>");
             phone.Send("scan " + FreeDrink + ":" + Jamie).Send("tap Scan").WaitFor("A drink of your choice");
             phone.Send("tap Redeem").WaitFor("Reward Redeemed!");
