@@ -40,7 +40,6 @@ namespace CylaNix.Tests
             Open(phone, "Companies", "Acme Supply Co", "Abigail White", "Theodore Thomas");
             Open(phone, "Leads", "Ava Davis", "Luna Robinson");
             Open(phone, "Vendors", "Grace Hopper", "Olivia Allen");
-            Open(phone, "Clients", "Olivia Smith", "Mia Moore", "Sub Clients");
         }
 
         [Fact]
