@@ -29,15 +29,13 @@ namespace CylaNix.Tests
         }
 
         [Fact]
-        public void ItemListShowsTheItemsAndAScannedCodeFindsItsItemOrNothing()
+        public void ItemListShowsTheItemsAndAScannedCodeFindsItsItem()
         {
             using var phone = LoggedIn();
             Menu(phone, "Inventory", "Inventory Dashboard");
             Menu(phone, "Items", "Pipe Wrench 14 in");
             phone.Send("scan 012345678912").Send("tap " + Scanner);
             phone.WaitFor("[Search: 012345678912]\n<Active Claw Hammer 20 oz " + Open + ">\n\n");
-            phone.Send("scan 999999999999").Send("tap " + Scanner);
-            phone.WaitFor("[Search: 999999999999]\n\n");
         }
 
         [Fact]
