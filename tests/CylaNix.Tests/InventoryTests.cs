@@ -54,7 +54,10 @@ namespace CylaNix.Tests
             phone.Send("tap Yes").WaitFor("<112345678902 Case " + Open + ">\nInventory");
             phone.Send("tap " + Search).WaitFor("Select Item");
             phone.Send("type Search Pipe").WaitFor("Pipe Wrench 14 in");
-            phone.Send("tap Pipe Wrench 14 in").WaitFor("<Active Pipe Wrench 14 in " + Open + ">\nSub Items");
+            phone.Send("tap Pipe Wrench 14 in").WaitFor("Location: A-A-01-01");
+            // The view reloads as it reappears, while the alternate is still being added: open it again.
+            phone.Send("back").WaitFor("[Search: ]");
+            phone.Send("tap Claw Hammer 16 oz").WaitFor("<Active Pipe Wrench 14 in " + Open + ">\nSub Items");
         }
 
         [Fact]
