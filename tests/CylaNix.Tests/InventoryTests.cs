@@ -11,16 +11,7 @@ namespace CylaNix.Tests
 
         public InventoryTests(ServerFixture server) => this.server = server;
 
-        PhoneProcess LoggedIn()
-        {
-            var phone = new PhoneProcess("crm");
-            phone.WaitFor("Enter your CRM URL");
-            phone.Send("type demo.sample-server.example " + server.Host).Send("tap Save");
-            phone.WaitFor("Please Login to Continue");
-            phone.Send("type Username admin").Send("type Password admin123").Send("tap Sign In");
-            phone.WaitFor("<Menu>");
-            return phone;
-        }
+        PhoneProcess LoggedIn() => PhoneProcess.CrmAdmin(server.Host);
 
         static void Menu(PhoneProcess phone, string entry, string shown)
         {

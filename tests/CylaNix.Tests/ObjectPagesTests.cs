@@ -13,12 +13,7 @@ namespace CylaNix.Tests
 
         PhoneProcess Clients()
         {
-            var phone = new PhoneProcess("crm");
-            phone.WaitFor("Enter your CRM URL");
-            phone.Send("type demo.sample-server.example " + server.Host).Send("tap Save");
-            phone.WaitFor("Please Login to Continue");
-            phone.Send("type Username admin").Send("type Password admin123").Send("tap Sign In");
-            phone.WaitFor("<Menu>");
+            var phone = PhoneProcess.CrmAdmin(server.Host);
             phone.Send("tap Menu").WaitFor("Clients");
             phone.Send("tap Clients").WaitFor("Amelia Anderson");
             return phone;

@@ -37,6 +37,18 @@ namespace CylaNix.Tests
             process.BeginErrorReadLine();
         }
 
+        /// <summary>The CRM app on a new phone, pointed at the host and signed in as admin, on its main page.</summary>
+        public static PhoneProcess CrmAdmin(string host)
+        {
+            var phone = new PhoneProcess("crm");
+            phone.WaitFor("Enter your CRM URL");
+            phone.Send("type demo.sample-server.example " + host).Send("tap Save");
+            phone.WaitFor("Please Login to Continue");
+            phone.Send("type Username admin").Send("type Password admin123").Send("tap Sign In");
+            phone.WaitFor("<Menu>");
+            return phone;
+        }
+
         /// <summary>Sends one command line, e.g. "tap Save" or "type Username admin".</summary>
         public PhoneProcess Send(string command)
         {

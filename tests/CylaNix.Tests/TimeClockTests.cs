@@ -11,12 +11,7 @@ namespace CylaNix.Tests
 
         PhoneProcess LoggedIn()
         {
-            var phone = new PhoneProcess("crm");
-            phone.WaitFor("Enter your CRM URL");
-            phone.Send("type demo.sample-server.example " + server.Host).Send("tap Save");
-            phone.WaitFor("Please Login to Continue");
-            phone.Send("type Username admin").Send("type Password admin123").Send("tap Sign In");
-            phone.WaitFor("<Menu>");
+            var phone = PhoneProcess.CrmAdmin(server.Host);
             phone.Send("location 45.5 -73.6").WaitFor("(45.5,-73.6)");
             return phone;
         }
