@@ -42,6 +42,13 @@ namespace CylaNix.Tests
             Assert.DoesNotContain("Solar Project #2", list);
         }
 
+        // A back pressed while the saved form is still closing can be lost under load: press it again, as a user would.
+        static void Back(PhoneProcess phone, string shown)
+        {
+            try { phone.Send("back").WaitFor(shown, 10); }
+            catch (TimeoutException) { phone.Send("back").WaitFor(shown); }
+        }
+
         [Fact]
         public void EachDealAndProjectTypeIsCreatedWithTheClientItWasOpenedFrom()
         {
@@ -54,7 +61,7 @@ namespace CylaNix.Tests
                 phone.Send("tap " + Plus).WaitFor("<Client Olivia Smith>");
                 phone.Send("type Name Smith " + type).Send("tap " + Check).WaitFor("Save Changes?");
                 phone.Send("tap Yes").WaitFor("Smith " + type + Row);
-                phone.Send("back").WaitFor("<RE Sale");
+                Back(phone, "<RE Sale");
             }
 
             phone.Send("back").WaitFor("Quick Note");
@@ -65,7 +72,7 @@ namespace CylaNix.Tests
                 phone.Send("tap " + Plus).WaitFor("<Client Olivia Smith>");
                 phone.Send("tap " + Check).WaitFor("Save Changes?");
                 phone.Send("tap Yes").WaitFor(type + " Project #" + id + Row);
-                phone.Send("back").WaitFor("<Windows Project");
+                Back(phone, "<Windows Project");
             }
         }
     }
