@@ -20,7 +20,8 @@ namespace CylaNix.Tests
         public void WidgetClocksInTakesLunchLogsTimeAndClocksOutWithTheJobCodeAndNoteSent()
         {
             using var phone = LoggedIn();
-            phone.WaitFor("<Clock In>");
+            // The button reads "Clock In" before the status loads; a reply to that load coming after the clock-in would undo it.
+            phone.WaitFor("Clocked Out");
             phone.Send("type Select TRV - Travel").Send("type note Starting shift").Send("tap Clock In");
             phone.WaitFor("<Clock Out>");
             phone.Send("tap Start Lunch").WaitFor("At Lunch");
@@ -38,7 +39,7 @@ namespace CylaNix.Tests
         public void ClockingOutWhenTheServerHasNoOpenEntryShowsTheCodesMessage()
         {
             using var first = LoggedIn();
-            first.WaitFor("<Clock In>");
+            first.WaitFor("Clocked Out");
             first.Send("tap Clock In").WaitFor("<Clock Out>");
             using (var second = LoggedIn())
             {
