@@ -7,6 +7,8 @@ namespace CylaNix.Tests
     {
         readonly ServerFixture server;
 
+        const int StatusReload = 75;
+
         public TimeClockTests(ServerFixture server) => this.server = server;
 
         PhoneProcess LoggedIn()
@@ -23,14 +25,16 @@ namespace CylaNix.Tests
             // The button reads "Clock In" before the status loads; a reply to that load coming after the clock-in would undo it.
             phone.WaitFor("Clocked Out");
             phone.Send("type Select TRV - Travel").Send("type note Starting shift").Send("tap Clock In");
-            phone.WaitFor("<Clock Out>");
-            phone.Send("tap Start Lunch").WaitFor("At Lunch");
-            phone.Send("tap End Lunch").WaitFor("<Start Lunch>");
+            // A status reply sent before an action can still land after it and show the old state until the widget's
+            // one-minute reload, so each step waits past that reload.
+            phone.WaitFor("<Clock Out>", StatusReload);
+            phone.Send("tap Start Lunch").WaitFor("At Lunch", StatusReload);
+            phone.Send("tap End Lunch").WaitFor("<Start Lunch>", StatusReload);
             phone.Send("tap Log Time").WaitFor("Attach To:");
             phone.Send("type Attach Task").Send("type Search quote").WaitFor("Send the revised quote");
-            phone.Send("tap Send the revised quote").WaitFor("Logging time to Send the revised quote");
-            phone.Send("tap Stop").WaitFor("<Log Time>");
-            phone.Send("tap Clock Out").WaitFor("<Clock In>");
+            phone.Send("tap Send the revised quote").WaitFor("Logging time to Send the revised quote", StatusReload);
+            phone.Send("tap Stop").WaitFor("<Log Time>", StatusReload);
+            phone.Send("tap Clock Out").WaitFor("<Clock In>", StatusReload);
             phone.Send("tap Menu").WaitFor("TimeCard");
             phone.Send("tap TimeCard").WaitFor("TRV REG 1>");
         }
