@@ -106,6 +106,9 @@ namespace CylaNix.Tests
                 Assert.Contains("[ ] Invoice", settings);
                 Assert.Contains("[x] Messages", settings);
                 again.Send("tap Logout").WaitFor("<Messages 0>");
+                // Signed out, Call Us no longer dials the last member's number.
+                again.Send("tap Contact Us").WaitFor("Visit Our Website");
+                Assert.DoesNotContain("[phone] call", again.Send("tap Call Us").Send("back").WaitFor("<Messages 0>"));
                 again.Send("tap Settings");
                 Assert.DoesNotContain("<Logout>", again.WaitFor("<Close>"));
             }

@@ -100,6 +100,9 @@ namespace CylaNix.Tests
             phone.Send("type \"\" Cold coffee").Send("tap Done").WaitFor("<Submit>");
             var saved = phone.Send("tap Submit").WaitFor("How was your experience?");
             Assert.DoesNotContain("ALERT", saved);
+            var review = server.Store.List("abundance_reviews").Last();
+            Assert.Equal(3, (int)review["rating"]);
+            Assert.Equal("Cold coffee", (string)review["description"]);
         }
 
         [Fact]

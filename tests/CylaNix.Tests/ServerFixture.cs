@@ -13,6 +13,9 @@ namespace CylaNix.Tests
 
         public string Host { get; }
 
+        /// <summary>The server's store, to check what a job saved where no endpoint reads it back.</summary>
+        public Server.Store Store => (Server.Store)server.Services.GetService(typeof(Server.Store));
+
         public ServerFixture()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);

@@ -37,6 +37,8 @@ namespace CylaNix.Tests
             phone.Send("tap Clock Out").WaitFor("<Clock In>", StatusReload);
             phone.Send("tap Menu").WaitFor("TimeCard");
             phone.Send("tap TimeCard").WaitFor("TRV REG 1>");
+            // The clock-in note became a note of the entry.
+            phone.Send("tap TRV REG 1").WaitFor("Starting shift");
         }
 
         [Fact]

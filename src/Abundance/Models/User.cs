@@ -111,6 +111,8 @@ namespace Abundance.Models
 			unread_notification_count = 0;
 			unpaid_invoice_count = 0;
 			uuid = "";
+			custom_data = new Dictionary<string, string> ();
+			profile = null;
 		}
 
 		/// <summary>

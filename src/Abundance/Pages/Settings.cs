@@ -58,8 +58,7 @@ namespace Abundance.Pages
                             Text = Helpers.UcFirst(notification),
                             On = AppConfig.CurrentUser.ReceivesNotificationFor(notification),
                         };
-                        // Each change posts just that kind's flag as 1 or 0, named as the user's field
-                        // (invoice → notify_invoices); the closure captures
+                        // Each change posts just that kind's flag as 1 or 0; the closure captures
                         // the loop variable, and foreach gives each iteration its own copy, so
                         // every switch sends its own kind.
                         notificationSwitch.OnChanged += async (s, e) =>
@@ -70,7 +69,7 @@ namespace Abundance.Pages
                                 if (e.Value) save = 1;
 
                                 string post = $"user-token={AppConfig.UserToken}";
-                                post += $"&notify_{(notification == "invoice" ? "invoices" : notification)}={save}";
+                                post += $"&notify_{notification}={save}";
 
                                 using (var PostRequest = new PostRequest("/api/v2/mobile/abundance/user/notification-settings", post, false))
                                 {

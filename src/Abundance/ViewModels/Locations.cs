@@ -62,13 +62,16 @@ namespace Abundance.ViewModels
         /// </summary>
         public void RequestLocation()
         {
-            CylaNix.App.Runtime.locationManager.LocationUpdated += (sender, e) =>
-            {
-                var location = (Xamarin.Essentials.Location)e.Location;
-                CurrentPosition = new Position(location.Latitude, location.Longitude);
-                LocationAcquired?.Invoke(this, new EventArgs());
-            };
+            CylaNix.App.Runtime.locationManager.LocationUpdated -= LocationManager_LocationUpdated;
+            CylaNix.App.Runtime.locationManager.LocationUpdated += LocationManager_LocationUpdated;
             CylaNix.App.Runtime.locationManager.RequestLocation();
+        }
+
+        void LocationManager_LocationUpdated(object sender, CylaNix.App.LocationUpdatedEventArgs e)
+        {
+            var location = (Xamarin.Essentials.Location)e.Location;
+            CurrentPosition = new Position(location.Latitude, location.Longitude);
+            LocationAcquired?.Invoke(this, new EventArgs());
         }
     }
 }

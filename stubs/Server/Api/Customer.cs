@@ -89,9 +89,11 @@ namespace Server
                     return Reply.NotFound("User not found");
                 foreach (var field in form.Data.Properties().Select(p => p.Name).Where(n => n.StartsWith("notify_")))
                 {
-                    if (user[field] == null)
+                    // The app posts the invoice switch as notify_invoice; the member keeps it as notify_invoices.
+                    var name = field == "notify_invoice" ? "notify_invoices" : field;
+                    if (user[name] == null)
                         return Reply.Error(422, "Unknown notification " + field + ".");
-                    user[field] = form.Int(field) == 1 ? 1 : 0;
+                    user[name] = form.Int(field) == 1 ? 1 : 0;
                 }
                 return Reply.Json(new JObject { ["message"] = "Notification settings saved" });
             });
