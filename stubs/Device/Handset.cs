@@ -33,7 +33,8 @@ namespace Phone
 
         readonly UiThread ui = new UiThread();
         List<Page> shown = new List<Page>();
-        object alert; // AlertArguments or ActionSheetArguments waiting for a tap
+        readonly Queue<object> alerts = new Queue<object>(); // AlertArguments or ActionSheetArguments waiting for a tap, in order
+        object alert => alerts.Count > 0 ? alerts.Peek() : null; // the one on screen
         double[] fix;
         internal event Action<double, double> Located;
 
@@ -64,8 +65,8 @@ namespace Phone
             var phone = new Handset();
             Platform.Init(phone.ui);
             phone.ui.Idle = phone.Draw;
-            MessagingCenter.Subscribe<Page, AlertArguments>(phone, Page.AlertSignalName, (p, a) => phone.alert = a);
-            MessagingCenter.Subscribe<Page, ActionSheetArguments>(phone, Page.ActionSheetSignalName, (p, a) => phone.alert = a);
+            MessagingCenter.Subscribe<Page, AlertArguments>(phone, Page.AlertSignalName, (p, a) => phone.alerts.Enqueue(a));
+            MessagingCenter.Subscribe<Page, ActionSheetArguments>(phone, Page.ActionSheetSignalName, (p, a) => phone.alerts.Enqueue(a));
             phone.Run(() =>
             {
                 // What a platform head hands to the CRM runtime before it loads the app.
@@ -140,8 +141,7 @@ namespace Phone
 
         void Answer(string button)
         {
-            var pending = alert;
-            alert = null;
+            var pending = alerts.Dequeue();
             if (pending is AlertArguments a)
                 a.SetResult(button != null && button == a.Accept);
             else
@@ -291,7 +291,8 @@ namespace Phone
             things.Add(new Thing { Line = "[" + name + ": " + text + "]", Name = name, Set = set, Caption = label == "" ? null : label.Substring(0, label.Length - 3) });
         }
 
-        // A switch takes the label just before it as its name: "[x] label" replaces that label's line.
+        // A switch takes the label beside it as its name: "[x] label" replaces that label's line. A label just before it
+        // names it; else the label just after it does (see Contents).
         static void Toggle(List<Thing> things, string name, bool on, Action tap)
         {
             var last = things.LastOrDefault();
@@ -337,7 +338,12 @@ namespace Phone
             {
                 case Label label:
                     var text = label.Text ?? label.FormattedText?.ToString();
-                    if (!string.IsNullOrEmpty(text))
+                    if (!string.IsNullOrEmpty(text) && things.LastOrDefault() is Thing unnamed && unnamed.Name == null && unnamed.Line.StartsWith("["))
+                    {
+                        unnamed.Name = text;
+                        unnamed.Line += text;
+                    }
+                    else if (!string.IsNullOrEmpty(text))
                         things.Add(new Thing { Line = text, Label = true });
                     break;
                 case Entry entry:

@@ -40,7 +40,7 @@ namespace CylaNix.Tests
         }
 
         [Fact]
-        public void ClockingOutWhenTheServerHasNoOpenEntryShowsTheCodesMessage()
+        public void ClockingOutWhenTheServerHasNoOpenEntryShowsItsMessageThenTheCodes()
         {
             using var first = LoggedIn();
             first.WaitFor("Clocked Out");
@@ -50,7 +50,8 @@ namespace CylaNix.Tests
                 second.WaitFor("<Clock Out>");
                 second.Send("tap Clock Out").WaitFor("<Clock In>");
             }
-            first.Send("tap Clock Out").WaitFor("Invalid response received.");
+            first.Send("tap Clock Out").WaitFor("Unable to clock out: Not clocked in");
+            first.Send("tap Ok").WaitFor("Invalid response received.");
         }
 
         [Fact]
