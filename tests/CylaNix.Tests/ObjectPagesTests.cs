@@ -61,7 +61,7 @@ namespace CylaNix.Tests
             using var phone = Clients();
             phone.Send("tap " + Plus).WaitFor("Create Client");
             phone.Send("type \"First Name\" Zed").Send("type \"Last Name\" Quill").Send("type Email zed@quill.example");
-            phone.Send("type \"Cell Phone\" 5551234567").Send("type Status Active");
+            phone.Send("type \"Cell Phone\" 555-123-4567").Send("type Status Active");
             phone.Send("tap Address").WaitFor("Birthdate");
             phone.Send("type Zip 12345").Send("type Birthdate 1990-05-06").Send("type \"Preferred Contact\" Email");
             Save(phone);

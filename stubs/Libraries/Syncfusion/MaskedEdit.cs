@@ -118,6 +118,9 @@ namespace Syncfusion.XForms.MaskedEdit
             int j = 0;
             foreach (char m in Mask)
             {
+                // A typed character that fits no slot is dropped without using one.
+                while (Optional.IndexOf(m) < 0 && MaskChars.IndexOf(m) >= 0 && j < text.Length && !Fits(m, text[j]))
+                    j++;
                 if (MaskChars.IndexOf(m) < 0)
                 {
                     if (j >= text.Length)
@@ -132,11 +135,7 @@ namespace Syncfusion.XForms.MaskedEdit
                     typed.Append(text[j++]);
                 }
                 else if (Optional.IndexOf(m) < 0)
-                {
                     valid = false;
-                    if (j < text.Length)
-                        j++;
-                }
             }
             shaped = withLiterals.ToString();
             raw = typed.ToString();
