@@ -28,9 +28,7 @@ namespace FFImageLoading.Transformations
 {
     public class RoundedTransformation : FFImageLoading.Work.ITransformation
     {
-        public RoundedTransformation(double radius) { Radius = radius; }
-
-        public double Radius { get; }
+        public RoundedTransformation(double radius) { }
     }
 }
 

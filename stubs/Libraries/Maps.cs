@@ -39,25 +39,12 @@ namespace Xamarin.Forms.Maps
 
     public class MapSpan
     {
-        const double MetersPerDegree = 111320;
-
-        public MapSpan(Position center, double latitudeDegrees, double longitudeDegrees)
-        {
-            Center = center;
-            LatitudeDegrees = latitudeDegrees;
-            LongitudeDegrees = longitudeDegrees;
-        }
-
-        public Position Center { get; }
-        public double LatitudeDegrees { get; }
-        public double LongitudeDegrees { get; }
+        public Position Center { get; private set; }
         public Distance Radius { get; private set; }
 
         public static MapSpan FromCenterAndRadius(Position center, Distance radius)
         {
-            double latitudeDegrees = 2 * radius.Meters / MetersPerDegree;
-            double longitudeDegrees = latitudeDegrees / Math.Max(Math.Cos(center.Latitude * Math.PI / 180), 1e-6);
-            return new MapSpan(center, latitudeDegrees, longitudeDegrees) { Radius = radius };
+            return new MapSpan { Center = center, Radius = radius };
         }
     }
 
@@ -79,6 +66,7 @@ namespace Xamarin.Forms.Maps
     public class Map : ContentView
     {
         readonly StackLayout pinLabels = new StackLayout();
+        MapSpan region;
 
         public Map()
         {
@@ -88,17 +76,16 @@ namespace Xamarin.Forms.Maps
 
         public Map(MapSpan region) : this()
         {
-            VisibleRegion = region;
+            this.region = region;
         }
 
         public ObservableCollection<Pin> Pins { get; } = new ObservableCollection<Pin>();
-        public MapSpan VisibleRegion { get; private set; }
         public bool IsShowingUser { get; set; }
         public MapType MapType { get; set; }
 
         public void MoveToRegion(MapSpan region)
         {
-            VisibleRegion = region;
+            this.region = region;
         }
 
         void ShowPins()

@@ -13,18 +13,10 @@ namespace Plugin.Settings.Abstractions
     public interface ISettings
     {
         string GetValueOrDefault(string key, string defaultValue, string fileName = null);
-        int GetValueOrDefault(string key, int defaultValue, string fileName = null);
         bool GetValueOrDefault(string key, bool defaultValue, string fileName = null);
-        double GetValueOrDefault(string key, double defaultValue, string fileName = null);
-        long GetValueOrDefault(string key, long defaultValue, string fileName = null);
-        Guid GetValueOrDefault(string key, Guid defaultValue, string fileName = null);
 
         bool AddOrUpdateValue(string key, string value, string fileName = null);
-        bool AddOrUpdateValue(string key, int value, string fileName = null);
         bool AddOrUpdateValue(string key, bool value, string fileName = null);
-        bool AddOrUpdateValue(string key, double value, string fileName = null);
-        bool AddOrUpdateValue(string key, long value, string fileName = null);
-        bool AddOrUpdateValue(string key, Guid value, string fileName = null);
 
         void Remove(string key, string fileName = null);
         void Clear(string fileName = null);
@@ -85,18 +77,10 @@ namespace Plugin.Settings
         }
 
         public string GetValueOrDefault(string key, string defaultValue, string fileName = null) => Get(key, defaultValue, fileName, s => s);
-        public int GetValueOrDefault(string key, int defaultValue, string fileName = null) => Get(key, defaultValue, fileName, s => int.Parse(s, inv));
         public bool GetValueOrDefault(string key, bool defaultValue, string fileName = null) => Get(key, defaultValue, fileName, bool.Parse);
-        public double GetValueOrDefault(string key, double defaultValue, string fileName = null) => Get(key, defaultValue, fileName, s => double.Parse(s, inv));
-        public long GetValueOrDefault(string key, long defaultValue, string fileName = null) => Get(key, defaultValue, fileName, s => long.Parse(s, inv));
-        public Guid GetValueOrDefault(string key, Guid defaultValue, string fileName = null) => Get(key, defaultValue, fileName, Guid.Parse);
 
         public bool AddOrUpdateValue(string key, string value, string fileName = null) => Set(key, value, fileName);
-        public bool AddOrUpdateValue(string key, int value, string fileName = null) => Set(key, value.ToString(inv), fileName);
         public bool AddOrUpdateValue(string key, bool value, string fileName = null) => Set(key, value.ToString(inv), fileName);
-        public bool AddOrUpdateValue(string key, double value, string fileName = null) => Set(key, value.ToString("R", inv), fileName);
-        public bool AddOrUpdateValue(string key, long value, string fileName = null) => Set(key, value.ToString(inv), fileName);
-        public bool AddOrUpdateValue(string key, Guid value, string fileName = null) => Set(key, value.ToString(), fileName);
 
         public void Remove(string key, string fileName = null)
         {

@@ -15,8 +15,8 @@ namespace Server
     /// concatenated, objects merged key by key (deeply), later scalars win.
     /// Core keys: branding, capabilities, users (CRM users with username/password), modules,
     /// settings, objects, milestones, statuses, fields, forms, layouts, column_groups,
-    /// default_columns, titles, records ({slug: [record]}), activities, change_log, calendars,
-    /// events. An area keeps its own data under its own top-level key (List/Map create it).
+    /// default_columns, titles, records ({slug: [record]}), activities, change_log, events.
+    /// An area keeps its own data under its own top-level key (List/Map create it).
     /// A record's or activity's string value "today", "today+N" or "today-N" (a local date, sent as yyyy-MM-dd),
     /// optionally followed by " HH:mm" (a local time, sent as ISO UTC), is resolved at load, so
     /// seeded due dates, time entries and deal periods stay current. A field's options may leave

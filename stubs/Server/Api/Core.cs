@@ -71,12 +71,11 @@ namespace Server
                     ["layouts"] = store.List("layouts"),
                     ["column_groups"] = store.List("column_groups"),
                     ["default_columns"] = store.Map("default_columns"),
-                    ["calendars"] = store.List("calendars"),
                     ["user"] = store.PublicUser(user)
                 });
             });
 
-            // A6: the calendar feed named in app-config `calendars` (Source.url). Query start/end
+            // A6: the calendar feed named by the dashboard calendar widget's url setting. Query start/end
             // (any date form) limit the events to those overlapping the range.
             app.MapGet("/api/v2/calendar/events", (HttpContext ctx) =>
             {
