@@ -6,7 +6,7 @@ namespace CylaNix.Tests
     public class CrmStartTests : IClassFixture<ServerFixture>
     {
         // The dashboard's calendar widget, showing the seeded meeting of today.
-        const string Dashboard = "09:00 AM - 10:00 AM";
+        const string Dashboard = "<Team meeting (Office) ";
 
         readonly ServerFixture server;
 

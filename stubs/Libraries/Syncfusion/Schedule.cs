@@ -1,6 +1,7 @@
 // Stand-in for Syncfusion.SfSchedule.XForms (Syncfusion Essential Studio for Xamarin: SfSchedule),
 // built from plain Xamarin.Forms views: a week of days listing the appointments of DataSource,
-// with Previous/Next buttons; each appointment is a tappable row (its subject, then its times).
+// with Previous/Next buttons; each appointment is a tappable row (its subject and location, then its
+// times, or "All day"); its colours are held, not drawn.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,7 +20,9 @@ namespace Syncfusion.SfSchedule.XForms
     public class ScheduleAppointment : INotifyPropertyChanged
     {
         private DateTime startTime, endTime;
-        private string subject;
+        private string subject, location;
+        private bool isAllDay;
+        private Color color, textColor;
 
         public DateTime StartTime
         {
@@ -37,6 +40,30 @@ namespace Syncfusion.SfSchedule.XForms
         {
             get { return subject; }
             set { subject = value; OnPropertyChanged(nameof(Subject)); }
+        }
+
+        public string Location
+        {
+            get { return location; }
+            set { location = value; OnPropertyChanged(nameof(Location)); }
+        }
+
+        public bool IsAllDay
+        {
+            get { return isAllDay; }
+            set { isAllDay = value; OnPropertyChanged(nameof(IsAllDay)); }
+        }
+
+        public Color Color
+        {
+            get { return color; }
+            set { color = value; OnPropertyChanged(nameof(Color)); }
+        }
+
+        public Color TextColor
+        {
+            get { return textColor; }
+            set { textColor = value; OnPropertyChanged(nameof(TextColor)); }
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -223,7 +250,8 @@ namespace Syncfusion.SfSchedule.XForms
                 days.Children.Add(new Label { Text = day.ToString("dddd MM/dd"), FontAttributes = FontAttributes.Bold });
                 foreach (ScheduleAppointment appointment in appointments.Where(a => a.StartTime.Date == day).OrderBy(a => a.StartTime))
                 {
-                    var row = new Label { Text = (string.IsNullOrEmpty(appointment.Subject) ? "" : appointment.Subject + " ") + appointment.StartTime.ToString("ddd MM/dd hh:mm tt") + " - " + appointment.EndTime.ToString("hh:mm tt") };
+                    string times = appointment.IsAllDay ? appointment.StartTime.ToString("ddd MM/dd") + " All day" : appointment.StartTime.ToString("ddd MM/dd hh:mm tt") + " - " + appointment.EndTime.ToString("hh:mm tt");
+                    var row = new Label { Text = (string.IsNullOrEmpty(appointment.Subject) ? "" : appointment.Subject + " ") + (string.IsNullOrEmpty(appointment.Location) ? "" : "(" + appointment.Location + ") ") + times };
                     var tap = new TapGestureRecognizer();
                     tap.Tapped += (s, e) => CellTapped?.Invoke(this, new CellTappedEventArgs { Appointment = appointment });
                     row.GestureRecognizers.Add(tap);

@@ -51,6 +51,11 @@ namespace CylaNix.Models.Calendar.Widgets
                     calendar_id = ev.calendar_id,
                     calendar_type = ev.calendar_type,
                     Source = source,
+                    Subject = ev.title,
+                    Location = ev.location,
+                    IsAllDay = ev.allDay,
+                    Color = Color.FromHex(ev.color ?? ""),
+                    TextColor = Color.FromHex(ev.textColor ?? ""),
                     StartTime = DateTime.Parse(ev.start),
                     EndTime = string.IsNullOrEmpty(ev.end) ? DateTime.Parse(ev.start) : DateTime.Parse(ev.end)
                 }));
