@@ -110,7 +110,10 @@ namespace CylaNix.Tests
             phone.Send("tap Messages").WaitFor("<Your tune-up is due New");
             phone.WaitFor("<Holiday hours New");
             phone.Send("tap Your tune-up").WaitFor("Reply here to pick a day.");
-            phone.Send("type Reply Tuesday works").Send("tap Reply").WaitFor("<Tuesday works");
+            phone.Send("type Reply Tuesday works & thanks").Send("tap Reply").WaitFor("<Tuesday works");
+            phone.Send("back").WaitFor("<Your tune-up is due Published");
+            // Opened again, the thread shows the reply as the server holds it.
+            phone.Send("tap Your tune-up").WaitFor("<Tuesday works & thanks ");
             phone.Send("back").WaitFor("<Your tune-up is due Published");
             phone.Send("back").WaitFor("<Messages 1>");
         }

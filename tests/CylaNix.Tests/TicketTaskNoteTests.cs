@@ -30,9 +30,9 @@ namespace CylaNix.Tests
             phone.Send("back").WaitFor("<Activity>");
             phone.Send("tap Activity").WaitFor("Probably the sensor; bring a spare.");
             phone.Send("tap Reply").WaitFor("[x] Notify");
-            phone.Send("type Status Waiting on Customer").Send("tap Notify").Send("type Message Replaced the sensor.");
+            phone.Send("type Status Waiting on Customer").Send("tap Notify").Send("type Message Replaced the sensor & fan; 100% fixed.");
             phone.WaitFor("[ ] Notify");
-            phone.Send("tap Save").WaitFor("Replaced the sensor.\n");
+            phone.Send("tap Save").WaitFor("Replaced the sensor & fan; 100% fixed.\n");
             phone.Send("back").WaitFor("<Activity>");
             phone.Send("back").WaitFor("<Waiting on Customer Thermostat not holding temperature");
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Net;
 using System.Threading.Tasks;
 using Abundance.Models;
 using Abundance.Network;
@@ -119,8 +120,7 @@ namespace Abundance.ViewModels
         }
 
         /// <summary>
-        /// Returns true only when the server sent a response. The text is appended to the
-        /// parameters as given, without encoding.
+        /// Returns true only when the server sent a response. The text is URL encoded.
         /// </summary>
         internal async Task<bool> SendReply(string text)
         {
@@ -129,7 +129,7 @@ namespace Abundance.ViewModels
             await Task.Run(() =>
             {
                 string reqParameters = "user-token=" + AppConfig.UserToken;
-                reqParameters += "&message=" + text;
+                reqParameters += "&message=" + WebUtility.UrlEncode(text);
                 using (PostRequest webReq = new PostRequest("/api/v2/mobile/abundance/messages/reply/" + CurrentMessage.uuid, reqParameters, false))
                 {
                     webReq.DataReceived += delegate (object s, WebRequestResponce e)

@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using Xamarin.Forms;
 using System.Threading.Tasks;
 
@@ -135,7 +136,7 @@ namespace CylaNix.Modules.Ticket.Pages
             }
 
             data += "&activity[type]=" + type;
-            data += "&activity[activity_type][{TYPE}][note]=".Replace("{TYPE}", type) + "" + (note.Text ?? "").Replace("\n", "<br>");
+            data += "&activity[activity_type][{TYPE}][note]=".Replace("{TYPE}", type) + "" + WebUtility.UrlEncode((note.Text ?? "").Replace("\n", "<br>"));
             data += "&activity[activity_type][{TYPE}][notify_users]=".Replace("{TYPE}", type) + this.notifyClient.Value;
             data += "&activity[object_type]=ticket";
             data += "&activity[object_id]=" + this.Ticket.id.ToString();
