@@ -85,6 +85,9 @@ namespace CylaNix.Tests
             phone.Send("tap Submit").WaitFor("Form Validation Failed.");
             phone.Send("tap Ok").Send("type \"First Name\" Ann").Send("type \"Last Name\" Lee").Send("tap Submit");
             phone.WaitFor("<Ann Lee New>");
+            // Each referral once: the last row, Tom Baker, ends the list.
+            Thread.Sleep(2000);
+            Assert.DoesNotContain("<Tom Baker Sold!>\n<", phone.Send("show").WaitFor("<Tom Baker Sold!>\n\n"));
         }
 
         [Fact]

@@ -49,6 +49,12 @@ namespace CylaNix.Tests
             // The view reloads as it reappears, while the alternate is still being added: open it again.
             phone.Send("back").WaitFor("[Search: ]");
             phone.Send("tap Claw Hammer 16 oz").WaitFor("<Active Pipe Wrench 14 in " + Open + ">\nSub Items");
+            phone.Send("tap Inventory > " + Plus).WaitFor("Create Inventory Record");
+            phone.Send("type Quantity 5").Send("tap " + Check).WaitFor("Save Changes?");
+            phone.Send("tap Yes").WaitFor("Qty: 5 Available: 0");
+            // Each stock record once: the oldest, LOT-2401, ends the widget's rows.
+            Thread.Sleep(2000);
+            Assert.DoesNotContain("Available: 20 " + Open + ">\n<", phone.Send("show").WaitFor("Available: 20 " + Open + ">\nAlternate Items"));
         }
 
         [Fact]

@@ -31,9 +31,6 @@ namespace Abundance.ViewModels
         {
             OnBeginLoading();
 
-            // The list is cleared before fetching, so it stays empty if the request fails or
-            // returns nothing.
-            ReferralList.Clear();
             List<Lead> leads = new List<Lead>();
 
             await Task.Run(() =>
@@ -55,6 +52,9 @@ namespace Abundance.ViewModels
             });
 
 
+            // What the load brings replaces the list (empty if the request fails or returns
+            // nothing), so two loads that overlap don't show each referral twice.
+            ReferralList.Clear();
             foreach (Lead lead in leads)
             {
                 ReferralList.Add(new Referral(lead));

@@ -16,7 +16,8 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
 	internal class ObjectListWidget : Widget
 	{
 		/// <summary>
-		/// Shared across loads; BeginLoading clears it so a refresh does not append duplicates.
+		/// Shared across loads; BeginLoading clears it, and a load that brings rows replaces the rows
+		/// shown, so two loads that overlap don't show each row twice.
 		/// </summary>
 		private StackLayout objectList = new StackLayout();
 
@@ -126,6 +127,7 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
         		Device.BeginInvokeOnMainThread(() => {
 					if (ViewModel.Objects.Count > 0)
 					{
+						objectList.Children.Clear();
 						foreach (Model Model in ViewModel.Objects)
 						{
 							Views.Object.ListItem ModelView = (Views.Object.ListItem)Activator.CreateInstance(App.Runtime.Objects.GetRegisteredObject(object_type).ListViewModel);
