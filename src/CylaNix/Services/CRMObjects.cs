@@ -98,6 +98,7 @@ namespace CylaNix.Services
                         registeredObject.Model = typeof(Modules.Project.Models.ITProject);
                         registeredObject.Pages.Add("list", typeof(Modules.Project.Pages.IT.List));
                         registeredObject.Pages.Add("create", typeof(Modules.Project.Pages.IT.Create));
+                        registeredObject.ViewModels.Add("view", typeof(Modules.Project.ViewModels.IT.View));
                         registeredObject.acl = "it-projects";
                         break;
                     case "project_hvac":
