@@ -85,6 +85,9 @@ namespace CylaNix.Tests
             phone.Send("tap Submit").WaitFor("Form Validation Failed.");
             phone.Send("tap Ok").Send("type \"First Name\" Ann").Send("type \"Last Name\" Lee").Send("tap Submit");
             phone.WaitFor("<Ann Lee New>");
+            // Each referral once: the last row, Tom Baker, ends the list.
+            Thread.Sleep(2000);
+            Assert.DoesNotContain("<Tom Baker Sold!>\n<", phone.Send("show").WaitFor("<Tom Baker Sold!>\n\n"));
         }
 
         [Fact]
@@ -113,7 +116,10 @@ namespace CylaNix.Tests
             phone.Send("tap Messages").WaitFor("<Your tune-up is due New");
             phone.WaitFor("<Holiday hours New");
             phone.Send("tap Your tune-up").WaitFor("Reply here to pick a day.");
-            phone.Send("type Reply Tuesday works").Send("tap Reply").WaitFor("<Tuesday works");
+            phone.Send("type Reply Tuesday works & thanks").Send("tap Reply").WaitFor("<Tuesday works");
+            phone.Send("back").WaitFor("<Your tune-up is due Published");
+            // Opened again, the thread shows the reply as the server holds it.
+            phone.Send("tap Your tune-up").WaitFor("<Tuesday works & thanks ");
             phone.Send("back").WaitFor("<Your tune-up is due Published");
             phone.Send("back").WaitFor("<Messages 1>");
         }
