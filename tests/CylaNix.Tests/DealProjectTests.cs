@@ -74,6 +74,12 @@ namespace CylaNix.Tests
                 phone.Send("tap Yes").WaitFor(type + " Project #" + id + Row);
                 Back(phone, "<Windows Project");
             }
+
+            // The menu's type lists, built at sign-in, count again as they reappear.
+            phone.Send("tap Menu").WaitFor("Deals");
+            phone.Send("tap Deals").WaitFor("<RE Sale 3>");
+            phone.Send("tap Menu").WaitFor("Projects");
+            phone.Send("tap Projects").WaitFor("<Windows Project 2>");
         }
     }
 }

@@ -77,5 +77,11 @@ namespace CylaNix.Modules.Deal.Pages
                 Children = { tableView }
             };
         }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            ViewModel.UpdateDealCount();
+        }
     }
 }

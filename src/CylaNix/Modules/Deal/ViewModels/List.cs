@@ -78,7 +78,7 @@ namespace CylaNix.Modules.Deal.ViewModels
         /// <summary>
         /// async void, so every error must be caught here and reported through OnErrorLoading.
         /// </summary>
-        private async void UpdateDealCount()
+        public async void UpdateDealCount()
         {
             try
             {

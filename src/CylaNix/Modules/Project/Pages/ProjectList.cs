@@ -106,5 +106,11 @@ namespace CylaNix.Modules.Project.Pages
 
 			this.Content = stackLayout;
 		}
+
+		protected override void OnAppearing()
+		{
+			base.OnAppearing();
+			ViewModel.UpdateProjectCount();
+		}
 	}
 }

@@ -111,7 +111,7 @@ namespace CylaNix.Modules.Project.ViewModels
 		/// Errors are routed to OnErrorLoading rather than thrown, since an async void method
 		/// cannot pass exceptions to its caller.
 		/// </summary>
-		private async void UpdateProjectCount()
+		public async void UpdateProjectCount()
 		{
 			try
 			{
