@@ -91,7 +91,7 @@ namespace CylaNix.Tests
                 ("Purchase Orders", "Purchase Order #1", "Vendor Grace Hopper"),
                 ("Picking", "Picking #1", "Picker Sam Seller"),
                 ("Deliveries", "Delivery #1", "Sales Order Sales Order #1"),
-                ("Receiving", "Acme spring restock", "Purchase Order Purchase Order #1"),
+                ("Receiving", "Acme spring restock", "<Name Acme spring restock>\n<Purchase Order Purchase Order #1>\n<Vendor Grace Hopper>"),
                 ("Warehouses", "Main Warehouse", "Street 400 Industrial Pkwy")
             })
             {

@@ -207,12 +207,10 @@ namespace CylaNix.Modules.Inventory.Providers
                 true
             ));
 
-            // The delivery and receiving forms are registered against "inventory_picking", the
-            // same object type as the picking form.
             App.Runtime.Widgets.RegisterWidget(new RegisteredWidget(
                 "delivery-form",
                 "Delivery Form",
-                "inventory_picking",
+                "outbound_delivery",
                 typeof(OutboundDeliveryForm),
                 true,
                 true
@@ -221,7 +219,7 @@ namespace CylaNix.Modules.Inventory.Providers
             App.Runtime.Widgets.RegisterWidget(new RegisteredWidget(
                 "receiving-form",
                 "Delivery Form",
-                "inventory_picking",
+                "inbound_delivery",
                 typeof(InboundDeliveryForm),
                 true,
                 true
