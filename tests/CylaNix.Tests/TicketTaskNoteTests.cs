@@ -5,7 +5,7 @@ namespace CylaNix.Tests
     /// <summary>The CRM modules Ticket, Task and Note, on the phone as the app joins them.</summary>
     public class TicketTaskNoteTests : IClassFixture<ServerFixture>
     {
-        const string Pencil = "\uf040";
+        const string Pencil = "\uf040", Check = "\uf00c";
 
         readonly ServerFixture server;
 
@@ -27,7 +27,10 @@ namespace CylaNix.Tests
             var list = Open(phone, "Tickets", "Thermostat not holding temperature", "<Status Open>");
             Assert.DoesNotContain("Noise from the outdoor unit", list);
             phone.Send("tap " + Pencil).WaitFor("Edit Thermostat not holding temperature");
-            phone.Send("back").WaitFor("<Activity>");
+            phone.Send("tap On Site").Send("type \"Visit Time\" 10:30").Send("type Stage Closed").Send("tap " + Check).WaitFor("Save Changes?");
+            phone.Send("tap Yes").WaitFor("<Visit Time 10:30>");
+            phone.Send("back").WaitFor("<Open Thermostat not holding temperature");
+            phone.Send("tap Thermostat not holding temperature").WaitFor("<On Site 1>\n<Visit Time 10:30>\n<Stage Closed>\n<Attachment upload>\n");
             phone.Send("tap Activity").WaitFor("Probably the sensor; bring a spare.");
             phone.Send("tap Reply").WaitFor("[x] Notify");
             phone.Send("type Status Waiting on Customer").Send("tap Notify").Send("type Message Replaced the sensor.");

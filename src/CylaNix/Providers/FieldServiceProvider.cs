@@ -29,6 +29,7 @@ namespace CylaNix.Providers
            App.Runtime.Fields.RegisterFieldType("text", "Text", typeof(TextField));
            App.Runtime.Fields.RegisterFieldType("textarea", "Textarea", typeof(TextareaField));
            App.Runtime.Fields.RegisterFieldType("time", "Time", typeof(TimeField));
+           App.Runtime.Fields.RegisterFieldType("upload", "Upload", typeof(UploadField));
            App.Runtime.Fields.RegisterFieldType("user_list", "User List", typeof(UserListField));
            App.Runtime.Fields.RegisterFieldType("zip", "Zip Code", typeof(ZipCodeField));
         }

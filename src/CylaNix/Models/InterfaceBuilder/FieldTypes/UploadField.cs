@@ -18,5 +18,10 @@ namespace CylaNix.Models.InterfaceBuilder.FieldTypes
             _display_cell = new Cells.DisplayCell(this.Name, "upload");
             _edit_cell = new Cells.EmptyCell(Name, GetValue()) { isRequired = IsRequired };
         }
+
+        public override string GetDisplayValue()
+        {
+            return "upload";
+        }
     }
 }
