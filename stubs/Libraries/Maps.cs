@@ -66,7 +66,6 @@ namespace Xamarin.Forms.Maps
     public class Map : ContentView
     {
         readonly StackLayout pinLabels = new StackLayout();
-        MapSpan region;
 
         public Map()
         {
@@ -74,9 +73,9 @@ namespace Xamarin.Forms.Maps
             Content = pinLabels;
         }
 
+        // The region is not drawn: the map lists its pins.
         public Map(MapSpan region) : this()
         {
-            this.region = region;
         }
 
         public ObservableCollection<Pin> Pins { get; } = new ObservableCollection<Pin>();
@@ -85,7 +84,6 @@ namespace Xamarin.Forms.Maps
 
         public void MoveToRegion(MapSpan region)
         {
-            this.region = region;
         }
 
         void ShowPins()
