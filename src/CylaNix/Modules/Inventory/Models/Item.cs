@@ -226,11 +226,10 @@ namespace CylaNix.Modules.Inventory.Models
             {
                 return _price;
             }
-            // This setter raises no change notification, so a bound price display does not update
-            // when price changes.
             set
             {
                 _price = value;
+                OnPropertyChanged("price");
             }
         }
         /// <summary>
