@@ -14,7 +14,7 @@ namespace CylaNix.Modules.Inventory.Models
     public class InventoryShelf : Model
     {
         /// <summary>
-        /// Property setters raise OnPropertyChanged with the property name, except warehouse_id.
+        /// Property setters raise OnPropertyChanged with the property name.
         /// </summary>
         private string _name;
         private string _description;
@@ -61,11 +61,10 @@ namespace CylaNix.Modules.Inventory.Models
             {
                 return _warehouse_id;
             }
-            // This setter raises no change notification, so views bound to warehouse_id do not
-            // refresh when it changes.
             set
             {
                 _warehouse_id = value;
+                OnPropertyChanged("warehouse_id");
             }
         }
 
