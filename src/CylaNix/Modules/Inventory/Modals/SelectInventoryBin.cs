@@ -81,9 +81,9 @@ namespace CylaNix.Modules.Inventory.Modals
 
             cell.Tapped += async (sender, e) => 
             { 
-                // The search takes the preset warehouse id, not the one picked later, because the
-                // captured value is never updated.
-                var page = new Search ("inventory_bin", "inventory_warehouse", value) { DisplayTypeSelector = false };
+                // The search takes the cell's current warehouse id, so a warehouse picked earlier
+                // stays when the search is left without a selection.
+                var page = new Search ("inventory_bin", "inventory_warehouse", ((CylaNix.Models.InterfaceBuilder.Cells.EditObjectCell)sender).ParentID) { DisplayTypeSelector = false };
                 // The selection is read when the search page disappears, since the push gives back
                 // no result.
                 page.Disappearing += (s, earg) => 
