@@ -57,6 +57,22 @@ namespace CylaNix.Tests
         }
 
         [Fact]
+        public void WidgetShowsWhenNoJobCodeIsTheDefault()
+        {
+            var pivot = server.Store.FindUserByLogin("admin")["job_codes"][0]["pivot"];
+            pivot["is_default"] = 0;
+            try
+            {
+                using var phone = LoggedIn();
+                phone.WaitFor("Clocked Out");
+            }
+            finally
+            {
+                pivot["is_default"] = 1;
+            }
+        }
+
+        [Fact]
         public void TimeCardListsTheEntriesAndAnEntryShowsItsNotes()
         {
             using var phone = LoggedIn();

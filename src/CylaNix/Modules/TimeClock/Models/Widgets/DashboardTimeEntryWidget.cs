@@ -263,10 +263,9 @@ namespace CylaNix.Modules.TimeClock.Models.Widgets
 
                 if (App.Runtime.CurrentUser.job_codes.Count > 0)
                 {
-                    // This requires at least one job code whose pivot.is_default equals 1. First
-                    // throws InvalidOperationException when none match, and that would stop
-                    // Render.
-                    jobCodePicker.SelectedItem = App.Runtime.CurrentUser.job_codes.First(x => x.pivot.is_default == 1);
+                    // The job code whose pivot.is_default equals 1 is preselected. With none
+                    // flagged, nothing is selected and the server picks the code.
+                    jobCodePicker.SelectedItem = App.Runtime.CurrentUser.job_codes.FirstOrDefault(x => x.pivot.is_default == 1);
                 }
 
                 layout.Children.Add(new StackLayout
