@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace CylaNix.Tests
@@ -75,10 +76,24 @@ namespace CylaNix.Tests
         [Fact]
         public void TimeCardListsTheEntriesAndAnEntryShowsItsNotes()
         {
+            // The card starts at the Sunday of the previous week: an entry that day is listed, one the day before is not.
+            var sunday = DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek - 7);
+            AddEntry(sunday.AddHours(6), "6:00 AM", "7:00 AM");
+            AddEntry(sunday.AddHours(-19), "5:00 AM", "6:00 AM");
             using var phone = LoggedIn();
             phone.Send("tap Menu").WaitFor("TimeCard");
-            phone.Send("tap TimeCard").WaitFor("8:00 AM 12:00 PM 4:00 GEN REG 1");
+            var card = phone.Send("tap TimeCard").WaitFor("6:00 AM 7:00 AM 1:00 GEN REG");
+            Assert.DoesNotContain("5:00 AM 6:00 AM", card);
             phone.Send("tap 8:00 AM 12:00 PM 4:00 GEN REG 1").WaitFor("Started at the Greenville site");
+        }
+
+        void AddEntry(DateTime start, string timeIn, string timeOut)
+        {
+            server.Store.AddRecord("time_entry", new JObject
+            {
+                ["kind"] = "work", ["start"] = Server.Store.IsoUtc(start), ["end"] = Server.Store.IsoUtc(start.AddHours(1)),
+                ["time_in"] = timeIn, ["time_out"] = timeOut, ["total_time"] = "1:00", ["code"] = "REG", ["job_code_id"] = 1
+            }, 1);
         }
     }
 }

@@ -45,13 +45,13 @@ namespace CylaNix.Modules.TimeClock.ViewModels
             });
 
             // The range starts at the Sunday of the previous week and ends today. For example, on
-            // a Wednesday (DayOfWeek 3) it goes back 3 + 13 = 16 days to that Sunday. Dates use
+            // a Wednesday (DayOfWeek 3) it goes back 3 + 7 = 10 days to that Sunday. Dates use
             // the current culture's short format.
             Filters.Add(new Filter()
             {
                 property = "start",
                 @operator = "between",
-                value = new string[] { DateTime.Now.AddDays(-(int)DateTime.Now.DayOfWeek - 13).ToString("d") + " 00:00:00", DateTime.Now.ToString("d") + " 23:59:59" }
+                value = new string[] { DateTime.Now.AddDays(-(int)DateTime.Now.DayOfWeek - 7).ToString("d") + " 00:00:00", DateTime.Now.ToString("d") + " 23:59:59" }
             });
 
             OnBeginLoading();
