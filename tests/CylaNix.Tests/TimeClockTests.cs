@@ -84,6 +84,8 @@ namespace CylaNix.Tests
             phone.Send("tap Menu").WaitFor("TimeCard");
             var card = phone.Send("tap TimeCard").WaitFor("6:00 AM 7:00 AM 1:00 GEN REG");
             Assert.DoesNotContain("5:00 AM 6:00 AM", card);
+            // The header row opens no entry.
+            phone.Send("tap Approval Date In Out");
             phone.Send("tap 8:00 AM 12:00 PM 4:00 GEN REG 1").WaitFor("Started at the Greenville site");
         }
 

@@ -148,8 +148,9 @@ namespace CylaNix.Modules.TimeClock.Pages
 
         private async void Table_GridTapped(object sender, GridTappedEventArgs e)
         {
-            // RowData can be something other than a TimeEntry row, in which case the page gets
-            // null.
+            // RowData can be something other than a TimeEntry row, such as the header row, which
+            // opens nothing.
+            if (!(e.RowData is Models.TimeEntry)) return;
             var p = new Pages.TimeEntry(e.RowData as Models.TimeEntry);
 
             await this.Navigation.PushAsync(p);
