@@ -5,7 +5,8 @@ namespace CylaNix.Modules.TimeClock.Views.TimeCard
     public class ApprovalCell : DataTemplateSelector
     {
 
-        Label approval = new Label();
+        DataTemplate approved = new DataTemplate(() => new Label { Text = "✓" });
+        DataTemplate notApproved = new DataTemplate(() => new Label { Text = "✕" });
 
         /// <summary>
         /// Marks approved entries with a check and all others with a cross.
@@ -16,15 +17,12 @@ namespace CylaNix.Modules.TimeClock.Views.TimeCard
             // Only the value 1 counts as approved.
             if((item as Models.TimeEntry).approved == 1)
             {
-                approval.Text = "✓";
+                return approved;
             }
             else
             {
-                approval.Text = "✕";
+                return notApproved;
             }
-
-
-            return new DataTemplate(() => { return approval; });
         }
     }
 }
