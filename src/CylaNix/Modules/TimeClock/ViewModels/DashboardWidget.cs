@@ -235,9 +235,9 @@ namespace CylaNix.Modules.TimeClock.ViewModels
                     else
                     {
                         if (LogEntry != null) OnFinishLogTime(LogEntry);
-                        // Once no log entry is active, the clocked-in state is raised again so the
-                        // UI returns from logging to plain working.
-                        if (MyEntry != null) OnClockedIn(MyEntry);
+                        // Once no log entry is active, the clocked-in state is raised again for an
+                        // open work entry so the UI returns from logging to plain working.
+                        if (MyEntry != null && !MyEntry.end.HasValue) OnClockedIn(MyEntry);
                         LogEntry = null;
                     }
                 }
