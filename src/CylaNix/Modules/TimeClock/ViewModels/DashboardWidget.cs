@@ -332,7 +332,6 @@ namespace CylaNix.Modules.TimeClock.ViewModels
                 }
                 else
                 {
-                    MyEntry = null;
                     OnErrorLoading(new HTTPErrorEventArgs()
                     {
                         Code = 0,
@@ -547,7 +546,6 @@ namespace CylaNix.Modules.TimeClock.ViewModels
                 }
                 else
                 {
-                    LunchEntry = null;
                     OnErrorLoading(new HTTPErrorEventArgs()
                     {
                         Code = 0,
@@ -704,7 +702,6 @@ namespace CylaNix.Modules.TimeClock.ViewModels
                 }
                 else
                 {
-                    LogEntry = null;
                     OnErrorLoading(new HTTPErrorEventArgs()
                     {
                         Code = 0,
