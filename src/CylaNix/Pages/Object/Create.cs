@@ -160,17 +160,14 @@ namespace CylaNix.Pages.Object
             {
                 if (createToolbarItems)
                 {
-                    // A new Saved handler is attached each time Yes is chosen, so several
-                    // confirmed saves add several handlers. Each one raises ObjectSaved and pops
-                    // the page.
+                    // The Saved handler is removed before it is attached, so however many saves
+                    // are confirmed, one handler raises ObjectSaved and pops the page.
                     ToolbarItems.Add(new ToolbarItem(FontAwesome.Check, "", async () =>
                     {
                         if (await DisplayAlert("Save", "Save Changes?", "Yes", "No"))
                         {
-                            ViewModel.Object.Saved += (sender, e) =>
-                            {
-                                OnObjectSaved();
-                            };
+                            ViewModel.Object.Saved -= Object_Saved;
+                            ViewModel.Object.Saved += Object_Saved;
 
                             if (ViewModel.Form.Validate())
                             {
@@ -192,6 +189,11 @@ namespace CylaNix.Pages.Object
                 ViewModel.Form.OpenPage += Form_OpenPage;
                 Content = ViewModel.Form.Render(ViewModel.Object);
             }
+        }
+
+        void Object_Saved(object sender, EventArgs e)
+        {
+            OnObjectSaved();
         }
 
         async void Form_OpenPage(object sender, EventArgs e)

@@ -118,16 +118,10 @@ namespace CylaNix.Pages.Object
                 ToolbarItems.Add(new ToolbarItem(FontAwesome.Check, "", async () => {
                     if (await DisplayAlert("Save", "Save Changes?", "Yes", "No"))
                     {
-                        // A Saved handler is added on every confirmed save. After Save, the page
-                        // pops once for each handler attached.
-                        ViewModel.Object.Saved += (sender, e) =>
-                        {
-                            OnObjectSaved();
-                            Device.BeginInvokeOnMainThread(async () =>
-                            {
-                                await Navigation.PopAsync(true);
-                            });
-                            };
+                        // The Saved handler is removed before it is attached, so after Save the
+                        // page pops once however many saves were confirmed.
+                        ViewModel.Object.Saved -= Object_Saved;
+                        ViewModel.Object.Saved += Object_Saved;
 
                         if (ViewModel.Form.Validate())
                         {
@@ -187,6 +181,15 @@ namespace CylaNix.Pages.Object
 
             Content = layout;
 
+        }
+
+        void Object_Saved(object sender, EventArgs e)
+        {
+            OnObjectSaved();
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                await Navigation.PopAsync(true);
+            });
         }
 
         async void Form_OpenPage(object sender, EventArgs e)
