@@ -72,6 +72,19 @@ namespace CylaNix.Tests
             phone.WaitFor(Dashboard);
             phone.Send("tap Menu").Send("tap Settings").Send("tap Logout");
             phone.WaitFor("Please Login to Continue");
+            LogIn(phone, "admin", "wrong");
+            phone.WaitFor("Username or password incorrect");
+            // Only the login page on screen answers: the one closed by the first login says nothing.
+            Assert.DoesNotContain("Username or password incorrect", phone.Send("tap OK").WaitFor("<Sign In>"));
+        }
+
+        [Fact]
+        public void ForgotPasswordBeforeASiteIsStoredKeepsTheLoginPage()
+        {
+            using var phone = new PhoneProcess("crm");
+            phone.WaitFor("Enter your CRM URL");
+            phone.Send("tap Cancel").WaitFor("Please Login to Continue");
+            Assert.DoesNotContain("error", phone.Send("tap Forgot your password?").WaitFor("<Forgot your password?>"));
         }
     }
 }

@@ -151,7 +151,8 @@ namespace CylaNix.Pages.Login
             {
                 // The scheme is always plain http and no path is added, so the stored URL must be
                 // a bare host with no scheme.
-                Device.OpenUri(new Uri("http://" + CylaNix.App.Settings.URL + "/"));
+                if (Uri.TryCreate("http://" + CylaNix.App.Settings.URL + "/", UriKind.Absolute, out Uri uri))
+                    Device.OpenUri(uri);
             };
 
             loadingIcon = new ActivityIndicator()
@@ -184,36 +185,46 @@ namespace CylaNix.Pages.Login
                 Navigation.PushModalAsync(new LoginSettingsPage(), true);
             }
 
-            // These handlers are added on every LoginPage instance and never removed, so each new
-            // LoginPage adds another subscriber.
-            CylaNix.App.Runtime.Auth.LoginSuccessful += (s, e) =>
-            {
-                CylaNix.App.Runtime.Auth.isLoginPageOpen = false;
-                try
-                {
-                    // The exception is swallowed because the pop is attempted even when nothing
-                    // modal is on the stack.
-                    Navigation.PopModalAsync(true);
-                }catch (ArgumentOutOfRangeException)
-                {
-
-                }
-                setupUI(false);
-            };
-            CylaNix.App.Runtime.Auth.LoginFailed += (s, e) =>
-            {
-                setupUI(false);
-                DisplayAlert("Oops!", "Username or password incorrect", "OK");
-            };
-            CylaNix.App.Runtime.Auth.LoginError += (s, e) =>
-            {
-                setupUI(false);
-                // A hard cast: LoginError must always be raised with HTTPErrorEventArgs, or this
-                // handler throws.
-                Network.HTTPErrorEventArgs args = (Network.HTTPErrorEventArgs)e;
-                DisplayAlert("Oops!", "There was an error logging in: \n" + args.Message, "OK");
-            };
+            // These handlers are added on every LoginPage instance and removed when a login
+            // succeeds and the page closes, so only the open LoginPage is subscribed.
+            CylaNix.App.Runtime.Auth.LoginSuccessful += Auth_LoginSuccessful;
+            CylaNix.App.Runtime.Auth.LoginFailed += Auth_LoginFailed;
+            CylaNix.App.Runtime.Auth.LoginError += Auth_LoginError;
         }
+
+        void Auth_LoginSuccessful(object s, EventArgs e)
+        {
+            CylaNix.App.Runtime.Auth.LoginSuccessful -= Auth_LoginSuccessful;
+            CylaNix.App.Runtime.Auth.LoginFailed -= Auth_LoginFailed;
+            CylaNix.App.Runtime.Auth.LoginError -= Auth_LoginError;
+            CylaNix.App.Runtime.Auth.isLoginPageOpen = false;
+            try
+            {
+                // The exception is swallowed because the pop is attempted even when nothing
+                // modal is on the stack.
+                Navigation.PopModalAsync(true);
+            }catch (ArgumentOutOfRangeException)
+            {
+
+            }
+            setupUI(false);
+        }
+
+        void Auth_LoginFailed(object s, EventArgs e)
+        {
+            setupUI(false);
+            DisplayAlert("Oops!", "Username or password incorrect", "OK");
+        }
+
+        void Auth_LoginError(object s, EventArgs e)
+        {
+            setupUI(false);
+            // A hard cast: LoginError must always be raised with HTTPErrorEventArgs, or this
+            // handler throws.
+            Network.HTTPErrorEventArgs args = (Network.HTTPErrorEventArgs)e;
+            DisplayAlert("Oops!", "There was an error logging in: \n" + args.Message, "OK");
+        }
+
         Button signInButton;
         Button forgotPasswordButton;
 
