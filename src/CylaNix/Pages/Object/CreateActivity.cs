@@ -84,6 +84,9 @@ namespace CylaNix.Pages.Object
                 }
                 else
                 {
+                    // The saving indicator replaces the buttons, so Save can't be tapped again
+                    // while the note is posted.
+                    SetSavingContent();
                     SaveNote();
                 }
             };
@@ -199,7 +202,7 @@ namespace CylaNix.Pages.Object
                     using (var request = new App.Network.PostRequest(App.Runtime.Objects.GetRegisteredObject(objectType).urls["api-activity"], body, false))
                     {
 
-                        request.HTTPError += (s, e) => Device.BeginInvokeOnMainThread(async () => { await DisplayAlert("Error", e.Message, "Ok"); });
+                        request.HTTPError += (s, e) => Device.BeginInvokeOnMainThread(async () => { SetContent(); await DisplayAlert("Error", e.Message, "Ok"); });
                         request.DataReceived += (s, e) =>
                         {
                                 Device.BeginInvokeOnMainThread(async () => { await Navigation.PopModalAsync(true); });
@@ -210,6 +213,7 @@ namespace CylaNix.Pages.Object
             }
             catch (Exception e)
             {
+                SetContent();
                 await DisplayAlert("Error", e.Message, "Ok");
             }
         }
