@@ -11,9 +11,9 @@ namespace CylaNix.Services
 
         public void RegisterWidget(RegisteredWidget registeredObject)
         {
-            // Uniqueness is by Slug alone, so a widget whose slug is already used in another
-            // context is never registered.
-            if(registeredObjects.Where(x => x.Slug == registeredObject.Slug).Count() == 0)
+            // Uniqueness is by Context and Slug, as lookups are, so one slug can be registered
+            // in several contexts.
+            if(registeredObjects.Where(x => x.Context == registeredObject.Context && x.Slug == registeredObject.Slug).Count() == 0)
             {
                 registeredObjects.Add(registeredObject);
             }
