@@ -237,9 +237,9 @@ namespace CylaNix.Network
                         if (!String.IsNullOrEmpty(rjson))
                         {
                             appResponse = Newtonsoft.Json.JsonConvert.DeserializeObject<ApplicationErrorResponse>(rjson);
-                            // The server's message overrides the default text. Parse errors are
-                            // ignored and the default is kept.
-                            message = appResponse.message;
+                            // The server's message overrides the default text. Parse errors, or a
+                            // body without a message, keep the default.
+                            message = appResponse.message ?? message;
                         }
                     }
                     catch (Exception)
@@ -247,6 +247,8 @@ namespace CylaNix.Network
                     
                     }
                 }
+
+                httpRsp?.Close();
 
                 OnHTTPError(code, message);
             }
