@@ -127,11 +127,10 @@ namespace CylaNix.ViewModels.Object
 
                 await System.Threading.Tasks.Task.Run(() =>
                 {
-                    // Argument values are appended without URL encoding, in key order of the
-                    // sorted list.
+                    // Argument values are appended URL-encoded, in key order of the sorted list.
                     string Query = "?orderBy=date_created&order=asc&page=" + page + "&count=" + rowCount;
                     foreach (string k in Arguments.Keys)
-                        Query += "&" + k + "=" + Arguments[k];
+                        Query += "&" + k + "=" + System.Net.WebUtility.UrlEncode(Arguments[k]);
 
                     using (GetRequest r = new GetRequest(URL + Query)) {
 
