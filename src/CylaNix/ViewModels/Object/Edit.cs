@@ -85,7 +85,7 @@ namespace CylaNix.ViewModels.Object
             // Load.
             Object = System.Threading.Tasks.Task.Run(async () => { 
                 return await Models.Objects.Model.Load(modelType, ObjectID); }
-            ).Result;
+            ).GetAwaiter().GetResult();
         }
 
         protected virtual void LoadForm()

@@ -86,7 +86,7 @@ namespace CylaNix.ViewModels.Object
             if (modelType == null)
                 throw new NotImplementedException();
 
-            Object = Task.Run(async () =>{ return await Models.Objects.Model.Load(modelType, ObjectID); }).Result;
+            Object = Task.Run(async () =>{ return await Models.Objects.Model.Load(modelType, ObjectID); }).GetAwaiter().GetResult();
             // Keeps the title in step when the model is refreshed later.
             Object.Refreshed += (object s, EventArgs e) =>
             {

@@ -82,7 +82,7 @@ namespace CylaNix.ViewModels.Object
 
             Object = System.Threading.Tasks.Task.Run(async () => { 
                 return await Models.Objects.Model.Load(modelType, ObjectID); }
-            ).Result;
+            ).GetAwaiter().GetResult();
             Object.Refreshed += (object s, EventArgs e) =>
             {
                 Title = Object.title;
