@@ -18,6 +18,6 @@ public static class DateTimeDayOfMonthExtensions
     public static DateTime LastDayOfMonth(this DateTime value)
     {
         // Uses the calendar length, so February gives day 28 or 29 depending on leap year.
-        return new DateTime(value.Year, value.Month, value.DaysInMonth());
+        return new DateTime(value.Year, value.Month, value.DaysInMonth(), 0, 0, 0, value.Kind);
     }
 }

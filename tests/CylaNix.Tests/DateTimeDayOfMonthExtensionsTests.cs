@@ -14,10 +14,11 @@ namespace CylaNix.Tests
         }
 
         [Fact]
-        public void LastDayOfFebruaryFollowsTheLeapYear()
+        public void LastDayOfFebruaryFollowsTheLeapYearAndKeepsTheKind()
         {
             Assert.Equal(29, new DateTime(2024, 2, 10).LastDayOfMonth().Day);
             Assert.Equal(28, new DateTime(2023, 2, 10).LastDayOfMonth().Day);
+            Assert.Equal(DateTimeKind.Utc, new DateTime(2024, 2, 10, 0, 0, 0, DateTimeKind.Utc).LastDayOfMonth().Kind);
         }
     }
 }
