@@ -39,7 +39,9 @@ namespace CylaNix.Tests
             phone.Send("tap Loyalty Deals").WaitFor("Free Coffee With Any Service");
             phone.WaitFor("<Redeem>");
             phone.Send("tap Redeem").WaitFor("<Scan>");
-            phone.Send("scan " + TuneUpDeal + ":" + Jane).Send("tap Scan").WaitFor("Ten percent off a seasonal tune-up");
+            // A code that matches nothing shows the server's message and leaves the page ready for the next scan.
+            phone.Send("scan 00000000-0000-4000-8000-000000000000").Send("tap Scan").WaitFor("No deal matches this code");
+            phone.Send("tap Close").Send("scan " + TuneUpDeal + ":" + Jane).Send("tap Scan").WaitFor("Ten percent off a seasonal tune-up");
             phone.Send("tap Redeem").WaitFor("Deal Redeemed!");
 
             var jane = Customer("jane@example.com", "jane123");
@@ -65,6 +67,7 @@ namespace CylaNix.Tests
             phone.Send("tap Close").Send("back").WaitFor("<Last Year's Hat");
             phone.Send("tap Redeem").WaitFor("<Scan>");
             phone.Send("scan 00000000-0000-4000-8000-000000000000:" + Jamie).Send("tap Scan").WaitFor("No reward matches this code");
+            phone.Send("tap Close").Send("scan " + FreeDrink + ":" + Jamie).Send("tap Scan").WaitFor("A drink of your choice");
 
             var jamie = Customer("jamie@customer.example", "jamie123");
             Assert.Equal(70, (int)jamie["available_points"]);

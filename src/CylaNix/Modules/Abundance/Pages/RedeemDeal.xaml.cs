@@ -17,7 +17,7 @@ namespace CylaNix.Modules.Abundance.Pages {
 	using Task = System.Threading.Tasks.Task;
 
 	/// <summary>
-	/// Staff page: scan a deal QR code, show the deal, then redeem it. The view model raises its
+	/// Staff page: scan a deal QR code, show the deal, then redeem it. The view model may raise its
 	/// events off the UI thread, so every handler marshals to the main thread.
 	/// </summary>
 	public class RedeemDeal : ContentPage {
@@ -109,7 +109,7 @@ namespace CylaNix.Modules.Abundance.Pages {
 
 		/// <summary>
 		/// Shows confirmation for three seconds, then resets the title and allows a new scan; the
-		/// scan button is turned off while loading and comes back only here.
+		/// scan button is turned off while loading and comes back here or on an error.
 		/// </summary>
 		private async void ViewModel_DealRedeemed(object sender, EventArgs e) {
 			Device.BeginInvokeOnMainThread( async () => {
@@ -138,10 +138,11 @@ namespace CylaNix.Modules.Abundance.Pages {
 		}
 
 		/// <summary>
-		/// An error does not turn the scan button back on; only a completed redemption does.
+		/// An error turns the scan button back on, so a new code can be scanned.
 		/// </summary>
 		private void ViewModel_ErrorLoading(object sender, HTTPErrorEventArgs e) {
 			Device.BeginInvokeOnMainThread( () => {
+				scanButton.IsEnabled = true;
 				DisplayAlert("Error", "Unable complete action: " + e.Message, "Close");
 			});
 		}

@@ -161,7 +161,7 @@ namespace CylaNix.Modules.Abundance.Pages
             Device.BeginInvokeOnMainThread(() =>
             {
                 // Scanning is disabled while a load runs so two loads cannot overwrite the codes
-                // at once. It is enabled again only in the redemption handler.
+                // at once. It is enabled again in the redemption and error handlers.
                 scanButton.IsEnabled = false;
             });
         }
@@ -180,6 +180,7 @@ namespace CylaNix.Modules.Abundance.Pages
         {
             Device.BeginInvokeOnMainThread(() =>
             {
+                scanButton.IsEnabled = true;
                 DisplayAlert("Error", "Unable complete action: " + e.Message, "Close");
             });
         }
