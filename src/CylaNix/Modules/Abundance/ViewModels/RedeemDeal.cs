@@ -134,7 +134,7 @@ namespace CylaNix.Modules.Abundance.ViewModels
                 {
                     // Success clears the codes and the deal right after raising DealRedeemed, so a
                     // second redeem needs a new scan.
-                    request.DataReceived += (s, d) => { Results = d.Data; OnDealRedeemed(); };
+                    request.DataReceived += (s, d) => { Results = d.Data; Xamarin.Forms.Device.BeginInvokeOnMainThread(OnDealRedeemed); };
                     request.HTTPError += (s, d) => { OnErrorLoading(d); };
                     request.SendRequest();
                 }

@@ -131,7 +131,7 @@ namespace CylaNix.Modules.Abundance.ViewModels
                 {
                     // Success clears the codes and the reward right after raising RewardRedeemed,
                     // so a second redeem needs a new scan.
-                    request.DataReceived += (s, d) => { Results = d.Data; OnRewardRedeemed(); };
+                    request.DataReceived += (s, d) => { Results = d.Data; Xamarin.Forms.Device.BeginInvokeOnMainThread(OnRewardRedeemed); };
                     request.HTTPError += (s, d) => { OnErrorLoading(d); };
                     request.SendRequest();
                 }
