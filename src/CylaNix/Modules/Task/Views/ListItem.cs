@@ -118,9 +118,11 @@ namespace CylaNix.Modules.Task.Views
 		{
 			base.OnBindingContextChanged();
 
-			// A binding context that is not a Task makes task null, and the callback would then
-			// throw.
+			// A binding context that is not a Task (a cleared or recycled row) makes task null,
+			// and the frame is left as it is.
 			var task = BindingContext as CylaNix.Modules.Task.Models.Task;
+			if (task == null)
+				return;
 
 			Device.BeginInvokeOnMainThread(() => {
 				// The checks run in order, so due today wins over this week, and both win over
