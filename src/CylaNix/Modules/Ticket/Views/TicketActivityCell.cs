@@ -114,7 +114,7 @@ namespace CylaNix.Modules.Ticket.Views
                     int i = 0;
                     int firstIndex = 0;
                     string stringComparison = "<br";
-                    if (stringComparison != "")
+                    if (stringComparison != "" && html.Html != null)
                     {
                         while ((firstIndex = html.Html.IndexOf(stringComparison, firstIndex, StringComparison.InvariantCulture)) != -1)
                         {
