@@ -11,6 +11,7 @@ namespace CylaNix.Modules.Note.Pages
 	{
 		private Editor editor;
 		private Models.Note Note;
+		private EventHandler saved;
 
 		public string Text {
 			get { return editor.Text; }
@@ -27,9 +28,12 @@ namespace CylaNix.Modules.Note.Pages
 				// are discarded.
 				if (await this.DisplayAlert("Save", "Save Changes?", "Yes", "No"))
 				{
-					//Set the event handler. 
-					this.Note.Saved += async (object sender, EventArgs e) =>
+					//Set the event handler, in place of one set by an earlier tap.
+					this.Note.Saved -= saved;
+					saved = async (object sender, EventArgs e) =>
 					{
+						// The note outlives this page, so the handler comes off when it runs.
+						this.Note.Saved -= saved;
 						try
 						{
 							// The page may already be off the stack when Saved fires, and that pop
@@ -40,6 +44,7 @@ namespace CylaNix.Modules.Note.Pages
 						{
 						}
 					};
+					this.Note.Saved += saved;
 					// Content is assigned before Save so the edited text is the text that gets
 					// saved.
 					this.Note.content = editor.Text;
