@@ -33,7 +33,7 @@ namespace CylaNix.Tests
         }
 
         [Fact]
-        public void APhotoTakenInThePictureWidgetUploadsAndShowsInTheWidgetAndTheFilesList()
+        public void APhotoTakenInThePictureWidgetUploadsShowsInTheWidgetAndTheFilesListAndIsDeletedWhenRemoved()
         {
             var dir = Directory.CreateTempSubdirectory("cylanix-photo-").FullName;
             var photo = Path.Combine(dir, "front-desk.png");
@@ -45,6 +45,9 @@ namespace CylaNix.Tests
             phone.WaitFor("Picture\n<" + Trash + ">");
             OpenClient(phone, "Olivia Smith", "<front-desk.png ");
             phone.WaitFor("Picture\n<" + Trash + ">");
+            phone.Send("tap Picture > " + Trash).WaitFor("Are you sure");
+            phone.Send("tap Yes").WaitFor("Picture\n<" + Plus + ">");
+            OpenClient(phone, "Olivia Smith", "Picture\n<" + Plus + ">");
         }
 
         [Fact]

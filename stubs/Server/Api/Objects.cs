@@ -63,6 +63,10 @@ namespace Server
                 if (record == null)
                     return Reply.NotFound();
                 record["deleted_at"] = Store.Now();
+                // A deleted profile picture is no longer its object's `picture`.
+                var owner = slug == "file" ? store.FindRecord(Store.Text(record["object_type"]), Store.Int(record["object_id"])) : null;
+                if (owner != null && Store.Int((owner["picture"] as JObject)?["id"]) == Store.Int(record["id"]))
+                    owner["picture"] = null;
                 return Reply.Json(new JObject { ["message"] = "Deleted" });
             });
 

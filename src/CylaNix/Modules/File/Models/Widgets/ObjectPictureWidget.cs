@@ -28,6 +28,7 @@ namespace CylaNix.Modules.File.Models.Widgets
 	    private FAButton deleteButton;
         private FAButton createButton;
         private CachedImage picture;
+        private File stored;
 
         public ObjectPictureWidget()
         {
@@ -69,8 +70,8 @@ namespace CylaNix.Modules.File.Models.Widgets
             {
                 if (await this.DisplayConfirm("Delete File", "Are you sure you want to remove this picture?", "Yes", "No"))
                 { // user chose yes
-                    // This only resets the widget. No request is sent here, so the stored picture
-                    // remains on the server.
+                    // The stored picture is deleted on the server too, then the widget resets.
+                    this.stored.Delete();
                     this.createButton.IsVisible = true;
                     this.deleteButton.IsVisible = false;
                     this.picture.IsVisible = false;
@@ -80,16 +81,16 @@ namespace CylaNix.Modules.File.Models.Widgets
 
             this.AdditionalTitleItems.Add(this.deleteButton);
 
-            // With no picture, the create button needs create-files. With an existing picture (id
-            // > 0), both the image and the delete button need delete-files, so the image stays
-            // hidden without that right.
+            // With no picture, the create button needs create-files. An existing picture (id > 0)
+            // is shown to all; its delete button needs delete-files.
             if (Object.picture == null && App.Gate.Allows("create-files"))
             {
                 this.createButton.IsVisible = true;
             }
-            else if (Object.picture != null && Object.picture.id > 0 && App.Gate.Allows("delete-files"))
+            else if (Object.picture != null && Object.picture.id > 0)
             {
-                this.deleteButton.IsVisible = true;
+                this.stored = Object.picture;
+                this.deleteButton.IsVisible = App.Gate.Allows("delete-files");
                 this.picture.Source = Object.picture.url;
                 this.picture.IsVisible = true;
             }
@@ -146,6 +147,7 @@ namespace CylaNix.Modules.File.Models.Widgets
 
                         if (file != null && file.id > 0)
                         {
+                            this.stored = file;
                             this.createButton.IsVisible = false;
                             this.deleteButton.IsVisible = true;
                             // The local photo is shown rather than the server url, so no download
@@ -160,9 +162,9 @@ namespace CylaNix.Modules.File.Models.Widgets
                     this.DisplayAlert("Permissions Denied", "Unable to take photos.", "OK");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-            
+                this.DisplayAlert("Error", ex.Message, "OK");
             }
         }
 
