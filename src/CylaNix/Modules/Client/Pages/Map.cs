@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Maps;
@@ -35,7 +36,7 @@ namespace CylaNix.Modules.Client.Pages
             };
 
             // Not awaited, so the page shows at once and the map moves and gets its pin later.
-            // Exceptions from geocoding are not caught here.
+            // A geocoding failure leaves the map as it starts.
             doGeoCode();
 
             Content = clientLocation;
@@ -47,7 +48,16 @@ namespace CylaNix.Modules.Client.Pages
         {
             this.geoCoder = new Geocoder();
 
-            var approximateLocations = (await geoCoder.GetPositionsForAddressAsync(Address)).ToList();
+            List<Position> approximateLocations;
+            try
+            {
+                approximateLocations = (await geoCoder.GetPositionsForAddressAsync(Address)).ToList();
+            }
+            catch (Exception)
+            {
+                // Offline, or the map service failed: as with no match.
+                return;
+            }
 
             // With no match the map stays on the starting view and no pin is added.
             if(approximateLocations.Any())
