@@ -144,8 +144,8 @@ namespace CylaNix.Models.InterfaceBuilder
                 {
                     System.Reflection.PropertyInfo pinfo = Model.GetType().GetProperty(Property);
                     if (pinfo == null) return;
-                    // An empty string cannot convert to int, so it is stored as 0.
-                    if (string.IsNullOrEmpty(value) == true && pinfo.PropertyType == typeof(int))
+                    // An empty string cannot convert to a number, so it is stored as 0.
+                    if (string.IsNullOrEmpty(value) == true && (pinfo.PropertyType == typeof(int) || pinfo.PropertyType == typeof(decimal) || pinfo.PropertyType == typeof(double)))
                     {
                         pinfo.SetValue(Model, Convert.ChangeType("0", pinfo.PropertyType));
                     }

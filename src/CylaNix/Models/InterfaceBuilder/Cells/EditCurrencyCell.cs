@@ -16,7 +16,7 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
         {
             get
             {
-                return Text.Value.ToString();
+                return Text.Value?.ToString() ?? "";
             }
             set
             {
@@ -75,7 +75,7 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
         /// </summary>
         private void Text_ValueChanged(object sender, ValueEventArgs eventArgs)
         {
-            Value = Text.Value.ToString();
+            Value = Text.Value?.ToString();
         }
     }
 }

@@ -18,8 +18,8 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
         {
             get
             {
-                // A null Value (AllowNull) throws here.
-                return Text.Value.ToString();
+                // A cleared box (AllowNull) reads as empty.
+                return Text.Value?.ToString() ?? "";
             }
             set
             {
@@ -89,7 +89,7 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
         void Text_ValueChanged(object sender, ValueEventArgs eventArgs)
         {
             // Writing Value back raises a PropertyChanged event for Value with each user edit.
-            Value = Text.Value.ToString();
+            Value = Text.Value?.ToString();
         }
     }
 }
