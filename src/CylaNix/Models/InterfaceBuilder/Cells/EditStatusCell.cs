@@ -33,8 +33,8 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
             set
             {
                 int int_value = 0;
-                // Zero, negative or non-numeric input selects the first status. With no statuses,
-                // index 0 is out of range.
+                // Zero, negative or non-numeric input clears the selection, so it reads back as
+                // "0".
                 if (int.TryParse(value, out int_value) && int_value>0) 
                 {                
                 Status stat = statuses.FirstOrDefault(x => x.id == int_value);
@@ -50,7 +50,7 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
                 }
                 else
                 {       
-                    ValuePicker.SelectedIndex = 0;
+                    ValuePicker.SelectedIndex = -1;
                 }
                 OnPropertyChanged("Value");
             }

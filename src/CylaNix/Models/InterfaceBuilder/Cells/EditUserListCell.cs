@@ -43,7 +43,7 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
             set
             {
                 int int_value = 0;
-                // Zero, negative or non-numeric input clears the selection, unlike the status and
+                // Zero, negative or non-numeric input clears the selection, as in the status and
                 // milestone rows.
                 if (int.TryParse(value, out int_value) && int_value > 0)
                 {
