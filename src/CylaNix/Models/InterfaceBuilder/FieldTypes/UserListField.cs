@@ -18,9 +18,9 @@ namespace CylaNix.Models.InterfaceBuilder.FieldTypes
 
         public override string GetDisplayValue()
         {
-            // int.Parse throws on an empty or non-numeric value, unlike the TryParse used by the
-            // status field.
-            int user_id = int.Parse(GetValue());
+            // An empty or non-numeric value leaves user_id at 0, so it shows "None".
+            int user_id;
+            int.TryParse(GetValue(), out user_id);
             if (user_id > 0 && App.Runtime.Users.GetUsers().Exists(x => x.id == user_id))
                 return App.Runtime.Users.GetUsers().First(x => x.id == user_id).display_name;
             return "None";
