@@ -125,5 +125,33 @@ namespace CylaNix.Tests
             var list = phone.WaitFor("[Search: ]");
             Assert.DoesNotContain("Evelyn Jackson", list.Substring(list.LastIndexOf("[Search: ]")));
         }
+
+        [Fact]
+        public void NewTicketLeftWithoutStatusStageAndReviewerShowsNone()
+        {
+            using var phone = PhoneProcess.CrmAdmin(server.Host);
+            phone.Send("tap Menu").WaitFor("Tickets");
+            phone.Send("tap Tickets").WaitFor("Thermostat not holding temperature");
+            phone.Send("tap " + Plus).WaitFor("Create Ticket");
+            phone.Send("type Subject Gate sticks");
+            Save(phone);
+            phone.WaitFor("<None Gate sticks");
+            var view = phone.Send("tap Gate sticks").WaitFor("<Reviewer None>");
+            Assert.Contains("<Status None>", view);
+            Assert.Contains("<Stage None>", view);
+        }
+
+        [Fact]
+        public void ClearedNumberAndCurrencyBoxesSaveAsZero()
+        {
+            using var phone = PhoneProcess.CrmAdmin(server.Host);
+            phone.Send("tap Menu").WaitFor("Items");
+            phone.Send("tap Items").WaitFor("Claw Hammer 16 oz");
+            phone.Send("tap Claw Hammer 16 oz").WaitFor("Sub Items");
+            phone.Send("tap Inventory > " + Plus).WaitFor("Create Inventory Record");
+            phone.Send("type Quantity 7").Send("type Quantity").Send("type \"Unit Cost\" 2.5").Send("type \"Unit Cost\"");
+            Save(phone);
+            phone.WaitFor("Qty: 0 Available: 0");
+        }
     }
 }
