@@ -18,6 +18,7 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
 		SfMaskedEdit title;
 		SfMaskedEdit note;
 		FAButton save;
+		EventHandler saveClicked;
 
 		protected string object_type;
 		public string ObjectType
@@ -80,9 +81,9 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
 				return new WidgetContentView(l);
 			}
 
-			// Handler is added on every Render call, so rendering twice would save twice per
-			// click.
-			save.Clicked += (sender, e) =>
+			// The handler of an earlier Render is taken off first, so one click saves once.
+			save.Clicked -= saveClicked;
+			saveClicked = async (sender, e) =>
 			{
 				// Saving needs at least a title or a note; either may be empty alone.
 				if (String.IsNullOrEmpty((String)title.Value) && String.IsNullOrEmpty((String)note.Value))
@@ -91,11 +92,11 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
 					return;
 				}
 				(sender as Button).IsEnabled = false;
-				// SaveNote is async void and returns at its first await, so the button is
-				// re-enabled almost at once, not after the request ends.
-				SaveNote(Object);
+				// The button stays disabled until the request ends.
+				await SaveNote(Object);
 				(sender as Button).IsEnabled = true;
 			};
+			save.Clicked += saveClicked;
 
 			StackLayout layout = new StackLayout
 			{
@@ -123,7 +124,7 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
 			return new WidgetContentView(layout);
 		}
 
-		protected async void SaveNote(Model Object)
+		protected async Task SaveNote(Model Object)
 		{
 			try
 			{
