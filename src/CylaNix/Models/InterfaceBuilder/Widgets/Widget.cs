@@ -140,9 +140,8 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
         /// Task returning a boolean</returns>
         protected async Task<bool> DisplayConfirm(string title, string message, string okButton, string cancelButton)
         {
-            // With no subscriber the null-conditional yields a null task, and awaiting it throws
-            // NullReferenceException rather than returning false.
-            return await WidgetDisplayConfirm?.Invoke(this, new WidgetDisplayAlertEventArgs { Title = title, Message = message, OkButton=okButton, CancelButton = cancelButton });
+            // With no subscriber (or a layout with no page listening) the answer is false.
+            return await (WidgetDisplayConfirm?.Invoke(this, new WidgetDisplayAlertEventArgs { Title = title, Message = message, OkButton=okButton, CancelButton = cancelButton }) ?? Task.FromResult(false));
         }
     }
 }
