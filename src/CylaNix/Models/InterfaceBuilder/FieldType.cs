@@ -27,8 +27,8 @@ namespace CylaNix.Models.InterfaceBuilder
         protected IEditFieldCell _edit_cell;
 
         /// <summary>
-        /// Setting rebuilds cells from the new model and hooks its Refreshed event; a null value
-        /// throws.
+        /// Setting rebuilds cells from the new model and moves the Refreshed hook to it; a null
+        /// value throws.
         /// </summary>
         public Model Model
         {
@@ -38,6 +38,7 @@ namespace CylaNix.Models.InterfaceBuilder
             }
             set
             {
+                if (model != null) model.Refreshed -= this.Model_Refreshed;
                 model = value;
                 GenerateCells(this.FieldId);
                 model.Refreshed += this.Model_Refreshed;
