@@ -50,6 +50,8 @@ namespace CylaNix.Models.InterfaceBuilder
         {
             var list = new StackLayout();
             list.Margin = new Thickness(5);
+            // Widgets of an earlier Render are dropped, so only the shown ones get appearing calls.
+            renderedWidgets.Clear();
 
             if (widgets.Count == 0)
             {
