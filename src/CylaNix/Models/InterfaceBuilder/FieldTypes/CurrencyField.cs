@@ -22,7 +22,7 @@ namespace CylaNix.Models.InterfaceBuilder.FieldTypes
             decimal currencyValue;
             // Parse uses the current culture: "1234.5" shows as "$1,234.50" under en-US;
             // unparseable text is shown as is.
-            if (decimal.TryParse(GetDisplayValue(), out currencyValue))
+            if (decimal.TryParse(GetValue(), out currencyValue))
             {
                 _display_cell = new DisplayCell(this.Name, currencyValue.ToString("C", CultureInfo.CurrentCulture));
             }
@@ -35,6 +35,17 @@ namespace CylaNix.Models.InterfaceBuilder.FieldTypes
             {
                 isRequired = this.IsRequired
             };
+        }
+
+        /// <summary>
+        /// Formatted as the display cell is built, so a save or refresh keeps the currency form.
+        /// </summary>
+        public override string GetDisplayValue()
+        {
+            decimal currencyValue;
+            if (decimal.TryParse(GetValue(), out currencyValue))
+                return currencyValue.ToString("C", CultureInfo.CurrentCulture);
+            return GetValue();
         }
     }
 }
