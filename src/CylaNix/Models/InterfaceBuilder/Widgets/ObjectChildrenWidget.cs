@@ -124,10 +124,17 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
                 string URL = App.Runtime.Objects.GetRegisteredObject(ObjectType).urls["api-children"] + Object.id + "/add";
                 await Task.Run(() =>
                 {
-                    // The request runs off the UI thread, so its error handler has to marshal back
-                    // to the main thread before showing an alert.
+                    // The request runs off the UI thread, so its handlers have to marshal back to
+                    // the main thread before reloading the list or showing an alert.
                     using (App.Network.PostRequest get = new App.Network.PostRequest(URL, "child_id=" + selectedObject.id, false))
                     {
+                        get.DataReceived += (s, d) =>
+                        {
+                            Device.BeginInvokeOnMainThread(() =>
+                            {
+                                ViewModel.RefreshObjects.Execute(null);
+                            });
+                        };
                         get.HTTPError += (s, d) =>
                         {
                             Device.BeginInvokeOnMainThread(() =>
