@@ -27,8 +27,8 @@ namespace CylaNix.Models.InterfaceBuilder
         protected IEditFieldCell _edit_cell;
 
         /// <summary>
-        /// Setting rebuilds cells from the new model and hooks its Refreshed event; a null value
-        /// throws.
+        /// Setting rebuilds cells from the new model and moves the Refreshed hook to it; a null
+        /// value throws.
         /// </summary>
         public Model Model
         {
@@ -38,6 +38,7 @@ namespace CylaNix.Models.InterfaceBuilder
             }
             set
             {
+                if (model != null) model.Refreshed -= this.Model_Refreshed;
                 model = value;
                 GenerateCells(this.FieldId);
                 model.Refreshed += this.Model_Refreshed;
@@ -144,8 +145,8 @@ namespace CylaNix.Models.InterfaceBuilder
                 {
                     System.Reflection.PropertyInfo pinfo = Model.GetType().GetProperty(Property);
                     if (pinfo == null) return;
-                    // An empty string cannot convert to int, so it is stored as 0.
-                    if (string.IsNullOrEmpty(value) == true && pinfo.PropertyType == typeof(int))
+                    // An empty string cannot convert to a number, so it is stored as 0.
+                    if (string.IsNullOrEmpty(value) == true && (pinfo.PropertyType == typeof(int) || pinfo.PropertyType == typeof(decimal) || pinfo.PropertyType == typeof(double)))
                     {
                         pinfo.SetValue(Model, Convert.ChangeType("0", pinfo.PropertyType));
                     }
