@@ -106,6 +106,16 @@ namespace CylaNix.Tests
             var review = server.Store.List("abundance_reviews").Last();
             Assert.Equal(3, (int)review["rating"]);
             Assert.Equal("Cold coffee", (string)review["description"]);
+
+            // A Submit refused by the form, then one refused by the server (no rating): its error shows once.
+            phone.Send("tap " + ThumbsDown).WaitFor("Tell us what went wrong");
+            phone.Send("tap Submit").WaitFor("Form Validation Failed.");
+            phone.Send("tap Ok").Send("tap Tell us").WaitFor("<Done>");
+            phone.Send("type \"\" No stars").Send("tap Done").WaitFor("<Submit>");
+            phone.Send("tap Submit").WaitFor("The rating must be between 1 and 5.");
+            phone.Send("tap Ok");
+            Thread.Sleep(1000);
+            Assert.DoesNotContain("ALERT", phone.Send("show").WaitFor("Review"));
         }
 
         [Fact]

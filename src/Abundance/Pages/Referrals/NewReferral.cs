@@ -52,31 +52,24 @@ namespace Abundance.Pages.Referrals
 			// Clears items from any earlier setup so that reloading the form does not add a second
 			// Submit item.
 			this.ToolbarItems.Clear();
+			// Added once for each loaded object, not on each Submit tap; OnObjectSaved pops the page.
+			ViewModel.Object.SaveError += (sender, er) =>
+			{
+				Device.BeginInvokeOnMainThread(() =>
+				{
+					DisplayAlert("Error", er.Message, "Ok");
+				});
+			};
+			ViewModel.Object.Saved += (sender, er) =>
+			{
+				OnObjectSaved();
+			};
 			ToolbarItems.Add(new ToolbarItem
 			{
 				Text = "Submit",
 				Icon = "",
 				Command = new Command(async () =>
 				{
-					ViewModel.Object.SaveError += (sender, er) =>
-					{
-						Device.BeginInvokeOnMainThread(() =>
-						{
-							DisplayAlert("Error", er.Message, "Ok");
-						});
-					};
-					ViewModel.Object.Saved += async (sender, er) =>
-					{
-						OnObjectSaved();
-						try
-						{
-							await Navigation.PopAsync();
-						}
-						catch (ArgumentOutOfRangeException)
-						{
-						}
-					};
-
 					if (ViewModel.Form.Validate())
 					{
 						ViewModel.Object.Save();

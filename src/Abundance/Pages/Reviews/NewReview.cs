@@ -58,35 +58,25 @@ namespace Abundance.Pages.Reviews
                 {
                     // If the form is not null. Create the toolbar items and display the toolbar items
                     
+                    // Added once for the loaded object, not on each Submit tap; OnObjectSaved
+                    // pops the page.
+                    ViewModel.Object.SaveError += (sender, er) =>
+                    {
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            DisplayAlert("Error", er.Message, "Ok");
+                        });
+                    };
+                    ViewModel.Object.Saved += (sender, er) =>
+                    {
+                        OnObjectSaved();
+                    };
                     ToolbarItems.Add(new ToolbarItem
                     {
                         Text = "Submit",
                         Icon = "",
                         Command = new Command(async () =>
                         {
-                            // These handlers are added on every tap, so after repeated submits a
-                            // single save raises several alerts or pops.
-                            ViewModel.Object.SaveError += (sender, er) =>
-                            {
-                                Device.BeginInvokeOnMainThread(() =>
-                                {
-                                    DisplayAlert("Error", er.Message, "Ok");
-                                });
-                            };
-                            ViewModel.Object.Saved += async (sender, er) =>
-                            {
-                                OnObjectSaved();
-                                try
-                                {
-                                    // The pop can throw ArgumentOutOfRangeException when the page
-                                    // is no longer on the stack, for example after a second pop
-                                    // from duplicated handlers; that exception is ignored.
-                                    await Navigation.PopAsync();
-                                }catch (ArgumentOutOfRangeException)
-                                {
-                                }
-                            };
-
                             if (ViewModel.Form.Validate())
                             {
                                 ViewModel.Object.Save();
