@@ -19,10 +19,6 @@ namespace Abundance.Pages.Locations
         {
             Module = module;
 
-            // Runs without being awaited (async void), so the constructor keeps going while the
-            // permission prompt is showing.
-            RequestLocationAccess();
-
             Map = new Map
             {
                 HeightRequest = 100,
@@ -61,6 +57,10 @@ namespace Abundance.Pages.Locations
             // Handlers are attached before Load so that neither event is missed.
             ViewModel.LocationAcquired += ViewModel_LocationAcquired;
             ViewModel.FinishedLoading += ViewModel_FinishedLoading;
+            // Runs without being awaited (async void), so the constructor keeps going while the
+            // permission prompt is showing; it may call RequestLocation at once, so ViewModel and
+            // its handlers are set up before it.
+            RequestLocationAccess();
             ViewModel.Load();
         }
 
@@ -104,6 +104,10 @@ namespace Abundance.Pages.Locations
                     await DisplayAlert("Location Denied", "Can not continue, try again.", "OK");
                 }
 
+            }
+            else
+            {
+                ViewModel.RequestLocation();
             }
         }
 
