@@ -68,9 +68,10 @@ namespace Abundance.Pages.Deals
 					Navigation.PushAsync(detail, false);
 				}));
 			}
-			// The handler is never removed, so AppConfig keeps this page alive and reloads its
-			// data on each signal.
-			AppConfig.ReloadDeals += Refresh_Refreshing;
+			// The handler is held only while the page is shown, so AppConfig keeps no closed page
+			// alive; on appearing the page loads its data anyway.
+			Appearing += (s, e) => AppConfig.ReloadDeals += Refresh_Refreshing;
+			Disappearing += (s, e) => AppConfig.ReloadDeals -= Refresh_Refreshing;
 			Appearing += Deals_Appearing;
 		}
 

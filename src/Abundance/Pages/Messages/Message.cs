@@ -112,9 +112,10 @@ namespace Abundance.Pages.Messages
                 });
 
                 Content = mainLayout;
-                // Each page instance subscribes to this shared event and nothing here
-                // unsubscribes, so closed pages still reload their replies.
-                AppConfig.ReloadMessages += Reload_Replies;
+                // Subscribed to this shared event only while shown, so closed pages are not kept
+                // alive and do not reload their replies.
+                Appearing += (s, e) => AppConfig.ReloadMessages += Reload_Replies;
+                Disappearing += (s, e) => AppConfig.ReloadMessages -= Reload_Replies;
                 ViewModel.FinishedLoading += (s, e) =>
                 {
                     // After loading, jumps to the newest reply. With no replies the index is -1.

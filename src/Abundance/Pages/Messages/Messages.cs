@@ -10,7 +10,7 @@ namespace Abundance.Pages.Messages
 {
     /// <summary>
     /// Message list page with pull-to-refresh; loads on every appearance and when
-    /// AppConfig.ReloadMessages is raised.
+    /// AppConfig.ReloadMessages is raised while it is shown.
     /// </summary>
     public class Messages : ContentPage
     {
@@ -70,9 +70,10 @@ namespace Abundance.Pages.Messages
 
             ViewModel.FinishedLoading += ViewModel_FinishedLoading;
 
-            // Subscribing to a static event keeps this page alive and refreshing for as long as
-            // AppConfig holds it.
-            AppConfig.ReloadMessages += Refresh_Refreshing;
+            // The static event holds the page only while it is shown, so closed pages are not kept
+            // alive; on appearing the page loads anyway.
+            Appearing += (s, e) => AppConfig.ReloadMessages += Refresh_Refreshing;
+            Disappearing += (s, e) => AppConfig.ReloadMessages -= Refresh_Refreshing;
             this.Appearing += Messages_Appearing;
         }
 

@@ -106,9 +106,10 @@ namespace Abundance.Pages.Rewards
                 login.UserLoggedIn += Signup_UserLoggedIn;
                 this.Content = login;
             }
-            // Subscribes to a shared static event with no unsubscribe. The handler also runs when
-            // no pull gesture happened.
-            AppConfig.ReloadRewards += Refresh_Refreshing;
+            // Subscribes to a shared static event while the page is shown, so closed pages are not
+            // kept alive. The handler also runs when no pull gesture happened.
+            Appearing += (s, e) => AppConfig.ReloadRewards += Refresh_Refreshing;
+            Disappearing += (s, e) => AppConfig.ReloadRewards -= Refresh_Refreshing;
         }
 
         /// <summary>
