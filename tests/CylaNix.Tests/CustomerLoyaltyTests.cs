@@ -109,6 +109,20 @@ namespace CylaNix.Tests
         }
 
         [Fact]
+        public void AReviewTheServerRefusesStaysOnItsFormWithTheServersMessage()
+        {
+            using var phone = SignedIn(Jane);
+            phone.Send("tap Reviews").WaitFor("How was your experience?");
+            phone.Send("tap " + ThumbsDown).WaitFor("Tell us what went wrong");
+            phone.Send("tap Tell us").WaitFor("<Done>");
+            phone.Send("type \"\" Cold coffee").Send("tap Done").WaitFor("<Submit>");
+            // No stars picked.
+            phone.Send("tap Submit").WaitFor("The rating must be between 1 and 5.");
+            Thread.Sleep(1000);
+            Assert.DoesNotContain("How was your experience?", phone.Send("tap Ok").WaitFor("<Submit>"));
+        }
+
+        [Fact]
         public void AMessageOpensItsThreadIsMarkedReadAndTakesAReply()
         {
             using var phone = SignedIn(Jane);

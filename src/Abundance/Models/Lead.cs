@@ -34,20 +34,22 @@ namespace Abundance.Models
             }
             arguments.Add("user-token=" + AppConfig.UserToken);
 
+            bool failed = false;
             try
             {
                 await Task.Run(() => {
                     using (var postRequest = new PostRequest("/api/v2/mobile/abundance/leads/save", string.Join("&", arguments.ToArray())))
                     {
-                        postRequest.HTTPError += (s, e) => this.OnSaveError(e);
+                        postRequest.HTTPError += (s, e) => { failed = true; this.OnSaveError(e); };
                         postRequest.SendRequest();
                     }
                 });
             
-                this.OnSaved();
-            }catch(Exception)
+                if (!failed)
+                    this.OnSaved();
+            }catch(Exception e)
             {
-
+                this.OnSaveError(new CylaNix.Network.HTTPErrorEventArgs { Message = e.Message });
             }
         }
     }

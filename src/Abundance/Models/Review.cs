@@ -14,8 +14,8 @@ namespace Abundance.Models
 	public class Review : CylaNix.Modules.Abundance.Models.Review
 	{
 			/// <summary>
-			/// async void: callers cannot await this, and any exception after the try is
-			/// unobserved; completion is signalled through OnSaved and OnSaveError.
+			/// async void: callers cannot await this; completion is signalled through OnSaved or
+			/// OnSaveError.
 			/// </summary>
 			public override async void Save (){
 
@@ -45,18 +45,20 @@ namespace Abundance.Models
 
 				args.Add("user-token="+AppConfig.UserToken);
 
+				bool failed = false;
 				try {
 					await Task.Run(() =>
 					{
 						using (PostRequest request = new PostRequest ("/api/v2/mobile/abundance/reviews/save", string.Join ("&", args.ToArray()), false)) {
-							request.HTTPError += (object s, HTTPErrorEventArgs e) => { OnSaveError(e);};
+							request.HTTPError += (object s, HTTPErrorEventArgs e) => { failed = true; OnSaveError(e);};
 							request.SendRequest ();
 						}
 					});
-					// Runs after the request returns even when HTTPError fired, so both events can
-					// be raised.
-					OnSaved();
-				} catch (Exception) {
+					// Runs after the request returns, unless HTTPError fired.
+					if (!failed)
+						OnSaved();
+				} catch (Exception e) {
+					OnSaveError(new HTTPErrorEventArgs { Message = e.Message });
 				}
 			}
 	}
