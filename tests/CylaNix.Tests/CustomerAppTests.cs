@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace CylaNix.Tests
@@ -45,15 +46,22 @@ namespace CylaNix.Tests
         }
 
         [Fact]
-        public void RegisteringANewCustomerSignsThemIn()
+        public void RegisteringANewCustomerSignsThemInAndTheyLogInAgainWithTheirPassword()
         {
             using var phone = Phone();
             phone.WaitFor("Join Galsaren Rewards");
             phone.Send("tap Register").WaitFor("[Confirm: ]");
-            phone.Send("type First Ann").Send("type \"Last Name\" Lee").Send("type eMail ann@example.com")
-                .Send("type Password ann12345").Send("type Confirm ann12345").Send("tap Register");
+            phone.Send("type First Ann").Send("type \"Last Name\" Lee & Co").Send("type eMail ann@example.com")
+                .Send("type Password ann&12+34").Send("type Confirm ann&12+34").Send("tap Register");
             // Signed in: the badge counts the broadcast message the new customer hasn't read.
             phone.WaitFor("<Messages 1>");
+            var ann = server.Store.List("abundance_users").OfType<JObject>().Single(u => (string)u["email"] == "ann@example.com");
+            Assert.Equal("Lee & Co", (string)ann["last_name"]);
+            Assert.Equal("ann&12+34", (string)ann["password"]);
+            phone.Send("tap Settings").Send("tap Logout").WaitFor("<Messages 0>");
+            phone.Send("tap Rewards").Send("tap Login").WaitFor("[Password: ]");
+            phone.Send("type eMail ann@example.com").Send("type Password ann&12+34").Send("tap Login");
+            phone.WaitFor("<History>");
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Abundance.Network;
 using System.Linq;
+using System.Net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.Settings;
@@ -95,10 +96,9 @@ namespace Abundance.Pages
             // Disabled during the request to stop repeated submissions; re-enabled on both
             // outcomes.
             loginButton.IsEnabled = false;
-            // Values are appended without URL encoding, so an "&" in the password would split it
-            // into another field.
-            string postArgs = "email=" + emailAddress.Text;
-            postArgs += "&password=" + password.Text;
+            // Values are URL encoded, so an "&" in the password stays in its field.
+            string postArgs = "email=" + WebUtility.UrlEncode(emailAddress.Text);
+            postArgs += "&password=" + WebUtility.UrlEncode(password.Text);
             postArgs += "&install-id=" + AppConfig.InstallGUID;
             string result = "";
             await Task.Run(() =>

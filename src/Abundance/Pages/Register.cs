@@ -7,6 +7,7 @@ using Abundance.Models;
 using Abundance.Views;
 using Abundance.Network;
 using System.Linq;
+using System.Net;
 
 namespace Abundance.Pages
 {
@@ -155,12 +156,11 @@ namespace Abundance.Pages
             // registration; re-enabled at the end on both success and failure.
             registerButton.IsEnabled = false;
 
-            // Values are joined as form fields exactly as typed, with no encoding, so an '&' or
-            // '=' in a name or password changes how the body splits into fields.
-            string post = $"first_name={firstName.Text}";
-            post += $"&last_name={lastName.Text}";
-            post += $"&email={emailAddress.Text}";
-            post += $"&password={password.Text}";
+            // Values are URL encoded, so an '&' or '=' in a name or password stays in its field.
+            string post = $"first_name={WebUtility.UrlEncode(firstName.Text)}";
+            post += $"&last_name={WebUtility.UrlEncode(lastName.Text)}";
+            post += $"&email={WebUtility.UrlEncode(emailAddress.Text)}";
+            post += $"&password={WebUtility.UrlEncode(password.Text)}";
             post += $"&install-id={AppConfig.InstallGUID}";
 
             string result = "";
