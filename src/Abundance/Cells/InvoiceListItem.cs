@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Linq;
 using Xamarin.Forms;
 using Abundance.Models;
@@ -6,8 +7,8 @@ using Newtonsoft.Json;
 namespace Abundance.Cells
 {
 	/// <summary>
-	/// List row for one invoice; starts in the neutral module colours and switches to the unpaid
-	/// colours once an unpaid Invoice is bound.
+	/// List row for one invoice; starts in the neutral module colours and takes the paid or unpaid
+	/// colours and title of each Invoice bound.
 	/// </summary>
 	class InvoiceListItem: ContentView
 	{
@@ -17,6 +18,8 @@ namespace Abundance.Cells
 		Label invoiceTitle, paidLabel;
 		Label invoiceDue;
 		Label invoiceDescription;
+		Invoice boundInvoice;
+		PropertyChangedEventHandler invoiceChanged;
 
 		public InvoiceListItem()
 		{
@@ -70,14 +73,19 @@ namespace Abundance.Cells
 		protected override void OnBindingContextChanged()
 		{
 			base.OnBindingContextChanged();
+			// The previous invoice's handler is removed, so only the bound invoice restyles the row.
+			if (boundInvoice != null)
+			{
+				boundInvoice.PropertyChanged -= invoiceChanged;
+			}
 			// A context that is null or not an Invoice leaves the colours and title as they were.
 			Invoice invoice = (BindingContext as Invoice);
+			boundInvoice = invoice;
 			if (invoice == null)
 			{
 				return;
 			}
-			// A paid invoice keeps the neutral colours set in the constructor; only the title
-			// changes.
+			// A reused row takes this invoice's colours and title, not the previous one's.
 			if (!invoice.is_paid)
 			{
 				Content.BackgroundColor = Color.FromHex(module.settings["list_item_unpaid_background_color"]);
@@ -86,14 +94,19 @@ namespace Abundance.Cells
 				invoiceTitle.TextColor = Color.FromHex(module.settings["list_item_unpaid_text_color"]);
 				paidLabel.TextColor = Color.FromHex(module.settings["list_item_unpaid_text_color"]);
 				invoiceDue.TextColor = Color.FromHex(module.settings["list_item_unpaid_text_color"]);
+				title.Text = "Unpaid Invoice";
 			}
 			else
 			{
+				Content.BackgroundColor = Color.FromHex(module.settings["list_item_background_color"]);
+				title.TextColor = Color.FromHex(module.settings["list_item_text_color"]);
+				invoiceAmount.TextColor = Color.FromHex(module.settings["list_item_text_color"]);
+				invoiceTitle.TextColor = Color.FromHex(module.settings["list_item_text_color"]);
+				paidLabel.TextColor = Color.FromHex(module.settings["list_item_text_color"]);
+				invoiceDue.TextColor = Color.FromHex(module.settings["list_item_text_color"]);
 				title.Text = "Paid Invoice";
 			}
-			// A new handler is attached each time the context changes and none is ever removed, so
-			// an invoice bound more than once gets one handler per binding.
-			invoice.PropertyChanged += (s, e) => 
+			invoiceChanged = (s, e) => 
 			{
 				if (e.PropertyName == "is_paid")
 				{
@@ -126,6 +139,7 @@ namespace Abundance.Cells
 					});
 				}
 			};
+			invoice.PropertyChanged += invoiceChanged;
 		}
 	}
 }
