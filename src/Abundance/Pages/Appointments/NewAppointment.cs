@@ -22,6 +22,7 @@ namespace Abundance.Pages.Appointments
     public class NewAppointment : ContentPage
     {
         ViewModels.NewAppointment ViewModel;
+        bool reservationStarted;
 
         public NewAppointment(ScheduleAppointment appointment, Module module)
         {
@@ -47,10 +48,13 @@ namespace Abundance.Pages.Appointments
                 SetReservingContent();
                 // Reservation starts on Appearing, not in the constructor, so the alert and
                 // PopModalAsync in the failure handler run on a page that is already shown.
-                // Appearing can fire again when the page comes back into view, and each time this
-                // handler calls ReserveAppointment again.
+                // Appearing can fire again when the page comes back into view; only the first one
+                // calls ReserveAppointment.
                 Appearing += async (s, e) =>
                 {
+                    if (reservationStarted)
+                        return;
+                    reservationStarted = true;
                     await ViewModel.ReserveAppointment();
                 };
             }
