@@ -371,10 +371,10 @@ namespace Abundance.ViewModels
             StripeToken stripeToken;
             try
             {
-                // Only StripeException is caught. Any other exception propagates to the caller.
+                // Any failure, a declined card or a lost connection, is reported as a failed charge.
                 stripeToken = await tokenService.CreateAsync(tokenOptions);
             }
-            catch (StripeException e)
+            catch (Exception e)
             {
                 OnCardChargedFailed(e.Message);
                 return false;

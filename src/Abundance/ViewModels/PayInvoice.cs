@@ -181,7 +181,7 @@ namespace Abundance.ViewModels
             {
                 stripeToken = await tokenService.CreateAsync(tokenOptions);
             }
-            catch (StripeException e)
+            catch (Exception e)
             {
                 OnCardChargedFailed(e.Message);
                 return false;
