@@ -30,6 +30,17 @@ namespace CylaNix.Tests
         }
 
         [Fact]
+        public void ANewItemIsSavedWithItsPackaging()
+        {
+            using var phone = LoggedIn();
+            Menu(phone, "Items", "Claw Hammer 16 oz");
+            phone.Send("tap " + Plus).WaitFor("[Packaging: ]");
+            phone.Send("type Name Test Saw").Send("type Packaging Box of 1").Send("tap " + Check).WaitFor("Save Changes?");
+            phone.Send("tap Yes").WaitFor("<Test Saw " + Open + ">");
+            phone.Send("tap Test Saw").WaitFor("<Packaging Box of 1>");
+        }
+
+        [Fact]
         public void ItemViewAddsEditsAndDeletesAUpcAndAddsAnAlternate()
         {
             using var phone = LoggedIn();
