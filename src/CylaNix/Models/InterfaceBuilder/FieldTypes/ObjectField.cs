@@ -72,7 +72,9 @@ namespace CylaNix.Models.InterfaceBuilder.FieldTypes
 
             ((CylaNix.Models.InterfaceBuilder.Cells.EditObjectCell)_edit_cell).Tapped += (object sender, EventArgs e) =>
             {
-                var objectPage = new Search(this.model.GetObjectType(), Settings.object_type, value);
+                // The search starts from the cell's current id, so an object picked earlier stays
+                // when the search is left without a selection.
+                var objectPage = new Search(this.model.GetObjectType(), Settings.object_type, ((CylaNix.Models.InterfaceBuilder.Cells.EditObjectCell)sender).ParentID);
                 objectPage.DisplayTypeSelector = false;
                 // The cell takes the search page's ParentID and ParentType when it closes, even
                 // with nothing selected.
