@@ -107,7 +107,8 @@ namespace CylaNix.Tests
             Assert.Equal(3, (int)review["rating"]);
             Assert.Equal("Cold coffee", (string)review["description"]);
 
-            // A Submit refused by the form, then one refused by the server (no rating): its error shows once.
+            // A Submit refused by the form, then one refused by the server (no rating): its error shows once and the
+            // form stays open.
             phone.Send("tap " + ThumbsDown).WaitFor("Tell us what went wrong");
             phone.Send("tap Submit").WaitFor("Form Validation Failed.");
             phone.Send("tap Ok").Send("tap Tell us").WaitFor("<Done>");
@@ -115,21 +116,9 @@ namespace CylaNix.Tests
             phone.Send("tap Submit").WaitFor("The rating must be between 1 and 5.");
             phone.Send("tap Ok");
             Thread.Sleep(1000);
-            Assert.DoesNotContain("ALERT", phone.Send("show").WaitFor("Review"));
-        }
-
-        [Fact]
-        public void AReviewTheServerRefusesStaysOnItsFormWithTheServersMessage()
-        {
-            using var phone = SignedIn(Jane);
-            phone.Send("tap Reviews").WaitFor("How was your experience?");
-            phone.Send("tap " + ThumbsDown).WaitFor("Tell us what went wrong");
-            phone.Send("tap Tell us").WaitFor("<Done>");
-            phone.Send("type \"\" Cold coffee").Send("tap Done").WaitFor("<Submit>");
-            // No stars picked.
-            phone.Send("tap Submit").WaitFor("The rating must be between 1 and 5.");
-            Thread.Sleep(1000);
-            Assert.DoesNotContain("How was your experience?", phone.Send("tap Ok").WaitFor("<Submit>"));
+            var form = phone.Send("show").WaitFor("<Submit>");
+            Assert.DoesNotContain("ALERT", form);
+            Assert.DoesNotContain("How was your experience?", form);
         }
 
         [Fact]
