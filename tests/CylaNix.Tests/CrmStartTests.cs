@@ -79,12 +79,17 @@ namespace CylaNix.Tests
         }
 
         [Fact]
-        public void ForgotPasswordBeforeASiteIsStoredKeepsTheLoginPage()
+        public void ForgotPasswordKeepsTheLoginPageWithoutASiteAndOpensASiteTypedWithItsScheme()
         {
             using var phone = new PhoneProcess("crm");
             phone.WaitFor("Enter your CRM URL");
             phone.Send("tap Cancel").WaitFor("Please Login to Continue");
             Assert.DoesNotContain("error", phone.Send("tap Forgot your password?").WaitFor("<Forgot your password?>"));
+
+            using var typed = new PhoneProcess("crm");
+            typed.WaitFor("Enter your CRM URL");
+            typed.Send("type demo.sample-server.example https://" + server.Host).Send("tap Save").WaitFor("Please Login to Continue");
+            Assert.Contains("open URI https://" + server.Host + "/", typed.Send("tap Forgot your password?").WaitFor("open URI"));
         }
     }
 }

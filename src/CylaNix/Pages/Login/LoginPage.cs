@@ -149,9 +149,9 @@ namespace CylaNix.Pages.Login
             forgotPasswordButton.SetBinding(BackgroundColorProperty, "SecondaryColor");
             forgotPasswordButton.Clicked += (sender, e) =>
             {
-                // The scheme is always plain http and no path is added, so the stored URL must be
-                // a bare host with no scheme.
-                if (Uri.TryCreate("http://" + CylaNix.App.Settings.URL + "/", UriKind.Absolute, out Uri uri))
+                // A bare host opens over plain http; a URL typed with its scheme opens as typed.
+                string site = CylaNix.App.Settings.URL;
+                if (Uri.TryCreate(site.Contains("://") ? site : "http://" + site + "/", UriKind.Absolute, out Uri uri))
                     Device.OpenUri(uri);
             };
 
