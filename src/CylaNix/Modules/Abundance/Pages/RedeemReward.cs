@@ -19,7 +19,7 @@ namespace CylaNix.Modules.Abundance.Pages
         Button scanButton;
         Button redeemButton;
         SfBusyIndicator busyIndicator;
-        Views.RewardListItem dealInfo;
+        Views.RewardListItem rewardInfo;
 
         public RedeemReward()
         {
@@ -62,10 +62,10 @@ namespace CylaNix.Modules.Abundance.Pages
 
             BindingContext = ViewModel;
 
-            dealInfo = new Views.RewardListItem();
+            rewardInfo = new Views.RewardListItem();
             // The list item binds to CurrentReward only, so it shows nothing until a reward has
             // loaded and clears again after a redemption sets CurrentReward to null.
-            dealInfo.SetBinding(BindingContextProperty, "CurrentReward");
+            rewardInfo.SetBinding(BindingContextProperty, "CurrentReward");
 
             scanButton.Clicked += ScanButton_Clicked;
 
@@ -108,7 +108,7 @@ namespace CylaNix.Modules.Abundance.Pages
                         VerticalOptions = LayoutOptions.StartAndExpand,
                         Children =
                         {
-                            dealInfo,
+                            rewardInfo,
                             busyIndicator,
                         }
                     },
@@ -172,7 +172,7 @@ namespace CylaNix.Modules.Abundance.Pages
             {
                 // Forces the reward view to re-measure after new data arrives, since its content
                 // size changes with the bound reward.
-                dealInfo.ForceLayout();
+                rewardInfo.ForceLayout();
             });
         }
 

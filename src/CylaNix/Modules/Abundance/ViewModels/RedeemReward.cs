@@ -74,16 +74,16 @@ namespace CylaNix.Modules.Abundance.ViewModels
             base.OnFinishedLoading();
         }
 
-        public async void Load(string dealCode)
+        public async void Load(string rewardCode)
         {
             OnBeginLoading();
 
             // A scanned code has the form "reward" or "reward:referrer"; for "abc:xyz" RewardCode
             // is "abc" and RefererCode is "xyz". A referrer from an earlier scan is kept when the
             // new code has no colon.
-            if (dealCode.Contains(":"))
+            if (rewardCode.Contains(":"))
             {
-                var split = dealCode.Split(new char[] { ':' });
+                var split = rewardCode.Split(new char[] { ':' });
                 if (split.Length > 1)
                 {
                     RewardCode = split[0];
@@ -96,7 +96,7 @@ namespace CylaNix.Modules.Abundance.ViewModels
             }
             else
             {
-                RewardCode = dealCode;
+                RewardCode = rewardCode;
             }
 
             string Results = "";
