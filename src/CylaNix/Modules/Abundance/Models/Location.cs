@@ -24,8 +24,7 @@ namespace CylaNix.Modules.Abundance.Models
         /// the UI thread stalls but does not deadlock on that context.
         /// </summary>
         public static Location Load(int id) {
-            Func<Task<Model>> func = async () => { return (await Model.Load(typeof(Location), id)); };
-            return (Location)Task.Run(func).Result;
+            return (Location)Task.Run(async () => { return (await Model.Load(typeof(Location), id)); }).Result;
         }
 
         private string _name;

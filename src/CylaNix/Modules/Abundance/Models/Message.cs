@@ -23,8 +23,7 @@ namespace CylaNix.Modules.Abundance.Models
         /// throws if the result is not a Message.
         /// </summary>
         public static Message Load(int id) {
-            Func<Task<Model>> func = async () => { return (await Model.Load(typeof(Message), id)); };
-            return (Message)Task.Run(func).Result;
+            return (Message)Task.Run(async () => { return (await Model.Load(typeof(Message), id)); }).Result;
         }
 
 		private string _uuid;

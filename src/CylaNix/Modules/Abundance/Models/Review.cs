@@ -24,8 +24,7 @@ namespace CylaNix.Modules.Abundance.Models
         /// Review.
         /// </summary>
         public static Review Load(int id) {
-            Func<Task<Model>> func = async () => { return (await Model.Load(typeof(Review), id)); };
-            return (Review)Task.Run(func).Result;
+            return (Review)Task.Run(async () => { return (await Model.Load(typeof(Review), id)); }).Result;
         }
 
         /// <summary>

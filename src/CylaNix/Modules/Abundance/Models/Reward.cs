@@ -24,8 +24,7 @@ namespace CylaNix.Modules.Abundance.Models
         /// Synchronous load on a thread-pool task; the caller waits for the result.
         /// </summary>
         public static Reward Load(int id) {
-            Func<Task<Model>> func = async () => { return (await Model.Load(typeof(Reward), id)); };
-            return (Reward)Task.Run(func).Result;
+            return (Reward)Task.Run(async () => { return (await Model.Load(typeof(Reward), id)); }).Result;
         }
 
         private string _name;
