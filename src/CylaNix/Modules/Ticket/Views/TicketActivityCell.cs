@@ -111,22 +111,22 @@ namespace CylaNix.Modules.Ticket.Views
             {
                 if (e.PropertyName == "Html")
                 {
-                    int i = 0;
-                    int firstIndex = 0;
-                    string stringComparison = "<br";
-                    if (stringComparison != "" && html.Html != null)
+                    int lineBreaks = 0;
+                    int index = 0;
+                    string lineBreak = "<br";
+                    if (lineBreak != "" && html.Html != null)
                     {
-                        while ((firstIndex = html.Html.IndexOf(stringComparison, firstIndex, StringComparison.InvariantCulture)) != -1)
+                        while ((index = html.Html.IndexOf(lineBreak, index, StringComparison.InvariantCulture)) != -1)
                         {
-                            firstIndex += stringComparison.Length;
-                            i++;
+                            index += lineBreak.Length;
+                            lineBreaks++;
 
-                            if (i >= 35)
+                            if (lineBreaks >= 35)
                                 break;
                         }
                     }
 
-                    if (i > 5)
+                    if (lineBreaks > 5)
                     {
                         browser.HeightRequest = 350;
                     } else
