@@ -114,17 +114,17 @@ namespace CylaNix.Modules.Ticket.Pages
             data += "&ticket[type]=" + this.Ticket.type;
             data += "&ticket[priority]=" + this.Ticket.priority;
             data += "&ticket[owner]=" + this.Ticket.owner;
-            if ((Ticket.cc.Count > 0))
+            if (Ticket.cc.Count > 0)
             {
-                if ((Ticket.cc.Count == 1))
+                if (Ticket.cc.Count == 1)
                 {
-                    data = (data + ("&ticket[cc]=" + Ticket.cc[0].id));
+                    data = data + "&ticket[cc]=" + Ticket.cc[0].id;
                 }
                 else
                 {
                     foreach (Model cc in Ticket.cc)
                     {
-                        data = (data + ("&ticket[cc][]=" + cc.id));
+                        data = data + "&ticket[cc][]=" + cc.id;
                     }
                 }
             }
