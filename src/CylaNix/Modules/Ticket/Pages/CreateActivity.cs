@@ -95,14 +95,14 @@ namespace CylaNix.Modules.Ticket.Pages
                 Navigation.PopModalAsync(true);
             };
 
-            var c = new StackLayout
+            var layout = new StackLayout
             {
                 Children = {table,new TitleView("Message"),this.note,this.save,this.cancel }
             };
 
-            c.VerticalOptions = LayoutOptions.FillAndExpand;
+            layout.VerticalOptions = LayoutOptions.FillAndExpand;
 
-            this.Content = c;
+            this.Content = layout;
         }
 
         private async void SaveActivity()

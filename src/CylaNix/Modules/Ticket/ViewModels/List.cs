@@ -86,9 +86,9 @@ namespace CylaNix.Modules.Ticket.ViewModels
 
                 List<string> values = new List<string>();
 
-                foreach (var c in statuses)
+                foreach (var status in statuses)
                 {
-                    values.Add(c.id.ToString());
+                    values.Add(status.id.ToString());
                 }
 
                 values.Add("0");
