@@ -46,7 +46,7 @@ namespace CylaNix.Modules.DDI.Models
             string path;
             do
             {
-                name = $"{Guid.NewGuid().ToString()}.{"pdf"}";
+                name = $"{Guid.NewGuid()}.pdf";
                 path = Path.Combine(dir, name);
             }
             while (File.Exists(path));
