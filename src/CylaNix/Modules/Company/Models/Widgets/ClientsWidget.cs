@@ -106,7 +106,7 @@ namespace CylaNix.Modules.Company.Models.Widgets
 
                 await Task.Run(() =>
                 {
-                    // The third argument is passed as false; its meaning is not shown here.
+                    // asBody is false: the data goes as a form-encoded string, not as JSON.
                     using (var request = new App.Network.PostRequest(URL, "client_id=" + selectedObject.id, false))
                     {
                         request.HTTPError += (s, d) =>
