@@ -312,7 +312,7 @@ namespace CylaNix.Modules.Lead.Models
 			ObjectType = "lead";
 		}
 
-		public static new Lead Load(int id)
+		public static Lead Load(int id)
 		{
 			// Blocks the caller until the load finishes; the cast throws if the result is not a
 			// Lead.

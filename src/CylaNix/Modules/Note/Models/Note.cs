@@ -41,7 +41,7 @@ namespace CylaNix.Modules.Note.Models
 			ObjectType = "note";
 		}
 
-		public static new Note Load(int id)
+		public static Note Load(int id)
 		{
 			// Blocks the caller until the load finishes; the cast throws if the result is not a
 			// Note.

@@ -87,7 +87,7 @@ namespace CylaNix.Modules.Ticket.Models
 		/// This blocks the calling thread until the async load finishes, and returns null if the
 		/// loaded object is not a Ticket.
 		/// </summary>
-		public static new Ticket Load(int id)
+		public static Ticket Load(int id)
 		{
 			return (System.Threading.Tasks.Task.Run(async () => {
 				return await Model.Load(typeof(Ticket), id);
