@@ -46,21 +46,21 @@ namespace CylaNix.Modules.File.Pages
 
 		protected override void SetupForm()
 		{
-			var obj = (CylaNix.Modules.File.Models.File)this.ViewModel.Object;
+			var file = (CylaNix.Modules.File.Models.File)this.ViewModel.Object;
 
-			var type = obj.type;
+			var type = file.type;
 
 			// Only these exact type strings are drawn as images. Any other value, including null,
 			// falls through to the web view.
 			if (type == "image/jpg" || type == "image/jpeg" || type == "image/png" || type == "image/gif" || type == "image/tif")
 			{
-				var image = new CachedImage { Source = obj.url, Aspect = Aspect.AspectFit, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
+				var image = new CachedImage { Source = file.url, Aspect = Aspect.AspectFit, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
 				Content = image;
 			}
 			else
 			{
 				// A web view is used for everything else, such as PDFs and office documents.
-				Content = new WebView { Source = obj.url, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
+				Content = new WebView { Source = file.url, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand };
 			}
 		}
 
