@@ -47,7 +47,7 @@ namespace CylaNix.Modules.Inventory.Modals
                 FontSize = Device.GetNamedSize (NamedSize.Small, typeof(Label)),
                 WatermarkFontSize = Device.GetNamedSize (NamedSize.Small, typeof(Label)),
                 Watermark = "Type Here...",
-                MaskType = MaskType.Regex,
+                MaskType = MaskType.RegEx,
                 Mask = string.Empty
             };
             packaging = new SfMaskedEdit ()
@@ -59,7 +59,7 @@ namespace CylaNix.Modules.Inventory.Modals
                 FontSize = Device.GetNamedSize (NamedSize.Small, typeof(Label)),
                 WatermarkFontSize = Device.GetNamedSize (NamedSize.Small, typeof(Label)),
                 Watermark = "Type Here...",
-                MaskType = MaskType.Regex,
+                MaskType = MaskType.RegEx,
                 Mask = string.Empty
             };
 
@@ -72,7 +72,7 @@ namespace CylaNix.Modules.Inventory.Modals
                 FontSize = Device.GetNamedSize (NamedSize.Small, typeof(Label)),
                 WatermarkFontSize = Device.GetNamedSize (NamedSize.Small, typeof(Label)),
                 Watermark = "Type Here...",
-                MaskType = MaskType.Regex,
+                MaskType = MaskType.RegEx,
                 Mask = string.Empty
             };
 
