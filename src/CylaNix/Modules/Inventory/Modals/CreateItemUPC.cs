@@ -193,7 +193,7 @@ namespace CylaNix.Modules.Inventory.Modals
             }
         }
 
-        private async void wc(object sender, EventArgs e)
+        private async void ScanButton_Clicked(object sender, EventArgs e)
         {
             var scanner = new MobileBarcodeScanner();
 
