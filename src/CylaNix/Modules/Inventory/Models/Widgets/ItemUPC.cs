@@ -86,7 +86,7 @@ namespace CylaNix.Modules.Inventory.Models.Widgets
                 onClick.Tapped += (se, erg) =>
                 {
                     // Capturing UPC per iteration gives each row's tap its own barcode.
-                    var editItemUPC = new EditItemUPC((int)Object.id, UPC);
+                    var editItemUPC = new EditItemUPC(Object.id, UPC);
                     // Disappearing fires when the edit page closes, whether or not anything was
                     // saved, so the item is always refetched.
                     editItemUPC.Disappearing += async (s, ex) =>
@@ -120,7 +120,7 @@ namespace CylaNix.Modules.Inventory.Models.Widgets
         /// </summary>
         private void CreateNew_Clicked(object sender, EventArgs e)
         {
-            var createUPC = new CreateItemUPC((int)Object.id);
+            var createUPC = new CreateItemUPC(Object.id);
             createUPC.Disappearing += async (s, ex) =>
             {
                 Device.BeginInvokeOnMainThread(() =>
