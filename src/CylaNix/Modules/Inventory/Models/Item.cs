@@ -460,10 +460,10 @@ namespace CylaNix.Modules.Inventory.Models
         /// <param name="id">Object Id</param>
         public static new Item Load(int id)
         {
-            // Load blocks until the loader returns, and the result is cast to Item twice.
+            // Load blocks until the loader returns, and the result is cast to Item.
             return (Item)Task.Run(async () =>
             {
-                return (Item)await Model.Load(typeof(Item), id);
+                return await Model.Load(typeof(Item), id);
             }).Result;
         }
     }
