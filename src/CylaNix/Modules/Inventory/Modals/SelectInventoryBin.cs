@@ -62,17 +62,17 @@ namespace CylaNix.Modules.Inventory.Modals
 
             // A value of 0 means no warehouse is preset; the warehouse search then starts without
             // a preset parent.
-            var value = 0;
+            var warehouseId = 0;
 
             if (inventory.bin != null) 
             {
-                value = inventory.bin.warehouse.id;
+                warehouseId = inventory.bin.warehouse.id;
                 SelectedWarehouse = inventory.bin.warehouse;
                 Text.Value = inventory.bin.title;
                 SelectedBin = inventory.bin;
             }
 
-            var cell = new CylaNix.Models.InterfaceBuilder.Cells.EditObjectCell ("Warehouse", "inventory_warehouse", value)
+            var cell = new CylaNix.Models.InterfaceBuilder.Cells.EditObjectCell ("Warehouse", "inventory_warehouse", warehouseId)
             {
                 isRequired = false,
                 PrimaryColor = Branding.PrimaryColor,
