@@ -54,8 +54,8 @@ namespace Abundance.Pages
             }
 
             // Same reset as a demo cell but leaves AppConfig.URL at whatever the reset restores.
-            var asbundelet = new TextCell() { Text = "Default", TextColor = Color.Black};
-            asbundelet.Tapped += async (object s, EventArgs e) =>
+            var defaultCell = new TextCell() { Text = "Default", TextColor = Color.Black};
+            defaultCell.Tapped += async (object s, EventArgs e) =>
             {
                 string installid = AppConfig.InstallGUID;
                 string notification = AppConfig.NotificationToken;
@@ -67,7 +67,7 @@ namespace Abundance.Pages
                 AppConfig.OnRestartApp();
             };
 
-            section.Add(asbundelet);
+            section.Add(defaultCell);
 
             var cancel = new TextCell() { Text = "Cancel", TextColor = Color.Black};
             cancel.Tapped += async (object s, EventArgs e) =>
