@@ -116,7 +116,7 @@ namespace Abundance.Pages.Locations
                 var section = new TableSection();
                 // Tracks the previous day so that when several consecutive entries share a day,
                 // only the first shows the day name and the later ones have a blank label.
-                var LastHour = "";
+                var LastDay = "";
 
                 foreach (var Hour in Location.hours)
                 {
@@ -124,10 +124,10 @@ namespace Abundance.Pages.Locations
                     // Times are shown in the device culture's short time format.
                     string Value = Hour.open.ToShortTimeString() + " - " + Hour.close.ToShortTimeString();
                     
-                    if (LastHour != Hour.day_name)
+                    if (LastDay != Hour.day_name)
                     {
                         Day = Hour.day_name;
-                        LastHour = Hour.day_name;
+                        LastDay = Hour.day_name;
                     }
 
                     section.Add(new LocationHoursCell

@@ -127,7 +127,7 @@ namespace Abundance.Pages.Locations
 
                 foreach (var Location in ViewModel.LocationsList)
                 {
-                    Pin position = new Pin()
+                    Pin pin = new Pin()
                     {
                         Address = Location.primary_address_street,
                         Label = Location.name,
@@ -135,14 +135,14 @@ namespace Abundance.Pages.Locations
                         Type = PinType.Place
                     };
 
-                    position.Clicked += async (s, ex) =>
+                    pin.Clicked += async (s, ex) =>
                     {                        
                         // The loop variable is fresh on each pass in C# 5 and later, so each pin
                         // opens its own location.
                         await Navigation.PushAsync(new LocationInfo(Module, Location), false);
                     };
 
-                    Map.Pins.Add(position);
+                    Map.Pins.Add(pin);
                 }
 
                 var Layout = new StackLayout
