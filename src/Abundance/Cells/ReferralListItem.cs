@@ -15,7 +15,7 @@ namespace Abundance.Cells
 		SfRating rating;
 		Label title;
 		Label status;
-		StackLayout dealinfo;
+		StackLayout referralInfo;
 		public ReferralListItem()
 		{
 			settings = new SfRatingSettings()
@@ -47,7 +47,7 @@ namespace Abundance.Cells
 			status.TextColor = Color.FromHex(module.settings["list_item_text_color"]);
 			status.SetBinding(Label.TextProperty, new Binding("Status"));
 
-			dealinfo = new StackLayout()
+			referralInfo = new StackLayout()
 			{
 				Orientation = StackOrientation.Vertical,
 				HorizontalOptions = LayoutOptions.FillAndExpand,
@@ -62,7 +62,7 @@ namespace Abundance.Cells
 				Margin = new Thickness(5),
 				HeightRequest = 50,
 				BackgroundColor = Color.FromHex(module.settings["list_item_background_color"]),
-				Children = { rating, dealinfo }
+				Children = { rating, referralInfo }
 			};
 		}
 
