@@ -27,9 +27,9 @@ namespace Abundance.Pages.Appointments
             EndLabel.SetBinding(Label.TextProperty, new Binding("SelectedEndDate"));
             EndLabel.BindingContext = ViewModel;
             
-            Button cancelButton = new Button() { Text = "Close", BackgroundColor = ViewModel.BackgroundColor, TextColor = ViewModel.TextColor };
-            cancelButton.Margin = new Thickness(10,0);
-            cancelButton.Clicked += async (sender, e) =>
+            Button closeButton = new Button() { Text = "Close", BackgroundColor = ViewModel.BackgroundColor, TextColor = ViewModel.TextColor };
+            closeButton.Margin = new Thickness(10,0);
+            closeButton.Clicked += async (sender, e) =>
             {
                await this.Navigation.PopModalAsync();
 
@@ -39,7 +39,7 @@ namespace Abundance.Pages.Appointments
             cancelAppointment.Margin = new Thickness(10, 0);
             cancelAppointment.Clicked += async (sender, e) => {
                 cancelAppointment.IsEnabled = false;
-                cancelButton.IsEnabled = false;
+                closeButton.IsEnabled = false;
                 bool cancelled = false;
                 if (await DisplayAlert("Cancel", "Are you sure?", "Yes", "No"))
                 {
@@ -48,7 +48,7 @@ namespace Abundance.Pages.Appointments
                 }
                 
                 cancelAppointment.IsEnabled = true;
-                cancelButton.IsEnabled = true;
+                closeButton.IsEnabled = true;
                 if (cancelled)
                 {
                     await this.Navigation.PopModalAsync();
@@ -76,7 +76,7 @@ namespace Abundance.Pages.Appointments
                     End,
                     EndLabel,
                     cancelAppointment,
-                    cancelButton
+                    closeButton
                 }
             };
             
