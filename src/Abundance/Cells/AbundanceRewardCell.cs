@@ -59,17 +59,17 @@ namespace Abundance.Cells
 			// is added afterwards so it draws on top.
 			layout.Children.Add (image, new Rectangle (0f, 0f, 1f, 1f), AbsoluteLayoutFlags.All);
 
-			var layout1 = new StackLayout ();
-			layout1.Orientation = StackOrientation.Horizontal;
+			var textRow = new StackLayout ();
+			textRow.Orientation = StackOrientation.Horizontal;
 			// The vertical padding of 30 sets the row height, since the image only fills what the
 			// text layout takes.
-			layout1.Padding = new Thickness (5, 30);
+			textRow.Padding = new Thickness (5, 30);
 
 
-			layout1.Children.Add (Label);
-			layout1.Children.Add (BadgeLabel);
+			textRow.Children.Add (Label);
+			textRow.Children.Add (BadgeLabel);
 
-			layout.Children.Add (layout1, new Rectangle (0f, 0f, 1f, 1f), AbsoluteLayoutFlags.All);
+			layout.Children.Add (textRow, new Rectangle (0f, 0f, 1f, 1f), AbsoluteLayoutFlags.All);
 
 			this.Content = layout;
 

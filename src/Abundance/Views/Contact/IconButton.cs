@@ -51,7 +51,7 @@ namespace Abundance.Views.Contact
 
             // A failed load retries 3 times, 250 ms apart. That is up to four attempts and 750 ms
             // of added waiting. Cached copies are kept for 15 days.
-            var icn = new CachedImage
+            var picture = new CachedImage
             {
                 Source = backgroundImage,
                 Aspect = Aspect.AspectFill,
@@ -65,9 +65,9 @@ namespace Abundance.Views.Contact
             };
 
             // Proportional bounds 0,0,1,1 with All flags stretch the image over the whole tile.
-            layout.Children.Add(icn, new Rectangle(0.0, 0.0, 1.0, 1.0), AbsoluteLayoutFlags.All);
+            layout.Children.Add(picture, new Rectangle(0.0, 0.0, 1.0, 1.0), AbsoluteLayoutFlags.All);
 
-            var layout2 = new StackLayout
+            var caption = new StackLayout
             {
                 Orientation = StackOrientation.Horizontal,
                 VerticalOptions = LayoutOptions.Center,
@@ -77,14 +77,14 @@ namespace Abundance.Views.Contact
                 Padding = new Thickness(5.0)
             };
 
-            layout2.Children.Add(new FALabel
+            caption.Children.Add(new FALabel
             {
                 Text = icon,
                 TextColor = Color.FromHex(module.settings["text_color"]),
                 Margin = new Thickness(0, 0, 5, 0),
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
             });
-            layout2.Children.Add(new Label
+            caption.Children.Add(new Label
             {
                 Text = label,
                 TextColor = Color.FromHex(module.settings["text_color"]),
@@ -93,7 +93,7 @@ namespace Abundance.Views.Contact
 
             // Added after the image so it is drawn on top, and its 0.8 opacity lets the picture
             // show through.
-            layout.Children.Add(layout2, new Rectangle(0.0, 0.0, 1.0, 1.0), AbsoluteLayoutFlags.All);
+            layout.Children.Add(caption, new Rectangle(0.0, 0.0, 1.0, 1.0), AbsoluteLayoutFlags.All);
 
             Content = layout;
         }
