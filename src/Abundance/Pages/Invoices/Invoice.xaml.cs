@@ -55,10 +55,10 @@ namespace Abundance.Pages.Invoices
 			// are its lowercase property names.
 			BindingContext = invoice;
 
-			invoiceAmount.TextColor = Color.FromHex(module.settings["invoice_text_color"].ToString());
-			invoiceDescription.TextColor = Color.FromHex(module.settings["invoice_text_color"].ToString());
-			invoiceTotal.TextColor = Color.FromHex(module.settings["invoice_text_color"].ToString());
-			BackgroundColor = Color.FromHex(Module.settings["invoice_background_color"].ToString());
+			invoiceAmount.TextColor = Color.FromHex(module.settings["invoice_text_color"]);
+			invoiceDescription.TextColor = Color.FromHex(module.settings["invoice_text_color"]);
+			invoiceTotal.TextColor = Color.FromHex(module.settings["invoice_text_color"]);
+			BackgroundColor = Color.FromHex(Module.settings["invoice_background_color"]);
 
 			// "{0:C}" formats in the current culture's currency, so the symbol and separators
 			// follow the device locale.
@@ -76,7 +76,7 @@ namespace Abundance.Pages.Invoices
 						Text = "Balance",
 						HorizontalOptions = LayoutOptions.Center,
 						FontSize = Device.GetNamedSize(NamedSize.Medium, typeof(Label)),
-						TextColor = Color.FromHex(module.settings["invoice_text_color"].ToString())
+						TextColor = Color.FromHex(module.settings["invoice_text_color"])
 					},
 					invoiceAmount,
 					addHorizonalLine()
@@ -101,14 +101,14 @@ namespace Abundance.Pages.Invoices
 
 											HorizontalOptions = LayoutOptions.StartAndExpand,
 											FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
-											TextColor = Color.FromHex(module.settings["invoice_text_color"].ToString())
+											TextColor = Color.FromHex(module.settings["invoice_text_color"])
 										},
 										new Label() {
 											Text = item.description,
 
 											HorizontalOptions = LayoutOptions.StartAndExpand,
 											FontSize = Device.GetNamedSize(NamedSize.Micro, typeof(Label)),
-											TextColor = Color.FromHex(module.settings["invoice_text_color"].ToString())
+											TextColor = Color.FromHex(module.settings["invoice_text_color"])
 										}
 									}
 								},
@@ -116,7 +116,7 @@ namespace Abundance.Pages.Invoices
 									Text = string.Format("{0:C}", item.total),
 									HorizontalOptions = LayoutOptions.End,
 									FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
-									TextColor = Color.FromHex(module.settings["invoice_text_color"].ToString())
+									TextColor = Color.FromHex(module.settings["invoice_text_color"])
 								}
 							}
 						}
@@ -133,7 +133,7 @@ namespace Abundance.Pages.Invoices
 							Text = "Total",
 							HorizontalOptions = LayoutOptions.StartAndExpand,
 							FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
-							TextColor = Color.FromHex(module.settings["invoice_text_color"].ToString())
+							TextColor = Color.FromHex(module.settings["invoice_text_color"])
 						},
 						invoiceTotal
 					}
@@ -148,8 +148,8 @@ namespace Abundance.Pages.Invoices
 				var makePaymentButton = new Button {
 					Text = "Pay Invoice",
 
-					BackgroundColor = Color.FromHex(Module.settings["invoice_background_color"].ToString()),
-					TextColor = Color.FromHex(Module.settings["invoice_text_color"].ToString())
+					BackgroundColor = Color.FromHex(Module.settings["invoice_background_color"]),
+					TextColor = Color.FromHex(Module.settings["invoice_text_color"])
 				};
 
 				makePaymentButton.Clicked += MakePaymentButton_Clicked;
@@ -174,7 +174,7 @@ namespace Abundance.Pages.Invoices
 		/// </summary>
 		private BoxView addHorizonalLine() {
 			return new BoxView { 
-				BackgroundColor = Color.FromHex(Module.settings["invoice_text_color"].ToString()), 
+				BackgroundColor = Color.FromHex(Module.settings["invoice_text_color"]), 
 
 				HeightRequest = 1,
 				HorizontalOptions = LayoutOptions.FillAndExpand

@@ -38,8 +38,8 @@ namespace Abundance.Pages.Invoices
 			SetBinding(Page.IsBusyProperty, new Binding("IsLoading"));
 
 			// Override the title heading colors.
-			((NavigationPage) Xamarin.Forms.Application.Current.MainPage).BarBackgroundColor = Color.FromHex(Module.color.ToString());
-			((NavigationPage) Xamarin.Forms.Application.Current.MainPage).BarTextColor = Color.FromHex(Module.textColor.ToString());
+			((NavigationPage) Xamarin.Forms.Application.Current.MainPage).BarBackgroundColor = Color.FromHex(Module.color);
+			((NavigationPage) Xamarin.Forms.Application.Current.MainPage).BarTextColor = Color.FromHex(Module.textColor);
 
 			listView = new Syncfusion.ListView.XForms.SfListView
 			{
