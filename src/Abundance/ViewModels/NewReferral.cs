@@ -27,7 +27,7 @@ namespace Abundance.ViewModels
             { 
                 this.Module = value;
                 PrimaryColor = Color.FromHex(Module.settings["new_referral_text_color"]);
-                SecondaryColor = Color.FromHex(Module.settings["new_referral_text_color"]); ;
+                SecondaryColor = Color.FromHex(Module.settings["new_referral_text_color"]);
                 BackgroundColor = Color.FromHex(Module.settings["new_referral_background_color"]);
             }
         }

@@ -82,7 +82,7 @@ namespace Abundance.ViewModels
             SelectedEndDate = appointment.ends_at?.ToLocalTime().ToString("MM\\/dd\\/yyyy @ hh:mm tt");
             Title = "View Appointment";
             TextColor = Color.FromHex(Module.settings["text_color"]);
-            BackgroundColor = Color.FromHex(Module.settings["background_color"]); ;
+            BackgroundColor = Color.FromHex(Module.settings["background_color"]);
         }
 
         public event EventHandler AppointmentCancelled;
