@@ -93,7 +93,7 @@ namespace CylaNix.Modules.Inventory.Models
         /// Load an object by Id
         /// </summary>
         /// <param name="id">Object Id</param>
-        public static new InventoryBin Load(int id)
+        public static InventoryBin Load(int id)
         {
             // Load blocks the caller until the server call completes and casts the result, so a
             // wrong object type throws InvalidCastException.

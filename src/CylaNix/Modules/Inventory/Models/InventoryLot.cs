@@ -104,7 +104,7 @@ namespace CylaNix.Modules.Inventory.Models
         /// Load an object by Id
         /// </summary>
         /// <param name="id">Object Id</param>
-        public static new InventoryLot Load(int id)
+        public static InventoryLot Load(int id)
         {
             // Load blocks on the async loader through Task.Run and casts to InventoryLot, so a
             // mismatched result throws.

@@ -87,7 +87,7 @@ namespace CylaNix.Modules.Inventory.Models
         /// Load an object by Id
         /// </summary>
         /// <param name="id">Object Id</param>
-        public static new InventoryShelf Load(int id)
+        public static InventoryShelf Load(int id)
         {
             // Load blocks the calling thread until the server call returns, then casts the result
             // to InventoryShelf.

@@ -154,7 +154,7 @@ namespace CylaNix.Modules.Inventory.Models
         /// Load an object by Id
         /// </summary>
         /// <param name="id">Object Id</param>
-        public static new InventoryWarehouse Load(int id)
+        public static InventoryWarehouse Load(int id)
         {
             // Load blocks on the async loader and casts the result, so loading an id of another
             // type throws.

@@ -458,7 +458,7 @@ namespace CylaNix.Modules.Inventory.Models
         /// Load an object by Id
         /// </summary>
         /// <param name="id">Object Id</param>
-        public static new Item Load(int id)
+        public static Item Load(int id)
         {
             // Load blocks until the loader returns, and the result is cast to Item.
             return (Item)Task.Run(async () =>

@@ -376,7 +376,7 @@ namespace CylaNix.Modules.Inventory.Models
         /// Load an object by Id
         /// </summary>
         /// <param name="id">Object Id</param>
-        public static new Order Load(int id)
+        public static Order Load(int id)
         {
             // Load blocks the caller on the async loader, then casts the result to Order.
             return (Order)Task.Run(async () =>
