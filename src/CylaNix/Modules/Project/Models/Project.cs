@@ -103,7 +103,7 @@ namespace CylaNix.Modules.Project.Models
 			ObjectType = "project";
 		}
 
-		public static new Project Load(int id)
+		public static Project Load(int id)
 		{
 			// Task.Run keeps the await off the calling context, and .Result then blocks until the
 			// load is done.

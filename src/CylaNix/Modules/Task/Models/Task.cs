@@ -104,7 +104,7 @@ namespace CylaNix.Modules.Task.Models
 		/// <summary>
 		/// This blocks until the load completes, and returns null when the result is not a Task.
 		/// </summary>
-		public static new Task Load(int id)
+		public static Task Load(int id)
 		{
 			return (System.Threading.Tasks.Task.Run(async () =>
 			{
