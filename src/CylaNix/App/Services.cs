@@ -30,7 +30,7 @@ namespace CylaNix.App
         public bool isEnabled(string module)
         {
             if (Enabled.ContainsKey(module))
-                return (bool)Enabled[module];
+                return Enabled[module];
 
             return false;
         }
