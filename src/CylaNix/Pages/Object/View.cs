@@ -150,7 +150,6 @@ namespace CylaNix.Pages.Object
                 VerticalOptions = LayoutOptions.FillAndExpand,
             };
 
-            IList<Xamarin.Forms.View> children = layout.Children;
             SfBusyIndicator busyIndicator = new SfBusyIndicator()
             {
                 BackgroundColor = ViewModel.BackgroundColor,
@@ -161,7 +160,7 @@ namespace CylaNix.Pages.Object
                 TitlePlacement = TitlePlacement.Bottom,
             };
 
-            children.Add(busyIndicator);
+            layout.Children.Add(busyIndicator);
 
             
             this.Content = layout;
