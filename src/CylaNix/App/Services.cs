@@ -197,11 +197,11 @@ namespace CylaNix.App
         /// <summary>
         /// Each child must be a JSON object; the list is cleared before refilling.
         /// </summary>
-        public void Update(JToken statuss)
+        public void Update(JToken statuses)
         {
             _Statuses.Clear();
 
-            foreach (JToken status in statuss.Children())
+            foreach (JToken status in statuses.Children())
             {
 
                 Status m = ((JObject)status).ToObject<Status>();
