@@ -30,7 +30,7 @@ namespace CylaNix.Pages.Login
             {
                 Navigation.PopModalAsync(true);
             };
-            Button loginButton = new Button
+            Button saveButton = new Button
             {
                 Text = "Save",
                 TextColor = Color.White,
@@ -38,8 +38,8 @@ namespace CylaNix.Pages.Login
                 VerticalOptions = LayoutOptions.CenterAndExpand,
                 BindingContext = CylaNix.App.Runtime.Branding
             };
-            loginButton.SetBinding(BackgroundColorProperty, "PrimaryColor");
-            loginButton.Clicked += async (sender, e) =>
+            saveButton.SetBinding(BackgroundColorProperty, "PrimaryColor");
+            saveButton.Clicked += async (sender, e) =>
             {
                 // Empty input is never stored. It falls back to the demo host, which is also the
                 // placeholder, so after Save the URL is never empty and the login page won't push
@@ -101,7 +101,7 @@ namespace CylaNix.Pages.Login
                         Children =
                         {
                             cancelButton,
-                            loginButton,
+                            saveButton,
                         }
                     }
                 }
