@@ -7,21 +7,21 @@ namespace CylaNix.Services
 {
     public class Widgets
     {
-        protected List<RegisteredWidget> registeredObjects = new List<RegisteredWidget>();
+        protected List<RegisteredWidget> registeredWidgets = new List<RegisteredWidget>();
 
-        public void RegisterWidget(RegisteredWidget registeredObject)
+        public void RegisterWidget(RegisteredWidget registeredWidget)
         {
             // Uniqueness is by Context and Slug, as lookups are, so one slug can be registered
             // in several contexts.
-            if(registeredObjects.Where(x => x.Context == registeredObject.Context && x.Slug == registeredObject.Slug).Count() == 0)
+            if(registeredWidgets.Where(x => x.Context == registeredWidget.Context && x.Slug == registeredWidget.Slug).Count() == 0)
             {
-                registeredObjects.Add(registeredObject);
+                registeredWidgets.Add(registeredWidget);
             }
         }
 
         public bool IsRegistered(string context, string slug)
         {
-            return registeredObjects.Exists(x => x.Context == context && x.Slug == slug);
+            return registeredWidgets.Exists(x => x.Context == context && x.Slug == slug);
         }
 
         /// <summary>
@@ -29,9 +29,9 @@ namespace CylaNix.Services
         /// </summary>
         public List<RegisteredWidget> GetRegistered(string context)
         {
-            if(registeredObjects.Exists(x => x.Context == context))
+            if(registeredWidgets.Exists(x => x.Context == context))
             {
-                return registeredObjects.Where(x => x.Context == context).ToList();
+                return registeredWidgets.Where(x => x.Context == context).ToList();
             }
             return new List<RegisteredWidget>();
         }
@@ -40,7 +40,7 @@ namespace CylaNix.Services
         {
             if (IsRegistered(context, slug))
             {
-                return registeredObjects.Where(x => x.Context == context && x.Slug == slug).First();
+                return registeredWidgets.Where(x => x.Context == context && x.Slug == slug).First();
             }
             return null;
         }
