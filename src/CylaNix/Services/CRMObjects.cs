@@ -360,7 +360,7 @@ namespace CylaNix.Services
             }
             else
             {
-                string viewModelType = "";
+                string pageName = "";
                 // Spaces are removed so a name such as "Time Entry" becomes "TimeEntry" in the
                 // namespace, e.g. CylaNix.Modules.TimeEntry.Pages.List.
                 string name = App.Runtime.Objects.GetName(slug).Replace(" ", "");
@@ -369,39 +369,39 @@ namespace CylaNix.Services
                 switch (pageType)
                 {
                     case "list":
-                        viewModelType = "List";
+                        pageName = "List";
                         break;
                     case "sublist":
-                        viewModelType = "SubList";
+                        pageName = "SubList";
                         break;
                     case "view":
-                        viewModelType = "View";
+                        pageName = "View";
                         break;
                     case "layout_view":
-                        viewModelType = "LayoutView";
+                        pageName = "LayoutView";
                         break;
                     case "edit":
-                        viewModelType = "Edit";
+                        pageName = "Edit";
                         break;
                     case "create":
-                        viewModelType = "Create";
+                        pageName = "Create";
                         break;
                     case "activity":
-                        viewModelType = "Activity";
+                        pageName = "Activity";
                         break;
                     case "create_activity":
-                        viewModelType = "CreateActivity";
+                        pageName = "CreateActivity";
                         break;
                 }
 
                 // Type.GetType with a name that has no assembly part only searches the calling
                 // assembly and mscorlib, so module pages must live in this assembly.
-                var type = Type.GetType("CylaNix.Modules." + name + ".Pages." + viewModelType);
+                var type = Type.GetType("CylaNix.Modules." + name + ".Pages." + pageName);
 
                 // Falls back to the shared generic page when the module has no page of its own;
                 // the result can still be null.
                 if (type == null)
-                    type = Type.GetType("CylaNix.Pages.Object." + viewModelType);
+                    type = Type.GetType("CylaNix.Pages.Object." + pageName);
 
                 return type;
             }
