@@ -7,7 +7,7 @@ using Xamarin.Forms;
 
 namespace Syncfusion.XForms.MaskedEdit
 {
-    public enum MaskType { RegEx, Regex = RegEx, Simple }
+    public enum MaskType { RegEx, Simple }
 
     public enum MaskFormat { IncludeLiterals, ExcludePromptAndLiterals }
 

@@ -40,7 +40,7 @@ namespace CylaNix.Pages.Object
                 WatermarkFontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)),
                 Watermark = "Type Here...",
 
-                MaskType = MaskType.Regex,
+                MaskType = MaskType.RegEx,
                 Mask = string.Empty
             };
 
