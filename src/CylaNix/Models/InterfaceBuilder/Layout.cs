@@ -88,7 +88,7 @@ namespace CylaNix.Models.InterfaceBuilder
                             // everyone.
                             if (!wcfg.Settings.ContainsKey("capability") ||
                                 string.IsNullOrEmpty(wcfg.Settings["capability"]) ||
-                                CylaNix.App.Gate.Allows((string)wcfg.Settings["capability"]))
+                                CylaNix.App.Gate.Allows(wcfg.Settings["capability"]))
                             {
                                 LayoutPanel stack;
 
@@ -111,7 +111,7 @@ namespace CylaNix.Models.InterfaceBuilder
                                     // Only the exact value "closed" starts collapsed; any other
                                     // value expands.
                                     stack.IsCollapsed =
-                                        ((string)wcfg.Settings["default_state"] == "closed" ? true : false);
+                                        (wcfg.Settings["default_state"] == "closed" ? true : false);
                                 }
 
                                 renderedWidgets.Add(widget);

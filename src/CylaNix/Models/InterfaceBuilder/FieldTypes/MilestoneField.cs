@@ -36,9 +36,9 @@ namespace CylaNix.Models.InterfaceBuilder.FieldTypes
 
             if (value > 0 && CylaNix.App.Runtime.Milestones.GetMilestones(Model.GetObjectType()).Exists(x => x.id == value))
             {
-                return ((Milestone) CylaNix.App.Runtime
+                return CylaNix.App.Runtime
                         .Milestones.GetMilestones(Model.GetObjectType())
-                        .First(x => x.id == value))
+                        .First(x => x.id == value)
                     .name;
             }
 
