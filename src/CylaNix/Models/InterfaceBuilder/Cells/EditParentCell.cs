@@ -92,7 +92,7 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
             Text = new FALabel()
             {
                 HorizontalOptions = LayoutOptions.StartAndExpand,
-                Text = "\uF054",
+                Text = FontAwesome.ChevronRight,
                 FontSize = Device.GetNamedSize(NamedSize.Small, typeof(FALabel))
             };
             parentType = "";

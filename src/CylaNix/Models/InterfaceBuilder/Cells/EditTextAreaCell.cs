@@ -46,7 +46,7 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
             Text = new FALabel()
             {
                 HorizontalOptions = LayoutOptions.EndAndExpand,
-                Text = "\uF054",
+                Text = FontAwesome.ChevronRight,
                 FontSize = Device.GetNamedSize(NamedSize.Small, typeof(FALabel))
             };
             // Assigned to the field directly, so construction raises no property change.
