@@ -37,10 +37,10 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
                 // out-of-range index throws too.
                 if (values.Length > 0)
                 {
-                    string val = values[int.Parse(value)];
-                    int ind = ValuePicker.Items.IndexOf(val);
-                    if (ind >= 0)
-                        ValuePicker.SelectedIndex = ind;
+                    string option = values[int.Parse(value)];
+                    int index = ValuePicker.Items.IndexOf(option);
+                    if (index >= 0)
+                        ValuePicker.SelectedIndex = index;
                     else
                         ValuePicker.SelectedIndex = -1;
                 }

@@ -27,9 +27,9 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
             Text.CutCopyMaskFormat = Syncfusion.XForms.MaskedEdit.MaskFormat.IncludeLiterals;
             Text.HidePromptOnLeave = true;
             Text.SkipLiterals = false;           
-            Text.ValueChanged += Text_Completed;
+            Text.ValueChanged += Text_ValueChanged;
         }
-        private async void Text_Completed(object sender, EventArgs te)
+        private async void Text_ValueChanged(object sender, EventArgs te)
         {
             // Values the mask marks as errors are never sent to the server.
             if (isUnique && !(sender as SfMaskedEdit).HasError)

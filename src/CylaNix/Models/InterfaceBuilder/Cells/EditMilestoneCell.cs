@@ -20,13 +20,13 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
             {
                 if (ValuePicker.SelectedIndex >= 0)
                 {
-                    string status = ValuePicker.Items[ValuePicker.SelectedIndex];
+                    string name = ValuePicker.Items[ValuePicker.SelectedIndex];
                     // First throws if no milestone has the shown name, so the null check never
                     // catches a missing match. Names must be unique, because the first match wins.
-                    Milestone stat = milestones.First(x => x.name == status);
-                    if (stat != null)
+                    Milestone milestone = milestones.First(x => x.name == name);
+                    if (milestone != null)
                     {
-                        return stat.id.ToString();
+                        return milestone.id.ToString();
                     }
                 }
                 return "0";
@@ -38,9 +38,9 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
                 // "0".
                 if (int.TryParse(value,out int_value) && int_value>0) 
                 {                
-                    Milestone mlstn = milestones.FirstOrDefault(x => x.id == int_value);
-                    if (mlstn != null) {
-                        int index = ValuePicker.Items.IndexOf(mlstn.name);
+                    Milestone milestone = milestones.FirstOrDefault(x => x.id == int_value);
+                    if (milestone != null) {
+                        int index = ValuePicker.Items.IndexOf(milestone.name);
                         // An id with no listed milestone leaves the previous selection unchanged.
                         if (index >= 0) {
                             ValuePicker.SelectedIndex = index;
@@ -80,9 +80,9 @@ namespace CylaNix.Models.InterfaceBuilder.Cells
             milestones = Milestones.GetMilestones(object_type);
             KeyLabel.Text = name;
 
-            foreach (Milestone mlstn in milestones)
+            foreach (Milestone milestone in milestones)
             {
-                ValuePicker.Items.Add(mlstn.name);
+                ValuePicker.Items.Add(milestone.name);
             }
             Value = value;
             StackLayout cellWrapper = new StackLayout();
