@@ -126,23 +126,23 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
                 {
                     // The request runs off the UI thread, so its handlers have to marshal back to
                     // the main thread before reloading the list or showing an alert.
-                    using (App.Network.PostRequest get = new App.Network.PostRequest(URL, "child_id=" + selectedObject.id, false))
+                    using (App.Network.PostRequest request = new App.Network.PostRequest(URL, "child_id=" + selectedObject.id, false))
                     {
-                        get.DataReceived += (s, d) =>
+                        request.DataReceived += (s, d) =>
                         {
                             Device.BeginInvokeOnMainThread(() =>
                             {
                                 ViewModel.RefreshObjects.Execute(null);
                             });
                         };
-                        get.HTTPError += (s, d) =>
+                        request.HTTPError += (s, d) =>
                         {
                             Device.BeginInvokeOnMainThread(() =>
                             {
                                 DisplayAlert("Error", d.Message, "Ok");
                             });
                         };
-                        get.SendRequest();
+                        request.SendRequest();
                     };
                 });
             }

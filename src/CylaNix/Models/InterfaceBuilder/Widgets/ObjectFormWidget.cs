@@ -73,8 +73,8 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
             // "contacts" gives "edit-contacts".
             if (App.Gate.Allows("edit-" + acl))
             {
-                FAButton fa_refresh = new FAButton { Text = FontAwesome.Pencil, FontSize = buttonSize, HorizontalOptions = LayoutOptions.End, TextColor = Color.FromHex("#007bff") };
-                fa_refresh.Clicked += (s, e) =>
+                FAButton fa_edit = new FAButton { Text = FontAwesome.Pencil, FontSize = buttonSize, HorizontalOptions = LayoutOptions.End, TextColor = Color.FromHex("#007bff") };
+                fa_edit.Clicked += (s, e) =>
                 {
                     Pages.Object.Edit page = (Pages.Object.Edit)Activator.CreateInstance(App.Runtime.Objects.GetPage(Object.GetObjectType(), "edit"), new object[] { Object });
                     page.ObjectSaved += (o, er) =>
@@ -83,7 +83,7 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
                     };
                     OnOpenPage(s, new OpenPageArgs { Page = page, AsModal = false });
                 };
-                AdditionalTitleItems.Add(fa_refresh);
+                AdditionalTitleItems.Add(fa_edit);
             }
             // Only the exact value "1" shows history and delete; any other value hides them.
             if (options["advanced-buttons"] == "1")
@@ -150,12 +150,12 @@ namespace CylaNix.Models.InterfaceBuilder.Widgets
                 form.BackgroundColor = Color.FromHex(App.Settings.BackgroundColor);
                 form.PrimaryColor = Color.FromHex(App.Settings.PrimaryColor);
                 form.SecondaryColor = Color.FromHex(App.Settings.SecondaryColor);
-                Xamarin.Forms.View for_view = form.Render(Object);
-                for_view.HorizontalOptions = LayoutOptions.FillAndExpand;
-                for_view.VerticalOptions = LayoutOptions.FillAndExpand;
+                Xamarin.Forms.View form_view = form.Render(Object);
+                form_view.HorizontalOptions = LayoutOptions.FillAndExpand;
+                form_view.VerticalOptions = LayoutOptions.FillAndExpand;
                 // -1 clears any fixed height so the form can size to its content.
-                for_view.HeightRequest = -1;
-                return new WidgetContentView(for_view);
+                form_view.HeightRequest = -1;
+                return new WidgetContentView(form_view);
             }
             Label label = new Label { Text = "Form Not Found", FontSize = Device.GetNamedSize(NamedSize.Large, typeof(Label)), HorizontalTextAlignment = TextAlignment.Center };
             label.HorizontalOptions = LayoutOptions.CenterAndExpand;
