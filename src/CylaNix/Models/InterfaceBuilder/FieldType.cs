@@ -111,10 +111,10 @@ namespace CylaNix.Models.InterfaceBuilder
                 {
                     System.Reflection.PropertyInfo pinfo = Model.GetType().GetProperty(Property);
                     if (pinfo == null) return "";
-                    object val = pinfo.GetValue(Model);
-                    if (val != null)
+                    object propertyValue = pinfo.GetValue(Model);
+                    if (propertyValue != null)
                     {
-                        value = val.ToString();
+                        value = propertyValue.ToString();
                     }
                 }
                 else
